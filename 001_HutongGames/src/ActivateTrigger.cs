@@ -146,6 +146,11 @@ public class ActivateTrigger : AdvancedTrigger
         base.Startup();
         if (specificScript)
         {
+            triggerScripts = new Trigger_OLD[triggers.Length];
+            for (var i = 0; i < triggers.Length; i++)
+            {
+                triggerScripts[i] = (Trigger_OLD) triggers[i].GetComponent(SelectableScriptsTypes[(int) script]);
+            }
         }
     }
 

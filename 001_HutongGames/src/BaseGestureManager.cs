@@ -937,10 +937,10 @@ public class BaseGestureManager : GestureManager
 		Vector3 points;
 		
 		// Have blockage
-		if(pc.moveSkill.BlockLeft || pc.moveSkill.BlockRight)
+		if(pc.followSkill.BlockLeft || pc.followSkill.BlockRight)
 		{
 			// Store its blocked state
-			if(pc.moveSkill.BlockLeft)
+			if(pc.followSkill.BlockLeft)
 			{
 				// positiveBlocked false means the min-x edge is blocked; true means the max-x
 				// edge.
@@ -985,15 +985,15 @@ public class BaseGestureManager : GestureManager
 		
 		// Near the min-x edge (for example, 0.35 with min.x=2 and x=2.2), axis is forced to +1.
 		// The position is eased toward the edge at 2 units per second only when the ledge is
-		// unblocked or the character has drowned, and the edge maps into the middle half of the
+		// unblocked or the character is dead, and the edge maps into the middle half of the
 		// viewport.
 		if ((Mathf.Abs( pc.myTransform.position.x - bounds.min.x) < minDistanceToLedge) &&
-		    (positiveBlocked || pc.moveSkill.BlockLeft == false) )
+		    (positiveBlocked || pc.followSkill.BlockLeft == false) )
 		{
-			points = new Vector3( bounds.min.x, bounds.max.y + pc.mRootTransform.position.y, +1f);
+			points = new Vector3( bounds.min.x, bounds.max.y + pc.myTransform.position.y, +1f);
 			Vector3 viewportWhatever = Camera.main.ScreenToViewportPoint(points);
 			
-			if ((ledgeBlocked == null || pc.mLifeSkill.State == LifeSkill.LifeState.drowned) 
+			if ((ledgeBlocked == null || pc.isDead) 
 			    && viewportWhatever.x > 0.25f 
 			    && viewportWhatever.x < 0.75f)
 			{
@@ -1002,13 +1002,13 @@ public class BaseGestureManager : GestureManager
 				pc.CustomAction = true;
 				
 				// Prevents the sticking issue
-				if(pc.moveSkill.BlockLeft && pc.GetLookingDirection() == 1)
+				if(pc.followSkill.BlockLeft && pc.GetLookingDirection() == 1)
 				{
-					pc.SetLookingDirection(-1);
+					pc.SetDirection(Vector3.left);
 				}
 				else
 				{
-					pc.SetLookingDirection(1);
+					pc.SetDirection(Vector3.right);
 				}
 			
 				axis.x = 1;
@@ -1021,11 +1021,11 @@ public class BaseGestureManager : GestureManager
 		// Both edge checks run. On a platform narrower than twice minDistanceToLedge, both can
 		// match and this one wins with -1.
 		if ((Mathf.Abs( pc.myTransform.position.x - bounds.max.x) < minDistanceToLedge) && 
-		    (!positiveBlocked || pc.moveSkill.BlockRight == false))
+		    (!positiveBlocked || pc.followSkill.BlockRight == false))
 		{
-			points = new Vector3( bounds.max.x, bounds.max.y + pc.mRootTransform.position.y, -1f);
+			points = new Vector3( bounds.max.x, bounds.max.y + pc.myTransform.position.y, -1f);
 			Vector3 viewportWhatever = Camera.main.ScreenToViewportPoint(points);
-			if ((ledgeBlocked == null || pc.mLifeSkill.State == LifeSkill.LifeState.drowned) 
+			if ((ledgeBlocked == null || pc.isDead) 
 			    && viewportWhatever.x > 0.25f 
 			    && viewportWhatever.x < 0.75f)
 			{
@@ -1035,13 +1035,13 @@ public class BaseGestureManager : GestureManager
 				pc.CustomAction = true;
 				
 				// Prevents the sticking issue
-				if(pc.moveSkill.BlockRight && pc.GetLookingDirection() == -1)
+				if(pc.followSkill.BlockRight && pc.GetLookingDirection() == -1)
 				{
-					pc.SetLookingDirection(1);
+					pc.SetDirection(Vector3.right);
 				}
 				else
 				{
-					pc.SetLookingDirection(-1);
+					pc.SetDirection(Vector3.left);
 				}
 				
 				axis.x = -1;

@@ -103,7 +103,7 @@ public class BaseState
 	}
 	
 	// ------------------------------
-	public BaseState SwapState( StateName name, TransitionMode transitionMode, float fadeTime, PlayMode playMode )
+	public BaseState SwapState( StateName name, TransitionMode transitionMode = TransitionMode.Fade, float fadeTime = 0.1f, PlayMode playMode = PlayMode.StopAll )
 	{
 		// Order matters here. Transition settings must reach the new state before its OnStart, and
 		// this state's OnEnd runs before the new OnStart.

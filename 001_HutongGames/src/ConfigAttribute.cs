@@ -16,7 +16,7 @@ public class ConfigAttribute
         type = typeof(int);
         attrValue = 0;
     }
-    public ConfigAttribute(object attrValue, Type type, string name, string alias, bool enabled)
+    public ConfigAttribute(object attrValue, Type type, string name, string alias, bool enabled = true)
     {
         this.attrValue = attrValue;
         this.type = type;

@@ -159,7 +159,7 @@ public class FatherElement : ConfigElement
 
             attrs.Add(new ConfigAttribute(1f, typeof(float), "Speed slide modifier", "Speed slide modifier", true));
             attrs.Add(new ConfigAttribute(1f, typeof(float), "Speed anti slide modifier", "Speed anti slide modifier", true));
-            attrs.Add(new ConfigAttribute(1d, typeof(float), "Top slide Speed", "Top slide Speed", true));
+            attrs.Add(new ConfigAttribute(1f, typeof(float), "Top slide Speed", "Top slide Speed", true));
             attrs.Add(new ConfigAttribute(null, typeof(UnityEngine.Object), "Slide sound", "Slide sound", true));
 
             // Gravity block defaults. Gravity, max fall speed and both smoothing values all start

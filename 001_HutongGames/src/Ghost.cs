@@ -165,11 +165,11 @@ public class Ghost : DistanceEnemy {
         Vector3 position = ray.origin;
         position.z = 0;
         // A hit starts with a tap down inside the radius and lasts until a tap up anywhere.
-        if(GestureManager.GetCurrent().TapDown() && Vector3.Distance(position,this.transform.position) < gettingHitRadius)
+        if(GestureManager.GetCurrent().TapDown(0) && Vector3.Distance(position,this.transform.position) < gettingHitRadius)
         {
             startHitting = true;
         }
-        else if(GestureManager.GetCurrent().TapUp() && startHitting)
+        else if(GestureManager.GetCurrent().TapUp(0) && startHitting)
         {
             startHitting = false;
             Debug.Log(getCharacterTarget().GetState());

@@ -894,7 +894,7 @@ public class HUDManager : UIWindowManager
         Singleton.flyControlHelp.SendEvent("HIDE");
     }
 
-    public static void HidePunchVisuals(float t, bool punched)
+    public static void HidePunchVisuals(float t, bool punched = false)
     {
         // Nothing happens unless punch visuals are showing, so repeated hides do nothing.
         if (!punchShown)

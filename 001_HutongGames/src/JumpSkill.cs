@@ -177,7 +177,7 @@ public class JumpSkill : MonoBehaviour
 		{	
 			// Even an automatic jump needs normal push mode and no shouting; autoJump is cleared
 			// regardless.
-			if (pController.pushSkill.currentMode == PushSkill.PushMode.Normal && !pController.IsShouting()) {
+			if (pController.pushSkill.currentMode == CharacterPushSkill.PushMode.CheckForTarget && !pController.IsShouting()) {
                 if (moveSkill.IsSwitchingDirection) {
                     PlatformerController pC = pController;
                     pController.ResetPivotNode();

@@ -162,6 +162,7 @@ public partial class PlatformerController : MonoBehaviour
     /// </summary>
     public bool Balancing { get; set; }
     public bool IsInDanger { get; set; }
+    public bool CustomAction { get; set; }
 
     public float BalanceDuration = 10f;
 

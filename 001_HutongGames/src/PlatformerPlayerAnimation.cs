@@ -323,7 +323,7 @@ public class PlatformerPlayerAnimation : MonoBehaviour {
 		}
 		
 		// Low hoist animation
-		else if (pController.GetState() == PlatformerController.State.LowHoist){
+		else if (pController.GetState() == PlatformerController.State.LowHoistPullUp){
 			if (transform.rotation.eulerAngles.y > 80 && transform.rotation.eulerAngles.y < 140) {
 				animation.CrossFade("lowHoist", 0.12f, PlayMode.StopAll);
 			}

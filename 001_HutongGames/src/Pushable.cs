@@ -127,7 +127,7 @@ public class Pushable : Entity {
 				firstContactVertical |= ( contact.normal.x > 0.7f || contact.normal.x < -0.7f );
 			}
 			
-			if( firstContactVertical && PlatformerController.GetFather().pushSkill.currentMode != PushSkill.Mode.Walk )
+			if( firstContactVertical && PlatformerController.GetFather().pushSkill.currentMode != CharacterPushSkill.PushMode.Push )
             {
 				mvBlocked = true;
 				rigidbody.velocity = Vector3.zero;

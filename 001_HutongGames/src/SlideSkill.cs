@@ -57,6 +57,23 @@ public class SlideSkill : MonoBehaviour {
 		return (increment * Time.deltaTime * slide.speedSlideModifier * factorDown * (100));
 	}
 	////////////////////
+	/// <summary>
+	/// One step on the slide: going uphill loses speed until the character turns downhill, going
+	/// downhill gains speed, the steeper the faster, up to topSlideSpeed.
+	/// </summary>
+	public void		Slide(ref float hangTime, ref Vector3 movementDirection, ref float movementSpeed) {
+		float downhill = slidingNormal.x < 0 ? -1f : 1f;
+		float increment = Mathf.Sin(slidingAngle * Mathf.Deg2Rad);
+		goingUp = movementSpeed > 0 && Mathf.Sign(movementDirection.x) != downhill;
+		if (goingUp) {
+			movementSpeed = Mathf.Max(0, movementSpeed - GetSpeedUp(increment));
+		} else {
+			movementDirection = new Vector3(downhill, 0, 0);
+			movementSpeed = Mathf.Min(slide.topSlideSpeed, movementSpeed + GetSpeedDown(increment, movementSpeed));
+		}
+		hangTime = controller.isGrounded ? 0 : hangTime + Time.deltaTime;
+	}
+	////////////////////
 	public void		ShowSlideParticles(Transform particles) {
 		// The instance is created once and parented; later calls only re-enable emission when not
 		// going up.

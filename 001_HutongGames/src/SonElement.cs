@@ -139,7 +139,7 @@ public class SonElement : ConfigElement
 			moveSkill_atts.Add(new ConfigAttribute(1.0f, typeof(float), "Slope height correction", "Slope height correction", true));
 			moveSkill_atts.Add(new ConfigAttribute(1.0f, typeof(float), "Speed slide modifier", "Speed slide modifier", true));
 			moveSkill_atts.Add(new ConfigAttribute(1.0f, typeof(float), "Speed anti slide modifier", "Speed anti slide modifier", true));
-			moveSkill_atts.Add(new ConfigAttribute(1.0, typeof(float), "Top slide Speed", "Top slide Speed", true));
+			moveSkill_atts.Add(new ConfigAttribute(1.0f, typeof(float), "Top slide Speed", "Top slide Speed", true));
 			// Like the step sounds, the slide sound has no default reference.
 			moveSkill_atts.Add(new ConfigAttribute(null, typeof(UnityEngine.Object), "Slide sound", "Slide sound", true));
 			moveSkill_atts.Add(new ConfigAttribute(1.0f, typeof(float), "Gravity", "Gravity", true));

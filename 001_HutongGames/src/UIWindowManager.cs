@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// Switches between the menu windows of a scene. It has no Awake, Start or Update of its own, so a
+/// subclass such as HUDManager keeps its own and sets sharedInstance itself.
+/// </summary>
+public class UIWindowManager : MonoBehaviour
+{
+    public static UIWindowManager sharedInstance;
+
+    /// <summary>
+    /// The window shown by the last TransitionTo, or null.
+    /// </summary>
+    protected UIWindow currentWindow;
+
+    public static UIWindowManager sharedManager()
+    {
+        return sharedInstance;
+    }
+
+    /// <summary>
+    /// Dismisses from, when given, and shows to. Both animate, so they cross-fade.
+    /// </summary>
+    public void TransitionTo(UIWindow from, UIWindow to)
+    {
+        if (from)
+        {
+            from.Dismiss();
+        }
+        if (to)
+        {
+            to.Show(false);
+        }
+        currentWindow = to;
+    }
+}

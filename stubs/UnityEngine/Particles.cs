@@ -1,0 +1,171 @@
+// Stand-in for Unity: particle systems and legacy emitters, kept as state (playing, emitting, settings, emitted particles).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        public struct Particle
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            /// <summary>Seconds the particle has left to live.</summary>
+            public float lifetime { get; set; }
+            public float startLifetime { get; set; }
+            public float size { get; set; }
+            public Color color { get; set; }
+        }
+
+        public float duration = 5f;
+        public bool loop = true;
+        public float startLifetime = 5f;
+        public float startSpeed = 5f;
+        public float startSize = 1f;
+        public Color startColor = Color.white;
+        public bool enableEmission = true;
+
+        private bool m_Playing = true;
+        private float m_PlayStart = Time.time;
+        private float m_LastAdvance = Time.time;
+        private List<Particle> m_Particles = new List<Particle>();
+
+        /// <summary>A system plays from its creation, as one with playOnAwake does, until Stop.</summary>
+        public bool isPlaying { get { return m_Playing; } }
+
+        /// <summary>Seconds into the current play, looping over duration when loop is set.</summary>
+        public float time
+        {
+            get
+            {
+                if (!m_Playing)
+                {
+                    return 0f;
+                }
+                float elapsed = Time.time - m_PlayStart;
+                return loop ? Mathf.Repeat(elapsed, duration) : Mathf.Min(elapsed, duration);
+            }
+        }
+
+        public void Play()
+        {
+            Play(true);
+        }
+
+        public void Play(bool withChildren)
+        {
+            foreach (ParticleSystem system in Affected(withChildren))
+            {
+                if (!system.m_Playing)
+                {
+                    system.m_Playing = true;
+                    system.m_PlayStart = Time.time;
+                }
+            }
+        }
+
+        public void Stop()
+        {
+            Stop(true);
+        }
+
+        public void Stop(bool withChildren)
+        {
+            foreach (ParticleSystem system in Affected(withChildren))
+            {
+                system.m_Playing = false;
+            }
+        }
+
+        /// <summary>Adds count particles at the system's position with the start settings.</summary>
+        public void Emit(int count)
+        {
+            Advance();
+            for (int i = 0; i < count; i++)
+            {
+                Particle particle = new Particle();
+                particle.position = transform.position;
+                particle.velocity = transform.forward * startSpeed;
+                particle.lifetime = startLifetime;
+                particle.startLifetime = startLifetime;
+                particle.size = startSize;
+                particle.color = startColor;
+                m_Particles.Add(particle);
+            }
+        }
+
+        /// <summary>Copies the living particles into particles and returns how many were copied.</summary>
+        public int GetParticles(Particle[] particles)
+        {
+            Advance();
+            int count = Mathf.Min(particles.Length, m_Particles.Count);
+            m_Particles.CopyTo(0, particles, 0, count);
+            return count;
+        }
+
+        /// <summary>Replaces the living particles with the first size entries of particles.</summary>
+        public void SetParticles(Particle[] particles, int size)
+        {
+            Advance();
+            m_Particles.Clear();
+            for (int i = 0; i < size && i < particles.Length; i++)
+            {
+                m_Particles.Add(particles[i]);
+            }
+        }
+
+        internal override void AfterClone()
+        {
+            base.AfterClone();
+            m_Particles = new List<Particle>(m_Particles);
+            m_PlayStart = Time.time;
+        }
+
+        private IEnumerable<ParticleSystem> Affected(bool withChildren)
+        {
+            if (withChildren)
+            {
+                return GetComponentsInChildren<ParticleSystem>();
+            }
+            return new ParticleSystem[] { this };
+        }
+
+        // Ages the particles by the time since the last look: they move with their velocity and die at 0.
+        private void Advance()
+        {
+            float now = Time.time;
+            float dt = now - m_LastAdvance;
+            m_LastAdvance = now;
+            if (dt <= 0f)
+            {
+                return;
+            }
+            for (int i = m_Particles.Count - 1; i >= 0; i--)
+            {
+                Particle particle = m_Particles[i];
+                particle.lifetime -= dt;
+                if (particle.lifetime <= 0f)
+                {
+                    m_Particles.RemoveAt(i);
+                    continue;
+                }
+                particle.position += particle.velocity * dt;
+                m_Particles[i] = particle;
+            }
+        }
+    }
+
+    /// <summary>The legacy particle emitter: whether it emits, and its start velocities.</summary>
+    public class ParticleEmitter : Component
+    {
+        public bool enabled = true;
+        public bool emit = true;
+        public Vector3 worldVelocity;
+        public Vector3 localVelocity;
+    }
+
+    /// <summary>The legacy particle animator: the forces on its emitter's particles.</summary>
+    public class ParticleAnimator : Component
+    {
+        public Vector3 force;
+    }
+}

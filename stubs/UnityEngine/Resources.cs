@@ -1,0 +1,111 @@
+// Stand-in for Unity: Resources, loading the files under Resources/ beside the game's assembly (text files as TextAsset), and TextAsset.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// The contents of a text (or binary) file loaded from Resources.
+    /// </summary>
+    public class TextAsset : Object
+    {
+        byte[] m_Bytes;
+
+        public TextAsset() : this("")
+        {
+        }
+
+        public TextAsset(string text)
+        {
+            m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
+        }
+
+        internal TextAsset(byte[] bytes)
+        {
+            m_Bytes = bytes;
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(m_Bytes); }
+        }
+
+        public byte[] bytes
+        {
+            get { return m_Bytes; }
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+        internal static void Reset()
+        {
+            s_Loaded.Clear();
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        /// <summary>
+        /// The file Resources/&lt;path&gt;.* beside the game's assembly as a TextAsset, when that type was asked
+        /// for; null when there is no such file.
+        /// </summary>
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            {
+                return null;
+            }
+            Object asset;
+            if (s_Loaded.TryGetValue(path, out asset) && asset)
+            {
+                return asset;
+            }
+            string folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+            if (!Directory.Exists(folder))
+            {
+                return null;
+            }
+            foreach (string file in Directory.GetFiles(folder, Path.GetFileName(path) + ".*"))
+            {
+                if (Path.GetFileNameWithoutExtension(file) == Path.GetFileName(path) && Path.GetExtension(file) != ".meta")
+                {
+                    asset = new TextAsset(File.ReadAllBytes(file));
+                    asset.name = Path.GetFileName(path);
+                    s_Loaded[path] = asset;
+                    return asset;
+                }
+            }
+            return null;
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return (T)Load(path, typeof(T));
+        }
+
+        /// <summary>
+        /// The live objects of the type, on inactive GameObjects too.
+        /// </summary>
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            return Object.FindAll(type, true);
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            return new AsyncOperation { isDone = true, progress = 1f };
+        }
+    }
+}
