@@ -102,9 +102,8 @@ public class DieOnDistance : MonoBehaviour
             return;
         }
 
-        // Checks run at most once per mTimeBetweenUpdates. They stay idle until StartGhosts has
-        // run at least once, because only StartGhosts increments mvNumberOfGhostsRespawn.
-        if (Time.time - this.mvLastUpdate < this.mTimeBetweenUpdates || this.mvNumberOfGhostsRespawn == 0)
+        // Checks run at most once per mTimeBetweenUpdates.
+        if (Time.time - this.mvLastUpdate < this.mTimeBetweenUpdates)
         {
             return;
         }

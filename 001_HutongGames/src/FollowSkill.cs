@@ -14,8 +14,8 @@ public class FollowSkill : MonoBehaviour
     /// </summary>
     public float minHoistDistance = 1f;
     /// <summary>
-    /// The follower stops between minDistance and minDistance + rangeMinDistance from its target;
-    /// the exact point is drawn each time it sets off.
+    /// The follower rests between minDistance and minDistance + rangeMinDistance from its target,
+    /// and sets off when the target goes beyond; where it stops is drawn each time it sets off.
     /// </summary>
     public float minDistance = 2f;
     public float rangeMinDistance = 1f;
@@ -25,8 +25,8 @@ public class FollowSkill : MonoBehaviour
     public float runDistance = 6f;
     public float rangeRunDistance = 2f;
     /// <summary>
-    /// Closer than half the stop distance for this long (plus up to timeMoveAwayRange), the
-    /// follower steps away.
+    /// Closer than half minDistance for this long (plus up to timeMoveAwayRange), the follower
+    /// steps away.
     /// </summary>
     public float timeMoveAway = 1f;
     public float timeMoveAwayRange = 1f;
@@ -216,14 +216,14 @@ public class FollowSkill : MonoBehaviour
     }
 
     /// <summary>
-    /// True once the follower stands within its stop distance of the target.
+    /// True once the follower is within the distance band of the target.
     /// </summary>
     public bool ReachedTarget()
     {
         Transform target = GetTarget();
         if (target == null)
             return true;
-        return Mathf.Abs(target.position.x - transform.position.x) <= stopDistance;
+        return Mathf.Abs(target.position.x - transform.position.x) <= minDistance + rangeMinDistance;
     }
 
     /// <summary>
@@ -302,13 +302,15 @@ public class FollowSkill : MonoBehaviour
         float dx = target.position.x - transform.position.x;
         float distance = Mathf.Abs(dx);
         float direction = dx < 0 ? -1f : 1f;
+        // Stopping takes this much ground, so the follower lets go that much earlier.
+        float braking = BrakingDistance();
 
-        if (StepAway(distance))
+        if (StepAway(distance, braking))
             return Allowed(-direction) ? -direction * currentRatio : 0f;
 
         if (moving)
         {
-            if (distance <= stopDistance)
+            if (distance <= stopDistance + braking)
             {
                 moving = false;
                 startTime = -1f;
@@ -317,12 +319,12 @@ public class FollowSkill : MonoBehaviour
         }
         else
         {
-            if (distance <= stopDistance)
+            // At rest anywhere within the band; only a target beyond it sets the follower off.
+            if (distance <= minDistance + rangeMinDistance)
             {
                 startTime = -1f;
                 return 0f;
             }
-            // The target has moved off: set off after a short delay, with a new stop point.
             if (startTime < 0f)
                 startTime = Time.time + (alwaysFollow ? 0f : Random.Range(startMoveMinTime, startMoveMaxTime));
             if (Time.time < startTime)
@@ -352,13 +354,28 @@ public class FollowSkill : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts and ends the step away from a target that stays too close.
+    /// Ground the follower needs to come to a stop from its current speed.
     /// </summary>
-    private bool StepAway(float distance)
+    private float BrakingDistance()
+    {
+        MoveSkill moveSkill = pController.moveSkill;
+        if (moveSkill == null)
+            return 0f;
+        float deceleration = moveSkill.gradualAccel.stopAcceleration * moveSkill.gradualAccel.highRunSpeed;
+        if (deceleration <= 0f)
+            return 0f;
+        return moveSkill.movementSpeed * moveSkill.movementSpeed / (2f * deceleration);
+    }
+
+    /// <summary>
+    /// Starts and ends the step away from a target that stays closer than half minDistance; the
+    /// follower backs off to minDistance.
+    /// </summary>
+    private bool StepAway(float distance, float braking)
     {
         if (movingAway)
         {
-            if (distance >= stopDistance)
+            if (distance >= minDistance - braking)
             {
                 movingAway = false;
                 tooCloseSince = -1f;
@@ -366,12 +383,15 @@ public class FollowSkill : MonoBehaviour
             return movingAway;
         }
 
-        if (distance < stopDistance * 0.5f)
+        if (distance < minDistance * 0.5f)
         {
             if (tooCloseSince < 0f)
                 tooCloseSince = Time.time + timeMoveAway + Random.Range(0f, timeMoveAwayRange);
             else if (Time.time >= tooCloseSince)
+            {
                 movingAway = true;
+                moving = false;
+            }
         }
         else
         {

@@ -1,18 +1,21 @@
 using UnityEngine;
 
 /// <summary>
-/// The font that runtime-made labels use, and the factor their size is multiplied by, so a
-/// language with larger glyphs can swap both in one place.
+/// The font that labels made at run time use, and the factor their size is multiplied by.
 /// </summary>
 public static class FontConfig
 {
     /// <summary>
     /// Resources path of the UI font prefab.
     /// </summary>
-    public const string UIFontPath = "Fonts/UIFont";
+    private const string UIFontPath = "Fonts/UIFont";
+
+    /// <summary>
+    /// The UI font is drawn at its own size.
+    /// </summary>
+    private const float UIFontScale = 1f;
 
     private static UIFont currentUIFont;
-    private static float uiFontScale = 1f;
 
     /// <summary>
     /// The UI font, loaded from Resources on first use. Null when the build carries none.
@@ -28,6 +31,6 @@ public static class FontConfig
 
     public static float GetUIFontScale()
     {
-        return uiFontScale;
+        return UIFontScale;
     }
 }

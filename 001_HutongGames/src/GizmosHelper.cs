@@ -9,7 +9,7 @@ public static class GizmosHelper
     /// <summary>
     /// Half the length of each arm of a cross.
     /// </summary>
-    public const float CrossSize = 0.1f;
+    private const float CrossSize = 0.1f;
 
     /// <summary>
     /// Draws a cross at position, kept for duration seconds (0 draws it for one frame).

@@ -1,13 +1,12 @@
 using UnityEngine;
-using System;
 using System.IO;
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps the save slots (SaveFileData) in a file under the persistent data path. The live game
-/// state is in the prefs (OneGamePrefab and GameProgression); SaveDataToCloud copies it into the
-/// current slot and SetCurrentSlotIndex copies a slot back. There is no cloud service: the slots
-/// are written to the file only.
+/// Keeps the save slots (SaveFileData), which SaveGameWriter stores in a file under the persistent
+/// data path. The live game state is in the prefs (OneGamePrefab and GameProgression);
+/// SaveDataToCloud copies it into the current slot and SetCurrentSlotIndex copies a slot back.
+/// There is no cloud service: the slots are written to the file only.
 /// </summary>
 public class SaveSlotManager : MonoBehaviour
 {
@@ -33,7 +32,7 @@ public class SaveSlotManager : MonoBehaviour
 
     void Awake()
     {
-        saveFile = ReadSaveFile();
+        saveFile = SaveGameWriter.Read(SaveFilePath);
     }
 
     public int CurrentSlotIndex
@@ -80,7 +79,7 @@ public class SaveSlotManager : MonoBehaviour
         OneGamePrefab.SetSavedData(data.prefData);
         GameProgression.SetData(data.gameProgressionData);
 
-        WriteSaveFile();
+        SaveGameWriter.Write(SaveFilePath, saveFile);
     }
 
     /// <summary>
@@ -92,7 +91,7 @@ public class SaveSlotManager : MonoBehaviour
         data.lastLevel = buildIndex;
         data.used = true;
 
-        WriteSaveFile();
+        SaveGameWriter.Write(SaveFilePath, saveFile);
     }
 
     /// <summary>
@@ -112,7 +111,7 @@ public class SaveSlotManager : MonoBehaviour
             data.unlockedLevelNames[int.Parse(level.Key)] = level.Value as string;
         }
 
-        WriteSaveFile();
+        SaveGameWriter.Write(SaveFilePath, saveFile);
     }
 
     /// <summary>
@@ -128,121 +127,4 @@ public class SaveSlotManager : MonoBehaviour
         }
         return saveFile.saveSlots[index];
     }
-
-    #region File
-
-    private static SaveFileData ReadSaveFile()
-    {
-        if (!File.Exists(SaveFilePath))
-            return new SaveFileData();
-
-        Dictionary<string, object> json = (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(SaveFilePath));
-
-        SaveFileData file = new SaveFileData();
-        file.currentSlot = Convert.ToInt32(json["currentSlot"]);
-        foreach (object slot in (List<object>)json["saveSlots"])
-        {
-            file.saveSlots.Add(SlotFromJson((Dictionary<string, object>)slot));
-        }
-        return file;
-    }
-
-    private void WriteSaveFile()
-    {
-        List<object> slots = new List<object>();
-        foreach (SaveSlotData slot in saveFile.saveSlots)
-        {
-            slots.Add(SlotToJson(slot));
-        }
-
-        Dictionary<string, object> json = new Dictionary<string, object>();
-        json["currentSlot"] = saveFile.currentSlot;
-        json["saveSlots"] = slots;
-
-        File.WriteAllText(SaveFilePath, MiniJSON.Json.Serialize(json));
-    }
-
-    /// <summary>
-    /// MiniJSON writes only dictionaries, lists and plain values, so each slot is converted by hand.
-    /// Missing parts stay null, as in a slot never saved.
-    /// </summary>
-    private static Dictionary<string, object> SlotToJson(SaveSlotData slot)
-    {
-        Dictionary<string, object> json = new Dictionary<string, object>();
-        json["name"] = slot.name;
-        json["used"] = slot.used;
-        json["lastLevel"] = slot.lastLevel;
-
-        if (slot.gameProgressionData != null)
-        {
-            Dictionary<string, object> progression = new Dictionary<string, object>();
-            progression["TrinityReached"] = slot.gameProgressionData.TrinityReached;
-            progression["RavenReached"] = slot.gameProgressionData.RavenReached;
-            progression["BearReached"] = slot.gameProgressionData.BearReached;
-            progression["NarwalReached"] = slot.gameProgressionData.NarwalReached;
-            progression["LevelsCompleted"] = slot.gameProgressionData.LevelsCompleted;
-            json["gameProgressionData"] = progression;
-        }
-
-        if (slot.prefData != null)
-        {
-            List<object> prefs = new List<object>();
-            foreach (GamePrefData pref in slot.prefData)
-            {
-                Dictionary<string, object> p = new Dictionary<string, object>();
-                p["name"] = pref.name;
-                p["type"] = pref.type;
-                p["value"] = pref.value;
-                prefs.Add(p);
-            }
-            json["prefData"] = prefs;
-        }
-
-        Dictionary<string, object> unlocked = new Dictionary<string, object>();
-        foreach (KeyValuePair<int, string> level in slot.unlockedLevelNames)
-        {
-            unlocked[level.Key.ToString()] = level.Value;
-        }
-        json["unlockedLevelNames"] = unlocked;
-
-        return json;
-    }
-
-    private static SaveSlotData SlotFromJson(Dictionary<string, object> json)
-    {
-        SaveSlotData slot = new SaveSlotData();
-        slot.name = json["name"] as string;
-        slot.used = (bool)json["used"];
-        slot.lastLevel = Convert.ToInt32(json["lastLevel"]);
-
-        if (json.ContainsKey("gameProgressionData"))
-        {
-            Dictionary<string, object> progression = (Dictionary<string, object>)json["gameProgressionData"];
-            slot.gameProgressionData = new GameProgressionData();
-            slot.gameProgressionData.TrinityReached = (bool)progression["TrinityReached"];
-            slot.gameProgressionData.RavenReached = (bool)progression["RavenReached"];
-            slot.gameProgressionData.BearReached = (bool)progression["BearReached"];
-            slot.gameProgressionData.NarwalReached = (bool)progression["NarwalReached"];
-            slot.gameProgressionData.LevelsCompleted = progression["LevelsCompleted"] as List<object>;
-        }
-
-        if (json.ContainsKey("prefData"))
-        {
-            slot.prefData = new List<GamePrefData>();
-            foreach (object p in (List<object>)json["prefData"])
-            {
-                Dictionary<string, object> pref = (Dictionary<string, object>)p;
-                slot.prefData.Add(new GamePrefData(pref["name"] as string, pref["type"] as string, pref["value"] as string));
-            }
-        }
-
-        foreach (KeyValuePair<string, object> level in (Dictionary<string, object>)json["unlockedLevelNames"])
-        {
-            slot.unlockedLevelNames[int.Parse(level.Key)] = level.Value as string;
-        }
-
-        return slot;
-    }
-
-    #endregion
 }

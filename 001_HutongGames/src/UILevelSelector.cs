@@ -41,7 +41,7 @@ public class UILevelSelector : MonoBehaviour
     /// <summary>
     /// Rebuilds the items from the levels unlocked now.
     /// </summary>
-    public void Refresh()
+    private void Refresh()
     {
         foreach (LevelSelectorItem item in items)
         {

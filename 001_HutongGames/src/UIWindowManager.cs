@@ -8,11 +8,6 @@ public class UIWindowManager : MonoBehaviour
 {
     public static UIWindowManager sharedInstance;
 
-    /// <summary>
-    /// The window shown by the last TransitionTo, or null.
-    /// </summary>
-    protected UIWindow currentWindow;
-
     public static UIWindowManager sharedManager()
     {
         return sharedInstance;
@@ -31,6 +26,5 @@ public class UIWindowManager : MonoBehaviour
         {
             to.Show(false);
         }
-        currentWindow = to;
     }
 }

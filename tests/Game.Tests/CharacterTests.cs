@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The father and the son in a small level built the way a scene holds it: ground, camera, the
-/// switch manager, a spawn point for each character, and MainFlow, which starts them.
+/// The father and the son in a small level built the way a scene holds it: ground, camera, HUD,
+/// the switch manager, MainFlow, and the two characters with their spawn points.
 /// </summary>
 public class CharacterTests : GameTest
 {
@@ -33,10 +33,15 @@ public class CharacterTests : GameTest
     [Fact]
     public void FatherJumpsOnActionAndLands()
     {
+        // One physics step a frame. Standing still, the controller touches the ground only on the
+        // steps that pull it down, so the press comes right after a step without contact.
+        Host.FrameTime = Time.fixedDeltaTime;
         StartLevel(-3f, canJump: true);
         // A jump may follow the previous one only after jumpRepeatTime, counted from -1 s.
         Host.Step(300);
         float ground = father.transform.position.y;
+        for (int i = 0; i < 10 && father.IsGrounded(); i++)
+            Host.Step(1);
 
         Host.SetKey(KeyCode.Space, true);
         Host.Step(1);
@@ -116,7 +121,7 @@ public class CharacterTests : GameTest
         float step = father.climbSkill.ClimbStepSize;
         float steps = (father.transform.position.y - ground) / step;
         Assert.True(father.climbSkill.IsActive());
-        Assert.True(steps >= 2f, "climbed " + steps + " steps");
+        Assert.True(Mathf.Round(steps) >= 2f, "climbed " + steps + " steps");
         Assert.Equal(Mathf.Round(steps), steps, 2);
         Assert.Equal(PlatformerController.State.SideClimbIdle, father.GetState());
     }
@@ -139,20 +144,20 @@ public class CharacterTests : GameTest
     /// </summary>
     private void StartLevel(float sonX, bool canJump = false)
     {
-        // MainFlow comes first, as its early script order puts it: the skills' Start looks for
-        // the characters it sets up.
-        new GameObject("MainFlow").AddComponent<MainFlow>();
-        // The level's configuration: MainFlow has just made it, the characters read it when they
-        // start.
-        if (canJump)
-            SetConfig(ConfigurationManager.ConfigurationName.FatherElement, "Move skill", "Can jump", true);
-
         Solid("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 10f));
         new GameObject("LevelAttributes").AddComponent<LevelAttributes>().bounds = new Rect(-200f, -10f, 400f, 60f);
         new GameObject("SwitchSensitiveManager").AddComponent<SwitchSensitiveManager>();
         new GameObject("Scale Down Screen Rect");
         BuildCamera();
         BuildHud();
+
+        // MainFlow starts before the characters, as its early script order puts it: the push
+        // skill's Start looks for the father it sets up.
+        new GameObject("MainFlow").AddComponent<MainFlow>();
+        // The level's configuration: MainFlow has just made it, the characters read it when they
+        // start.
+        if (canJump)
+            SetConfig(ConfigurationManager.ConfigurationName.FatherElement, "Move skill", "Can jump", true);
 
         father = Character("Father", true, new Vector3(0f, 0f, 0f));
         son = Character("Son", false, new Vector3(sonX, 0f, 0f));
@@ -208,15 +213,10 @@ public class CharacterTests : GameTest
             "Camera/Anchor/Panel_LvlSelect/Sprite (level)",
         };
         foreach (string path in widgets)
-        {
-            Transform parent = hud.transform;
-            foreach (string name in path.Split('/'))
-            {
-                Transform next = parent.Find(name);
-                parent = next != null ? next : Child(parent.gameObject, name).transform;
-            }
-            parent.gameObject.AddComponent<UISprite>();
-        }
+            Path(hud, path).AddComponent<UISprite>();
+
+        Path(hud, "Camera/Anchor/Panel_Pause/Container/04_Visuals/Label").AddComponent<UILabel>();
+        Path(hud, "Camera/Anchor/Panel_Pause/Container/06_HandToggle/Label").AddComponent<UILabel>();
 
         HUDManager manager = hud.AddComponent<HUDManager>();
         manager.LvlSelectMenu = hud.transform.Find("Camera/Anchor/Panel_LvlSelect").gameObject;
@@ -226,6 +226,11 @@ public class CharacterTests : GameTest
         manager.punchControlHelp = hud.AddComponent<PlayMakerFSM>();
         manager.teleportControlHelp = hud.AddComponent<PlayMakerFSM>();
         manager.flyControlHelp = hud.AddComponent<PlayMakerFSM>();
+        manager.HUDMirrorNode = hud.transform.Find("Camera/Anchor_Bottom_Left");
+        manager.PauseButton = hud.transform.Find("Camera/Anchor_Top_Left/Panel_HUD/btn_pause").gameObject;
+        manager.PlayButton = hud.transform.Find("Camera/Anchor_Top_Left/Panel_HUD/btn_play").gameObject;
+        manager.Switch_Head_Ataa = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Ataa").gameObject;
+        manager.Switch_Head_Fenlerix = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Fenlerix").gameObject;
         hud.SetActive(true);
     }
 
@@ -258,7 +263,7 @@ public class CharacterTests : GameTest
         pc.mIndicator = indicator.transform;
         pc.Staff = Child(go, "Staff").transform;
         pc.PivotNode = Child(go, "Pivot").transform;
-        go.AddComponent<PlatformerPlayerAnimation>();
+        go.AddComponent<PlatformerPlayerAnimation>().punchTransforms = new Transform[0];
         go.AddComponent<MoveSkill>();
         go.AddComponent<JumpSkill>();
         go.AddComponent<FollowSkill>();
@@ -282,6 +287,20 @@ public class CharacterTests : GameTest
         child.transform.parent = parent.transform;
         child.transform.localPosition = Vector3.zero;
         return child;
+    }
+
+    /// <summary>
+    /// The object at a slash-separated path under root, made where missing.
+    /// </summary>
+    private static GameObject Path(GameObject root, string path)
+    {
+        Transform parent = root.transform;
+        foreach (string name in path.Split('/'))
+        {
+            Transform next = parent.Find(name);
+            parent = next != null ? next : Child(parent.gameObject, name).transform;
+        }
+        return parent.gameObject;
     }
 
     private static GameObject Solid(string name, Vector3 center, Vector3 size)

@@ -86,6 +86,7 @@ public class HudTests : GameTest
         hud.MoveTapHintLeft = TapHint(hudRoot, "MoveTapHintLeft");
         hud.PunchTapHint = TapHint(hudRoot, "PunchTapHint");
         hud.PunchTapHintLeft = TapHint(hudRoot, "PunchTapHintLeft");
+        hud.punchControlHelp = Child(hudRoot, "Camera/Anchor/Hints/PunchHelp").gameObject.AddComponent<PlayMakerFSM>();
         root.SetActive(true);
         return hud;
     }

@@ -16,6 +16,7 @@ public class LevelFlowTests : GameTest
     public void MainFlowSpawnsFatherAndSonAtTheirPointsAndEndsInitialized()
     {
         StartLevel("Level1");
+        Host.Step(30);
 
         PlatformerController father = PlatformerController.GetFather();
         PlatformerController son = PlatformerController.GetSon();
@@ -33,18 +34,16 @@ public class LevelFlowTests : GameTest
     {
         StartLevel("Level1");
 
-        // The father walks into his checkpoint.
+        // The father reaches his checkpoint.
         PlatformerController.GetFather().transform.position = FatherCheckpoint;
         Host.Step(2);
-        LevelManager.GetInstance().ReloadLevel();
-        StepUntilInitialized();
+        LoadAndStart(() => LevelManager.GetInstance().ReloadLevel());
 
         Assert.Equal(FatherCheckpoint.x, PlatformerController.GetFather().transform.position.x, 3);
         Assert.Equal(SonStart.x, PlatformerController.GetSon().transform.position.x, 3);
 
         // The pause menu's restart button.
-        HUDManager.Singleton.gameObject.SendMessage("Pause_Restart");
-        StepUntilInitialized();
+        LoadAndStart(() => HUDManager.Singleton.gameObject.SendMessage("Pause_Restart"));
 
         Assert.Equal(FatherStart.x, PlatformerController.GetFather().transform.position.x, 3);
     }
@@ -111,6 +110,7 @@ public class LevelFlowTests : GameTest
         Assert.True(items.isItemCollected(CollectibleItems.Rune3));
         Assert.False(items.isItemCollected(CollectibleItems.Rune4));
 
+        // The prefs are lost, as by "delete stats"; the save slot still holds the rune.
         OneGamePrefab.Clear();
         Assert.False(items.isItemCollected(CollectibleItems.Rune3));
         RestartSaveSlotManager();
@@ -130,16 +130,16 @@ public class LevelFlowTests : GameTest
     static void StartLevel(string name)
     {
         RegisterLevels();
-        Application.LoadLevel(name);
-        StepUntilInitialized();
+        LoadAndStart(() => Application.LoadLevel(name));
     }
 
     /// <summary>
-    /// Steps until a newly loaded level's MainFlow has finished its start.
+    /// Runs the load, then steps until the new level's MainFlow has finished its start.
     /// </summary>
-    static void StepUntilInitialized()
+    static void LoadAndStart(System.Action load)
     {
         object previous = MainFlow.GetInstance();
+        load();
         StepUntil(() => (object)MainFlow.GetInstance() != previous && MainFlow.Initialized);
     }
 
@@ -174,6 +174,8 @@ public class LevelFlowTests : GameTest
         new GameObject("Scale Down Screen Rect");
         BuildCamera();
         BuildHud();
+        // MainFlow starts before the characters, as its early script order puts it.
+        new GameObject("MainFlow").AddComponent<MainFlow>();
 
         PlatformerController father = BuildCharacter("Father", true);
         PlatformerController son = BuildCharacter("Son", false);
@@ -187,8 +189,6 @@ public class LevelFlowTests : GameTest
         checkpointTrigger.isTrigger = true;
         checkpointTrigger.size = new Vector3(1f, 4f, 4f);
         checkpoint.AddComponent<Checkpoint>();
-
-        new GameObject("MainFlow").AddComponent<MainFlow>();
     }
 
     static SpawnPoint BuildSpawnPoint(string name, PlatformerController character, bool father, Vector3 position)
@@ -211,16 +211,29 @@ public class LevelFlowTests : GameTest
         controller.center = new Vector3(0f, 1f, 0f);
         controller.height = 2f;
         controller.radius = 0.4f;
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        body.useGravity = false;
         go.AddComponent<AudioSource>();
         go.AddComponent<Animation>();
+        Child(go.transform, "Hands").AddComponent<BoxCollider>().isTrigger = true;
 
         PlatformerController pc = go.AddComponent<PlatformerController>();
         pc.mIndicator = Child(go.transform, "Indicator").transform;
+        pc.mIndicator.gameObject.AddComponent<MeshRenderer>();
         pc.mIndicator.gameObject.AddComponent<SphereIndicator>();
+        pc.Staff = Child(go.transform, "Staff").transform;
+        pc.PivotNode = Child(go.transform, "Pivot").transform;
+        go.AddComponent<PlatformerPlayerAnimation>().punchTransforms = new Transform[0];
+        go.AddComponent<MoveSkill>();
+        go.AddComponent<JumpSkill>();
+        go.AddComponent<FollowSkill>();
+        go.AddComponent<HoistSkill>();
+        go.AddComponent<CharacterPushSkill>();
         if (father)
         {
-            pc.Staff = Child(go.transform, "Staff").transform;
             go.AddComponent<PunchSkill>();
+            go.AddComponent<ClimbSkill>();
         }
         return pc;
     }
@@ -270,10 +283,19 @@ public class LevelFlowTests : GameTest
         };
         foreach (string path in widgets)
             Path(hud.transform, path).AddComponent<UISprite>();
+        Path(hud.transform, "Camera/Anchor/Panel_Pause/Container/04_Visuals/Label").AddComponent<UILabel>();
+        Path(hud.transform, "Camera/Anchor/Panel_Pause/Container/06_HandToggle/Label").AddComponent<UILabel>();
+        hud.transform.Find("Camera").gameObject.AddComponent<Camera>().orthographic = true;
 
         HUDManager manager = hud.AddComponent<HUDManager>();
         manager.LvlSelectMenu = hud.transform.Find("Camera/Anchor/Panel_LvlSelect").gameObject;
         manager.PauseMenu = hud.transform.Find("Camera/Anchor/Panel_Pause").gameObject;
+        manager.HUDCamera = hud.transform.Find("Camera").camera;
+        manager.HUDMirrorNode = hud.transform.Find("Camera/Anchor_Bottom_Left");
+        manager.PauseButton = hud.transform.Find("Camera/Anchor_Top_Left/Panel_HUD/btn_pause").gameObject;
+        manager.PlayButton = hud.transform.Find("Camera/Anchor_Top_Left/Panel_HUD/btn_play").gameObject;
+        manager.Switch_Head_Ataa = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Ataa").gameObject;
+        manager.Switch_Head_Fenlerix = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Fenlerix").gameObject;
         manager.switchControlHelp = hud.AddComponent<PlayMakerFSM>();
         manager.actionControlHelp = hud.AddComponent<PlayMakerFSM>();
         manager.punchControlHelp = hud.AddComponent<PlayMakerFSM>();

@@ -1,5 +1,7 @@
 // Stand-in for PlayMaker: the state machine that runs actions (enter, update until finished, exit) and takes transitions on events.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace HutongGames.PlayMaker
@@ -47,12 +49,51 @@ namespace HutongGames.PlayMaker
             Finished = true;
         }
 
+        /// <summary>
+        /// A copy as Unity's Instantiate makes one of a saved action: the public fields are copied (each
+        /// PlayMaker variable as a new variable with the same value), the private ones start afresh.
+        /// </summary>
         internal FsmStateAction CloneFor(Fsm fsm)
         {
-            FsmStateAction copy = (FsmStateAction)MemberwiseClone();
+            FsmStateAction copy = (FsmStateAction)Activator.CreateInstance(GetType(), true);
+            foreach (FieldInfo field in GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if ((field.Attributes & (FieldAttributes.NotSerialized | FieldAttributes.InitOnly)) == 0)
+                {
+                    field.SetValue(copy, CopyVariable(field.GetValue(this)));
+                }
+            }
             copy.Fsm = fsm;
-            copy.Finished = false;
             return copy;
+        }
+
+        private static object CopyVariable(object value)
+        {
+            if (value is FsmFloat)
+            {
+                return new FsmFloat { Value = ((FsmFloat)value).Value };
+            }
+            if (value is FsmInt)
+            {
+                return new FsmInt { Value = ((FsmInt)value).Value };
+            }
+            if (value is FsmBool)
+            {
+                return new FsmBool { Value = ((FsmBool)value).Value };
+            }
+            if (value is FsmString)
+            {
+                return new FsmString { Value = ((FsmString)value).Value };
+            }
+            if (value is FsmGameObject)
+            {
+                return new FsmGameObject { Value = ((FsmGameObject)value).Value };
+            }
+            if (value is FsmVector3)
+            {
+                return new FsmVector3 { Value = ((FsmVector3)value).Value };
+            }
+            return value;
         }
     }
 
@@ -193,6 +234,25 @@ namespace HutongGames.PlayMaker
             Enter(m_States[0]);
             m_Busy = false;
             TakeTransitions();
+        }
+
+        /// <summary>
+        /// Leaves the active state (its actions' OnExit runs) and takes no more events: the owner is gone.
+        /// </summary>
+        internal void Stop()
+        {
+            if (ActiveState == null || m_Exiting)
+            {
+                return;
+            }
+            m_Pending = null;
+            m_Exiting = true;
+            foreach (FsmStateAction action in ActiveState.Actions)
+            {
+                action.OnExit();
+            }
+            m_Exiting = false;
+            ActiveState = null;
         }
 
         internal void Update()

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Holds named states (actions and event transitions). The first state added is entered on Start;
-/// each Update runs OnUpdate of the active state's unfinished actions.
+/// each Update runs OnUpdate of the active state's unfinished actions; when it is destroyed the active
+/// state is left (OnExit runs).
 /// </summary>
 public class PlayMakerFSM : MonoBehaviour
 {
@@ -53,5 +54,10 @@ public class PlayMakerFSM : MonoBehaviour
     private void Update()
     {
         Fsm.Update();
+    }
+
+    private void OnDestroy()
+    {
+        Fsm.Stop();
     }
 }

@@ -1,3 +1,4 @@
+// Stand-in for the Facebook like-button plug-in: the button's NGUI widgets fade out and it hides; there is no Facebook here.
 using System.Collections;
 using UnityEngine;
 

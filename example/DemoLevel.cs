@@ -1,0 +1,479 @@
+// The demo levels, built in code as their scene files would hold them: the objects, their components
+// and the values set on them in the editor. What the objects then do is the game's own code.
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+public static class DemoLevel
+{
+    public const string FirstLevel = "Demo";
+    public const string SecondLevel = "Demo2";
+
+    // Where things stand in the first level (x; the ground's top is at y 0).
+    public const float ClimbWallX = -14f;
+    public const float PicksX = -9f;
+    public const float SonStartX = -3f;
+    public const float FatherStartX = 0f;
+    public const float MoveTriggerX = 4f;
+    public const float BlockX = 9f;
+    public const float PitLeft = 11.5f;
+    public const float PitRight = 14f;
+    public const float DestroyableX = 18f;
+    public const float CheckpointX = 22f;
+    public const float RuneX = 26f;
+    public const float HazardX = 31f;
+    public const float LedgeX = 37f;
+    public const float ZombieX = 47f;
+    public const float ExitX = 56f;
+
+    /// <summary>
+    /// Registers the levels in build order: the transition scene that LevelManager goes through,
+    /// the demo level and the level its exit leads to.
+    /// </summary>
+    public static void Register()
+    {
+        Host.RegisterLevel("TransitionScene", () => new GameObject("Transition").AddComponent<TransitionScene>());
+        Host.RegisterLevel(FirstLevel, BuildFirst);
+        Host.RegisterLevel(SecondLevel, BuildSecond);
+    }
+
+    #region Levels
+
+    static void BuildFirst()
+    {
+        // Start order is creation order here, as the game's script order has it: the HUD starts
+        // before MainFlow (whose input reads the HUD), and MainFlow before the characters, whose
+        // skills and the enemy look up the father and the son that MainFlow sets up.
+        Common(-20f, PitLeft);
+        new GameObject("MainFlow").AddComponent<MainFlow>();
+        new GameObject("CollectibleItemManager").AddComponent<CollectibleItemManager>();
+
+        // The pit the block is pushed into, as deep as the block is tall, and the ground beyond.
+        Solid("Pit floor", new Vector3((PitLeft + PitRight) / 2f, -3f, 0f), new Vector3(PitRight - PitLeft, 1f, 10f));
+        Solid("Ground beyond the pit", new Vector3((PitRight + 82f) / 2f, -0.5f, 0f), new Vector3(82f - PitRight, 1f, 10f));
+        // The ledge: a step up before the enemy.
+        Solid("Ledge", new Vector3(LedgeX + 2f, 0.4f, 0f), new Vector3(4f, 0.8f, 10f));
+
+        PlatformerController father = Character("Father", true);
+        PlatformerController son = Character("Son", false);
+        SpawnPoint fatherPoint = Spawn("FatherSpawn", father, true, FatherStartX);
+        SpawnPoint sonPoint = Spawn("SonSpawn", son, false, SonStartX);
+        Checkpoint(fatherPoint);
+        Checkpoint(sonPoint);
+
+        ClimbWall();
+        Picks();
+        Mover();
+        Block();
+        Wall();
+        Rune();
+        Hazard();
+        ZombieEnemy();
+        Exit();
+    }
+
+    static void BuildSecond()
+    {
+        Common(-20f, 40f);
+        new GameObject("MainFlow").AddComponent<MainFlow>();
+        new GameObject("CollectibleItemManager").AddComponent<CollectibleItemManager>();
+
+        PlatformerController father = Character("Father", true);
+        PlatformerController son = Character("Son", false);
+        Spawn("FatherSpawn", father, true, 0f);
+        Spawn("SonSpawn", son, false, -3f);
+    }
+
+    /// <summary>
+    /// What every level holds: the ground from left to right, the level's bounds, the switch
+    /// manager, the camera and the HUD.
+    /// </summary>
+    static void Common(float left, float right)
+    {
+        Solid("Ground", new Vector3((left + right) / 2f, -0.5f, 0f), new Vector3(right - left, 1f, 10f));
+        new GameObject("LevelAttributes").AddComponent<LevelAttributes>().bounds = new Rect(-20f, -10f, 102f, 40f);
+        new GameObject("SwitchSensitiveManager").AddComponent<SwitchSensitiveManager>();
+        new GameObject("Scale Down Screen Rect");
+        Camera();
+        Hud();
+    }
+
+    #endregion
+
+    #region Characters
+
+    /// <summary>
+    /// The father or the son as the character prefab holds them: the controller, the skills, the
+    /// sound source, the body collider the level triggers see, the indicator, the staff, the
+    /// pivot and the body left behind on a death.
+    /// </summary>
+    static PlatformerController Character(string name, bool isFather)
+    {
+        GameObject go = new GameObject(name);
+        go.tag = "Player";
+        go.layer = LayerMask.NameToLayer("Players");
+        CharacterController controller = go.AddComponent<CharacterController>();
+        controller.height = 2f;
+        controller.radius = 0.4f;
+        controller.center = new Vector3(0f, 1f, 0f);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        body.useGravity = false;
+        go.AddComponent<AudioSource>();
+        go.AddComponent<Animation>();
+
+        // The model comes first: the die skill copies the ragdoll's pose from the first child.
+        GameObject model = Child(go, name + "Model");
+        model.layer = LayerMask.NameToLayer("PlayerSubObjects");
+        BoxCollider bodyCollider = Child(go, "Body").AddComponent<BoxCollider>();
+        bodyCollider.gameObject.layer = LayerMask.NameToLayer("PlayerSubObjects");
+        bodyCollider.isTrigger = true;
+        bodyCollider.center = new Vector3(0f, 1f, 0f);
+        bodyCollider.size = new Vector3(0.6f, 1.8f, 0.6f);
+        BoxCollider hands = Child(go, "Hands").AddComponent<BoxCollider>();
+        hands.isTrigger = true;
+        GameObject indicator = Child(go, "Indicator");
+        indicator.AddComponent<MeshRenderer>();
+        indicator.AddComponent<SphereIndicator>();
+
+        PlatformerController pc = go.AddComponent<PlatformerController>();
+        // The character left behind follows the one the player controls.
+        pc.isFollowing = true;
+        pc.mIndicator = indicator.transform;
+        pc.Staff = Child(go, "Staff").transform;
+        pc.PivotNode = Child(go, "Pivot").transform;
+        go.AddComponent<PlatformerPlayerAnimation>().punchTransforms = new Transform[0];
+        go.AddComponent<MoveSkill>();
+        go.AddComponent<JumpSkill>();
+        go.AddComponent<FollowSkill>();
+        go.AddComponent<HoistSkill>();
+        go.AddComponent<CharacterPushSkill>();
+        DieSkill die = go.AddComponent<DieSkill>();
+        die.deadReplacement = DeadBody(name);
+        die.LightningFlashOnDeath = false;
+        if (isFather)
+        {
+            go.AddComponent<PunchSkill>();
+            go.AddComponent<ClimbSkill>();
+        }
+        return pc;
+    }
+
+    /// <summary>
+    /// The ragdoll prefab: an inactive template that the die skill copies on a death.
+    /// </summary>
+    static Transform DeadBody(string name)
+    {
+        GameObject dead = new GameObject(name + "Dead");
+        dead.SetActive(false);
+        Child(dead, name + "Model");
+        return dead.transform;
+    }
+
+    static SpawnPoint Spawn(string name, PlatformerController character, bool isFather, float x)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0f, 0f);
+        SpawnPoint point = go.AddComponent<SpawnPoint>();
+        point.character = character;
+        point.isFather = isFather;
+        point.startsControlled = isFather;
+        return point;
+    }
+
+    /// <summary>
+    /// A checkpoint is a child of the character's spawn point: walking through it makes it the
+    /// place the character comes back to.
+    /// </summary>
+    static void Checkpoint(SpawnPoint point)
+    {
+        GameObject go = Child(point.gameObject, "Checkpoint1");
+        go.transform.position = new Vector3(CheckpointX, 0f, 0f);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.center = new Vector3(0f, 2f, 0f);
+        box.size = new Vector3(1f, 4f, 4f);
+        go.AddComponent<Checkpoint>();
+    }
+
+    #endregion
+
+    #region Level objects
+
+    /// <summary>
+    /// An ice wall at the left end; the father climbs it once he has the ice picks.
+    /// </summary>
+    static void ClimbWall()
+    {
+        GameObject wall = Solid("Ice wall", new Vector3(ClimbWallX, 4f, 0f), new Vector3(1f, 8f, 10f));
+        wall.tag = "Climbable";
+        wall.AddComponent<Climbable>();
+    }
+
+    /// <summary>
+    /// The ice picks: a trigger whose FSM gives the father his picks when he walks through.
+    /// </summary>
+    static void Picks()
+    {
+        GameObject go = new GameObject("Ice picks");
+        go.SetActive(false);
+        go.transform.position = new Vector3(PicksX, 1f, 0f);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(1f, 2f, 4f);
+        PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+        fsm.AddState("Wait").AddTransition("Triggered", "Grant");
+        fsm.AddState("Grant").AddAction(new GrantIcePicks());
+        go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
+        go.SetActive(true);
+    }
+
+    /// <summary>
+    /// A stone that rises out of the way when a character walks into it.
+    /// </summary>
+    static void Mover()
+    {
+        GameObject origin = new GameObject("Stone origin");
+        origin.transform.position = new Vector3(MoveTriggerX, 1f, 0f);
+        GameObject end = new GameObject("Stone end");
+        end.transform.position = new Vector3(MoveTriggerX, 6f, 0f);
+
+        GameObject go = new GameObject("Rising stone");
+        go.SetActive(false);
+        go.transform.position = origin.transform.position;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(1f, 2f, 4f);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        go.AddComponent<AudioSource>();
+        MoveTrigger mover = go.AddComponent<MoveTrigger>();
+        mover.origin = origin;
+        mover.target = end;
+        mover.speed = 0.5f;
+        go.SetActive(true);
+    }
+
+    /// <summary>
+    /// An ice block taller than the father, which he pushes by walking into it; pushed into the pit
+    /// it makes a bridge.
+    /// </summary>
+    static void Block()
+    {
+        GameObject go = new GameObject("Pushable block");
+        go.SetActive(false);
+        go.tag = "Pushable";
+        go.layer = LayerMask.NameToLayer("Entities");
+        go.transform.position = new Vector3(BlockX, 1.25f, 0f);
+        go.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2.5f, 2f);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
+        go.AddComponent<Pushable>();
+        go.SetActive(true);
+    }
+
+    /// <summary>
+    /// A cracked wall the father breaks with his punches.
+    /// </summary>
+    static void Wall()
+    {
+        GameObject go = new GameObject("Destroyable wall");
+        go.SetActive(false);
+        go.transform.position = new Vector3(DestroyableX, 1.5f, 0f);
+        go.AddComponent<BoxCollider>().size = new Vector3(1f, 3f, 4f);
+        go.AddComponent<MeshRenderer>();
+        go.AddComponent<Destroyable>();
+        go.SetActive(true);
+    }
+
+    /// <summary>
+    /// A rune, taken by the character the player controls.
+    /// </summary>
+    static void Rune()
+    {
+        GameObject go = new GameObject("Rune");
+        go.SetActive(false);
+        go.transform.position = new Vector3(RuneX, 1f, 0f);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(1f, 2f, 4f);
+        GameObject graphic = Child(go, "Graphic");
+        graphic.SetActive(false);
+        CollectibleItem item = go.AddComponent<CollectibleItem>();
+        item.itemId = CollectibleItems.Rune1;
+        item.collectSound = go.AddComponent<AudioSource>();
+        item.graphicPivot = graphic;
+        // The idle tween: the rune swells and shrinks.
+        iTweenEvent idle = go.AddComponent<iTweenEvent>();
+        idle.tweenName = "idle";
+        idle.type = iTweenEvent.TweenType.ScaleTo;
+        idle.Values = new System.Collections.Generic.Dictionary<string, object>
+        {
+            { "scale", new Vector3(1.2f, 1.2f, 1.2f) },
+            { "time", 1f },
+            { "looptype", "pingPong" },
+        };
+        go.SetActive(true);
+    }
+
+    /// <summary>
+    /// Icicles hanging above the path: walking under them is safe, jumping into them kills.
+    /// </summary>
+    static void Hazard()
+    {
+        GameObject go = new GameObject("Icicles");
+        go.SetActive(false);
+        go.transform.position = new Vector3(HazardX, 3f, 0f);
+        // Its bottom is at 2.7: above the father's head (2), below it in a jump.
+        go.AddComponent<BoxCollider>().size = new Vector3(2f, 0.6f, 4f);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.constraints = RigidbodyConstraints.FreezeAll;
+        go.AddComponent<KillOnContact>();
+        go.SetActive(true);
+    }
+
+    static void ZombieEnemy()
+    {
+        GameObject go = new GameObject("Zombie");
+        go.SetActive(false);
+        go.layer = LayerMask.NameToLayer("Zombie");
+        go.transform.position = new Vector3(ZombieX, 0f, 0f);
+        go.transform.rotation = Quaternion.AngleAxis(270f, Vector3.up);
+        CharacterController controller = go.AddComponent<CharacterController>();
+        controller.height = 2f;
+        controller.radius = 0.4f;
+        controller.center = new Vector3(0f, 1f, 0f);
+        go.AddComponent<AudioSource>();
+        go.AddComponent<Animation>();
+        BoxCollider hands = Child(go, "Hands").AddComponent<BoxCollider>();
+        hands.isTrigger = true;
+        hands.center = new Vector3(0f, 1f, 0.6f);
+        go.AddComponent<AIAnimationController>();
+        Zombie zombie = go.AddComponent<Zombie>();
+        zombie.seeableLayers = (1 << LayerMask.NameToLayer("Players")) | (1 << LayerMask.NameToLayer("Platforms"));
+        zombie.collisionLayers = 1 << LayerMask.NameToLayer("Platforms");
+        zombie.eyeOffset = new Vector3(0f, 1.6f, 0f);
+        zombie.walkCollisionCheckOffset = new Vector3(0f, 1f, 0f);
+        zombie.CTRL_ALL = Child(go, "CTRL_ALL").transform;
+        go.SetActive(true);
+    }
+
+    /// <summary>
+    /// The way out: both characters inside it take the player to the next level.
+    /// </summary>
+    static void Exit()
+    {
+        GameObject go = new GameObject("Level exit");
+        go.SetActive(false);
+        go.transform.position = new Vector3(ExitX, 2f, 0f);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(2f, 4f, 4f);
+        go.AddComponent<LevelChangeTrigger>().mode = LevelChangeTrigger.Mode.OnePlayer;
+        go.SetActive(true);
+    }
+
+    #endregion
+
+    #region Camera and HUD
+
+    static void Camera()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0f, 2f, -20f);
+        camera.AddComponent<UnityEngine.Camera>();
+        camera.AddComponent<CameraFade>();
+        Child(camera, "3D Main Camera").AddComponent<UnityEngine.Camera>();
+        Child(camera, "AudioListenerHolder");
+        camera.AddComponent<CameraController>();
+    }
+
+    /// <summary>
+    /// The HUD prefab's hierarchy, as HUDManager finds it.
+    /// </summary>
+    static void Hud()
+    {
+        GameObject hud = new GameObject("HUD");
+        hud.SetActive(false);
+        string[] widgets =
+        {
+            "Camera/Anchor/Panel_HUD/Arrows/Sprite (tapIndicator_big)",
+            "Camera/Anchor/Panel_HUD/Arrows/Sprite (tapIndicator_small)",
+            "Camera/Anchor/Panel_HUD/Compass",
+            "Camera/Anchor_Top_Left/Panel_HUD/btn_pause/Sprite (pause)",
+            "Camera/Anchor_Top_Left/Panel_HUD/btn_play/Sprite (playButton)",
+            "Camera/Anchor_Bottom_Right/Panel_HUD",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Sprite_punch_outline",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Sprite_jump",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_fly",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_Jump",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_Punch",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_MaxExec",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_Teleport",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_punch/Sprite_punch",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Ataa",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Fenlerix",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Sprite_switch",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/Thumbstick/Sprite_Joystick_Inner",
+            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/Thumbstick/Sprite_Joystick_Outer",
+            "Camera/Anchor/Panel_Pause/Sprite (resume)",
+            "Camera/Anchor/Panel_LvlSelect/Sprite (level)",
+            "Camera/Anchor/Panel_Pause/Container/04_Visuals/Label",
+            "Camera/Anchor/Panel_Pause/Container/06_HandToggle/Label",
+        };
+        foreach (string path in widgets)
+        {
+            Transform parent = hud.transform;
+            foreach (string name in path.Split('/'))
+            {
+                Transform next = parent.Find(name);
+                parent = next != null ? next : Child(parent.gameObject, name).transform;
+            }
+            if (parent.name == "Label")
+                parent.gameObject.AddComponent<UILabel>();
+            else
+                parent.gameObject.AddComponent<UISprite>();
+        }
+
+        HUDManager manager = hud.AddComponent<HUDManager>();
+        manager.LvlSelectMenu = hud.transform.Find("Camera/Anchor/Panel_LvlSelect").gameObject;
+        manager.PauseMenu = hud.transform.Find("Camera/Anchor/Panel_Pause").gameObject;
+        manager.switchControlHelp = hud.AddComponent<PlayMakerFSM>();
+        manager.actionControlHelp = hud.AddComponent<PlayMakerFSM>();
+        manager.punchControlHelp = hud.AddComponent<PlayMakerFSM>();
+        manager.teleportControlHelp = hud.AddComponent<PlayMakerFSM>();
+        manager.flyControlHelp = hud.AddComponent<PlayMakerFSM>();
+        manager.Switch_Head_Ataa = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Ataa").gameObject;
+        manager.Switch_Head_Fenlerix = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Fenlerix").gameObject;
+        manager.HUDMirrorNode = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input");
+        manager.HUDCamera = hud.transform.Find("Camera").gameObject.AddComponent<UnityEngine.Camera>();
+        manager.PauseButton = hud.transform.Find("Camera/Anchor_Top_Left/Panel_HUD/btn_pause").gameObject;
+        manager.PlayButton = hud.transform.Find("Camera/Anchor_Top_Left/Panel_HUD/btn_play").gameObject;
+        manager.BasicArrow = hud.transform.Find("Camera/Anchor/Panel_HUD/Arrows/Sprite (tapIndicator_small)");
+        manager.ContinuousArrow = hud.transform.Find("Camera/Anchor/Panel_HUD/Arrows/Sprite (tapIndicator_big)");
+        manager.ThoughText = Child(hud.transform.Find("Camera/Anchor/Panel_HUD").gameObject, "Thought").AddComponent<UILabel>();
+        // The thumbstick's press area: the lower left quarter of the screen.
+        manager.JoystickPressArea = new Rect(0f, 0f, 0.5f, 0.5f);
+        hud.SetActive(true);
+    }
+
+    #endregion
+
+    static GameObject Solid(string name, Vector3 center, Vector3 size)
+    {
+        GameObject go = new GameObject(name);
+        go.layer = LayerMask.NameToLayer("Platforms");
+        go.transform.position = center;
+        go.AddComponent<BoxCollider>().size = size;
+        return go;
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        child.transform.localPosition = Vector3.zero;
+        return child;
+    }
+}

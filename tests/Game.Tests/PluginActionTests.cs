@@ -1,0 +1,109 @@
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game's PlayMaker actions run from a PlayMakerFSM state, and the progression kept as JSON in PlayerPrefs.
+/// </summary>
+public class PluginActionTests : GameTest
+{
+    [Fact]
+    public void AFaderFadesThePanelsWidgetsInAndLeadsToTheNextState()
+    {
+        GameObject panel = new GameObject("Panel");
+        UILabel label = new GameObject("Label").AddComponent<UILabel>();
+        UISprite sprite = new GameObject("Sprite").AddComponent<UISprite>();
+        label.transform.parent = panel.transform;
+        sprite.transform.parent = panel.transform;
+
+        PlayMakerFSM fsm = new GameObject("Menu").AddComponent<PlayMakerFSM>();
+        FsmState fadeIn = fsm.AddState("FadeIn");
+        NGUIFader fader = fadeIn.AddAction(new NGUIFader());
+        fader.NGUIGameobject = panel;
+        fader.recursive = true;
+        fader.speed = 2f;
+        fader.finishEvent = new FsmEvent("FADED");
+        fadeIn.AddTransition("FADED", "Shown");
+        fsm.AddState("Shown");
+
+        // 2 alpha a second: half way after a quarter of a second (15 frames of 1/60 s).
+        Host.Step(15);
+        Assert.Equal(0.5f, label.alpha, 3);
+        Assert.Equal(0.5f, sprite.alpha, 3);
+        Assert.Equal("FadeIn", fsm.ActiveStateName);
+
+        Host.Step(20);
+        Assert.Equal(1f, label.alpha);
+        Assert.Equal(1f, sprite.alpha);
+        Assert.Equal("Shown", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void AReportedAchievementIsStoredAndTheStateFinishes()
+    {
+        Achievements.ClearAllAchievements();
+        PlayMakerFSM fsm = new GameObject("Shrine").AddComponent<PlayMakerFSM>();
+        FsmState report = fsm.AddState("Report");
+        report.AddAction(new ReportAchievement()).Achievement = Achievements.Achievement.Trinity;
+        report.AddTransition("FINISHED", "Done");
+        fsm.AddState("Done");
+
+        Host.Step(1);
+
+        Assert.True(SteamManager.sharedManager().GetAchievementStatus("Trinity"));
+        Assert.Contains("Trinity", SteamManager.sharedManager().StoredAchievements);
+        Assert.Equal("Done", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void ADestroyedFsmNoLongerHearsACharacterSwitch()
+    {
+        Achievements.ClearAllAchievements();
+        SwitchSensitiveManager switches = new GameObject("Switches").AddComponent<SwitchSensitiveManager>();
+        GameObject gone = SwitchGate(Achievements.Achievement.Raven);
+        GameObject kept = SwitchGate(Achievements.Achievement.Bear);
+        Host.Step(1);
+
+        // The destroyed gate leaves its state, so its action unsubscribes (OnExit).
+        Object.Destroy(gone);
+        Host.Step(1);
+        switches.SwitchToSon();
+
+        Assert.True(SteamManager.sharedManager().GetAchievementStatus("Bear"));
+        Assert.False(SteamManager.sharedManager().GetAchievementStatus("Raven"));
+        Object.DestroyImmediate(kept);
+    }
+
+    [Fact]
+    public void CompletedLevelsAreKeptAsJsonOnceEachAndSurviveAPrefsReload()
+    {
+        GameProgression.RegisterLevel("Level1");
+        GameProgression.RegisterLevel("Level2");
+        GameProgression.RegisterLevel("Level1");
+        GameProgression.TrinityReached.Set(true);
+
+        Assert.Equal("[\"Level1\",\"Level2\"]", PlayerPrefs.GetString("LevelsCompleted"));
+
+        // PlayerPrefs read again from their file, as after a restart.
+        Host.Reset(Application.persistentDataPath);
+        Assert.Equal(2, GameProgression.LevelsCompleted.Get().Count);
+        Assert.True(GameProgression.PlayedLevel("Level2"));
+        Assert.False(GameProgression.PlayedLevel("Level3"));
+        Assert.True(GameProgression.TrinityReached);
+    }
+
+    /// <summary>
+    /// An FSM that waits for a switch to the son, then reports the achievement.
+    /// </summary>
+    static GameObject SwitchGate(Achievements.Achievement achievement)
+    {
+        GameObject gate = new GameObject("Gate");
+        PlayMakerFSM fsm = gate.AddComponent<PlayMakerFSM>();
+        FsmState wait = fsm.AddState("Wait");
+        wait.AddAction(new OnCharacterSwitch()).OnSwitchToSon = new FsmEvent("SON");
+        wait.AddTransition("SON", "Son");
+        fsm.AddState("Son").AddAction(new ReportAchievement()).Achievement = achievement;
+        return gate;
+    }
+}
