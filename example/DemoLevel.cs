@@ -9,7 +9,8 @@ public static class DemoLevel
     public const string SecondLevel = "Demo2";
 
     // Where things stand in the first level (x; the ground's top is at y 0).
-    public const float ClimbWallX = -14f;
+    public const float LedgeRight = -14f;
+    public const float LedgeTop = 4f;
     public const float PicksX = -9f;
     public const float SonStartX = -3f;
     public const float FatherStartX = 0f;
@@ -20,8 +21,7 @@ public static class DemoLevel
     public const float DestroyableX = 18f;
     public const float CheckpointX = 22f;
     public const float RuneX = 26f;
-    public const float HazardX = 31f;
-    public const float LedgeX = 37f;
+    public const float HazardX = 31.5f;
     public const float ZombieX = 47f;
     public const float ExitX = 56f;
 
@@ -47,11 +47,11 @@ public static class DemoLevel
         new GameObject("MainFlow").AddComponent<MainFlow>();
         new GameObject("CollectibleItemManager").AddComponent<CollectibleItemManager>();
 
-        // The pit the block is pushed into, as deep as the block is tall, and the ground beyond.
-        Solid("Pit floor", new Vector3((PitLeft + PitRight) / 2f, -3f, 0f), new Vector3(PitRight - PitLeft, 1f, 10f));
+        // The pit the block is pushed into, as deep as the block is tall (and two millimetres more,
+        // so the sunk block, resting a contact skin above the floor, is not higher than the ground
+        // the father walks on), and the ground beyond.
+        Solid("Pit floor", new Vector3((PitLeft + PitRight) / 2f, -3.002f, 0f), new Vector3(PitRight - PitLeft, 1f, 10f));
         Solid("Ground beyond the pit", new Vector3((PitRight + 82f) / 2f, -0.5f, 0f), new Vector3(82f - PitRight, 1f, 10f));
-        // The ledge: a step up before the enemy.
-        Solid("Ledge", new Vector3(LedgeX + 2f, 0.4f, 0f), new Vector3(4f, 0.8f, 10f));
 
         PlatformerController father = Character("Father", true);
         PlatformerController son = Character("Son", false);
@@ -200,11 +200,13 @@ public static class DemoLevel
     #region Level objects
 
     /// <summary>
-    /// An ice wall at the left end; the father climbs it once he has the ice picks.
+    /// A ledge at the left end, whose right side is an ice wall: the father climbs it once he has
+    /// the ice picks.
     /// </summary>
     static void ClimbWall()
     {
-        GameObject wall = Solid("Ice wall", new Vector3(ClimbWallX, 4f, 0f), new Vector3(1f, 8f, 10f));
+        Solid("Ledge", new Vector3((-20f + LedgeRight - 1f) / 2f, LedgeTop / 2f, 0f), new Vector3(LedgeRight - 1f + 20f, LedgeTop, 10f));
+        GameObject wall = Solid("Ice wall", new Vector3(LedgeRight - 0.5f, LedgeTop / 2f, 0f), new Vector3(1f, LedgeTop, 10f));
         wall.tag = "Climbable";
         wall.AddComponent<Climbable>();
     }
@@ -281,7 +283,8 @@ public static class DemoLevel
         go.transform.position = new Vector3(DestroyableX, 1.5f, 0f);
         go.AddComponent<BoxCollider>().size = new Vector3(1f, 3f, 4f);
         go.AddComponent<MeshRenderer>();
-        go.AddComponent<Destroyable>();
+        // A cracked wall: three punches break it.
+        go.AddComponent<Destroyable>().life = 3;
         go.SetActive(true);
     }
 
@@ -322,9 +325,9 @@ public static class DemoLevel
     {
         GameObject go = new GameObject("Icicles");
         go.SetActive(false);
-        go.transform.position = new Vector3(HazardX, 3f, 0f);
-        // Its bottom is at 2.7: above the father's head (2), below it in a jump.
-        go.AddComponent<BoxCollider>().size = new Vector3(2f, 0.6f, 4f);
+        // Their bottom is at 2.25: above the head of a character standing (2), below it in a jump.
+        go.transform.position = new Vector3(HazardX, 2.55f, 0f);
+        go.AddComponent<BoxCollider>().size = new Vector3(3f, 0.6f, 4f);
         Rigidbody body = go.AddComponent<Rigidbody>();
         body.useGravity = false;
         body.constraints = RigidbodyConstraints.FreezeAll;
@@ -344,7 +347,13 @@ public static class DemoLevel
         controller.radius = 0.4f;
         controller.center = new Vector3(0f, 1f, 0f);
         go.AddComponent<AudioSource>();
-        go.AddComponent<Animation>();
+        // The punch clip calls DealDamage as the fist lands, as the clip's event does.
+        AnimationClip punch = new AnimationClip();
+        AnimationEvent hit = new AnimationEvent();
+        hit.functionName = "DealDamage";
+        hit.time = 0.4f;
+        punch.AddEvent(hit);
+        go.AddComponent<Animation>().AddClip(punch, "LeftPunch");
         BoxCollider hands = Child(go, "Hands").AddComponent<BoxCollider>();
         hands.isTrigger = true;
         hands.center = new Vector3(0f, 1f, 0.6f);
@@ -359,7 +368,7 @@ public static class DemoLevel
     }
 
     /// <summary>
-    /// The way out: both characters inside it take the player to the next level.
+    /// The way out: with both characters inside it, the level changes to the next one.
     /// </summary>
     static void Exit()
     {
@@ -369,7 +378,7 @@ public static class DemoLevel
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.isTrigger = true;
         box.size = new Vector3(2f, 4f, 4f);
-        go.AddComponent<LevelChangeTrigger>().mode = LevelChangeTrigger.Mode.OnePlayer;
+        go.AddComponent<LevelChangeTrigger>().mode = LevelChangeTrigger.Mode.TwoPlayers;
         go.SetActive(true);
     }
 

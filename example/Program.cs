@@ -155,6 +155,12 @@ public static class Program
         {
             text.Append(" following");
         }
+        if (Environment.GetEnvironmentVariable("EXDEBUG") != null)
+        {
+            text.Append(" DBG hp ").Append(pc.HealthPoints).Append(" ctl ").Append(pc.canControl).Append(" gr ").Append(pc.IsGrounded())
+                .Append(" lj ").Append(pc.moveSkill.jumpSkill != null ? pc.moveSkill.jumpSkill.lastJumpTime : -9).Append(" t ").Append(Time.time)
+                .Append(" fall ").Append(pc.IsFalling).Append(" canpunch ").Append(pc.punchSkill != null && pc.punchSkill.CanPunch());
+        }
     }
 
     /// <summary>
@@ -172,7 +178,6 @@ public static class Program
         if (block != null)
         {
             text.Append(" | block x ").Append(Number(block.transform.position.x));
-            text.Append(" DEBUG y ").Append(Number(block.transform.position.y)).Append(block.rigidbody.isKinematic ? " kin" : " dyn").Append(" v ").Append(block.rigidbody.velocity.y);
         }
         GameObject wall = GameObject.Find("Destroyable wall");
         if (wall != null)
@@ -189,6 +194,12 @@ public static class Program
                 text.Append(" | ").Append(name.ToLower()).Append(" checkpoint ").Append(reached.Length > 0 ? reached : "-");
             }
         }
+        GameObject zombie = GameObject.Find("Zombie");
+        if (zombie != null)
+        {
+            text.Append(" | zombie ").Append(Number(zombie.transform.position.x)).Append(',').Append(Number(zombie.transform.position.y))
+                .Append(' ').Append(zombie.GetComponent<Zombie>().GetState());
+        }
         GameObject rune = GameObject.Find("Rune");
         CollectibleItemManager items = CollectibleItemManager.sharedManager();
         if (items != null && (rune != null || Application.loadedLevelName == DemoLevel.FirstLevel))
@@ -199,6 +210,7 @@ public static class Program
 
     static string Number(float value)
     {
-        return value.ToString("0.00", CultureInfo.InvariantCulture);
+        // Rounded first, so a value just below zero prints as 0.00 rather than -0.00.
+        return ((decimal)Math.Round(value, 2)).ToString("0.00", CultureInfo.InvariantCulture);
     }
 }

@@ -21,7 +21,7 @@ public class AIHoistSkill : MonoBehaviour
     private Enemy enemy;
     private bool hoisting;
 
-    void Awake()
+    void Start()
     {
         enemy = GetComponent<Enemy>();
     }

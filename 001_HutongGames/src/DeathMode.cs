@@ -94,7 +94,7 @@ public abstract class DeathMode : MonoBehaviour
         }
 
         // Every death still waiting on this object, this one included, comes back now.
-        foreach (DeathMode death in new DeathMode[] { this })
+        foreach (DeathMode death in GetComponents<DeathMode>())
         {
             death.Revive(respawn);
             if (death != this)

@@ -26,15 +26,35 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void AChasingZombieClimbsOverAHoistableBoxInItsWay()
+    {
+        DeathLevel level = DeathLevel.Start();
+        GameObject box = DeathLevel.Solid("Crate", new Vector3(4f, 0.5f, 0f), new Vector3(1f, 1f, 10f));
+        box.tag = "Hoistable";
+        Zombie zombie = MakeZombie(new Vector3(7f, 0f, 0f));
+        float highest = 0f;
+
+        for (int i = 0; i < 900 && level.father.HealthPoints == 100; i++)
+        {
+            Host.Step(1);
+            highest = Mathf.Max(highest, zombie.transform.position.y);
+        }
+
+        Assert.True(highest >= 1f, "highest " + highest);
+        Assert.True(zombie.transform.position.x < 3.5f, "zombie at " + zombie.transform.position.x);
+        Assert.True(level.father.HealthPoints < 100);
+    }
+
+    [Fact]
     public void DieOnDistanceSendsGhostsAfterTheSonStaysTooFarBehindForTheConfiguredTime()
     {
         DeathLevel level = DeathLevel.Start(-30f);
         PlatformerController son = level.son;
         DeathLevel.SetConfig(ConfigurationManager.ConfigurationName.DeathElement, "Distance death", "Ghost prefab", MakeGhostPrefab());
 
-        // Distance checks start five seconds after the level; the son must then stay too far for
-        // more than the minimum time (2 s) over checks 1.2 s apart.
-        Host.Step(60 * 6);
+        // Distance checks start five seconds after the son wakes; he must then stay too far for
+        // more than the minimum time (2 s), over checks 1.2 s apart.
+        Host.Step(60 * 4);
         Assert.Empty(Object.FindObjectsOfType(typeof(Ghost)));
         Assert.False(son.mvDieOnDistance.AreGhostsActive());
 
