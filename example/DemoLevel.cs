@@ -377,7 +377,7 @@ public static class DemoLevel
         go.transform.position = new Vector3(ExitX, 2f, 0f);
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.isTrigger = true;
-        box.size = new Vector3(2f, 4f, 4f);
+        box.size = new Vector3(6f, 4f, 4f);
         go.AddComponent<LevelChangeTrigger>().mode = LevelChangeTrigger.Mode.TwoPlayers;
         go.SetActive(true);
     }

@@ -43,9 +43,41 @@ public class LevelManager : MonoBehaviour
     private List<System.Action> commitCallbacks = new List<System.Action>();
     private List<System.Action> rollbackCallbacks = new List<System.Action>();
 
+    /// <summary>
+    /// The checkpoint each character was last seen at, by its "level_character" key.
+    /// </summary>
+    private Dictionary<string, string> reachedCheckpoints = new Dictionary<string, string>();
+
     void Awake()
     {
         instance = this;
+    }
+
+    /// <summary>
+    /// Takes a checkpoint snapshot when a character reaches a checkpoint, which stores its name
+    /// under the character's "level_character" key.
+    /// </summary>
+    void Update()
+    {
+        bool reached = false;
+
+        foreach (SpawnPoint point in FindObjectsOfType(typeof(SpawnPoint)) as SpawnPoint[])
+        {
+            if (!point.character)
+                continue;
+
+            string key = Application.loadedLevelName + "_" + point.character.name.ToLower();
+            string checkpoint = OneGamePrefab.Get<string>(key, "");
+            string last;
+
+            if (reachedCheckpoints.TryGetValue(key, out last) && last != checkpoint)
+                reached = true;
+
+            reachedCheckpoints[key] = checkpoint;
+        }
+
+        if (reached)
+            Commit();
     }
 
     /// <summary>

@@ -49,18 +49,16 @@ public class LevelFlowTests : GameTest
     }
 
     [Fact]
-    public void RollBackRestoresARegisteredEntityToTheLastCommit()
+    public void ACheckpointReachedCommitsTheEntitiesThatARollBackRestores()
     {
-        Host.RegisterLevel("Level", () => new GameObject("Level").AddComponent<LevelManager>());
-        Application.LoadLevel("Level");
-        Host.Step(1);
+        StartLevel("Level1");
         GameObject block = new GameObject("Block");
-        block.transform.position = new Vector3(1f, 2f, 0f);
         block.AddComponent<Entity>();
         Host.Step(2);
 
         block.transform.position = new Vector3(5f, 2f, 0f);
-        LevelManager.GetInstance().Commit();
+        PlatformerController.GetFather().transform.position = FatherCheckpoint;
+        Host.Step(2);
         block.transform.position = new Vector3(9f, 2f, 0f);
         LevelManager.GetInstance().RollBack();
 
