@@ -155,12 +155,6 @@ public static class Program
         {
             text.Append(" following");
         }
-        if (Environment.GetEnvironmentVariable("EXDEBUG") != null)
-        {
-            text.Append(" DBG hp ").Append(pc.HealthPoints).Append(" ctl ").Append(pc.canControl).Append(" gr ").Append(pc.IsGrounded())
-                .Append(" lj ").Append(pc.moveSkill.jumpSkill != null ? pc.moveSkill.jumpSkill.lastJumpTime : -9).Append(" t ").Append(Time.time)
-                .Append(" fall ").Append(pc.IsFalling).Append(" canpunch ").Append(pc.punchSkill != null && pc.punchSkill.CanPunch());
-        }
     }
 
     /// <summary>
