@@ -9,6 +9,8 @@ public static class DemoLevel
     public const string SecondLevel = "Demo2";
 
     // Where things stand in the first level (x; the ground's top is at y 0).
+    public const float LevelLeft = -20f;
+    public const float LevelRight = 82f;
     public const float LedgeRight = -14f;
     public const float LedgeTop = 4f;
     public const float PicksX = -9f;
@@ -43,15 +45,16 @@ public static class DemoLevel
         // Start order is creation order here, as the game's script order has it: the HUD starts
         // before MainFlow (whose input reads the HUD), and MainFlow before the characters, whose
         // skills and the enemy look up the father and the son that MainFlow sets up.
-        Common(-20f, PitLeft);
+        Common(LevelLeft, LevelRight);
         new GameObject("MainFlow").AddComponent<MainFlow>();
         new GameObject("CollectibleItemManager").AddComponent<CollectibleItemManager>();
 
-        // The pit the block is pushed into, as deep as the block is tall (and two millimetres more,
-        // so the sunk block, resting a contact skin above the floor, is not higher than the ground
-        // the father walks on), and the ground beyond.
+        // The ground, with the pit the block is pushed into: as deep as the block is tall (and two
+        // millimetres more, so the sunk block, resting a contact skin above the pit's floor, is
+        // not higher than the ground the father walks on).
+        Ground(LevelLeft, PitLeft);
         Solid("Pit floor", new Vector3((PitLeft + PitRight) / 2f, -3.002f, 0f), new Vector3(PitRight - PitLeft, 1f, 10f));
-        Solid("Ground beyond the pit", new Vector3((PitRight + 82f) / 2f, -0.5f, 0f), new Vector3(82f - PitRight, 1f, 10f));
+        Ground(PitRight, LevelRight);
 
         PlatformerController father = Character("Father", true);
         PlatformerController son = Character("Son", false);
@@ -76,6 +79,7 @@ public static class DemoLevel
         Common(-20f, 40f);
         new GameObject("MainFlow").AddComponent<MainFlow>();
         new GameObject("CollectibleItemManager").AddComponent<CollectibleItemManager>();
+        Ground(-20f, 40f);
 
         PlatformerController father = Character("Father", true);
         PlatformerController son = Character("Son", false);
@@ -84,13 +88,12 @@ public static class DemoLevel
     }
 
     /// <summary>
-    /// What every level holds: the ground from left to right, the level's bounds, the switch
-    /// manager, the camera and the HUD.
+    /// What every level holds: its bounds from left to right, the switch manager, the camera and
+    /// the HUD.
     /// </summary>
     static void Common(float left, float right)
     {
-        Solid("Ground", new Vector3((left + right) / 2f, -0.5f, 0f), new Vector3(right - left, 1f, 10f));
-        new GameObject("LevelAttributes").AddComponent<LevelAttributes>().bounds = new Rect(-20f, -10f, 102f, 40f);
+        new GameObject("LevelAttributes").AddComponent<LevelAttributes>().bounds = new Rect(left, -10f, right - left, 40f);
         new GameObject("SwitchSensitiveManager").AddComponent<SwitchSensitiveManager>();
         new GameObject("Scale Down Screen Rect");
         Camera();
@@ -205,7 +208,7 @@ public static class DemoLevel
     /// </summary>
     static void ClimbWall()
     {
-        Solid("Ledge", new Vector3((-20f + LedgeRight - 1f) / 2f, LedgeTop / 2f, 0f), new Vector3(LedgeRight - 1f + 20f, LedgeTop, 10f));
+        Solid("Ledge", new Vector3((LevelLeft + LedgeRight - 1f) / 2f, LedgeTop / 2f, 0f), new Vector3(LedgeRight - 1f - LevelLeft, LedgeTop, 10f));
         GameObject wall = Solid("Ice wall", new Vector3(LedgeRight - 0.5f, LedgeTop / 2f, 0f), new Vector3(1f, LedgeTop, 10f));
         wall.tag = "Climbable";
         wall.AddComponent<Climbable>();
@@ -230,7 +233,7 @@ public static class DemoLevel
     }
 
     /// <summary>
-    /// A stone that rises out of the way when a character walks into it.
+    /// A stone (a trigger) that rises when a character walks into it.
     /// </summary>
     static void Mover()
     {
@@ -335,6 +338,9 @@ public static class DemoLevel
         go.SetActive(true);
     }
 
+    /// <summary>
+    /// A zombie facing left: it patrols, chases a character it sees and punches.
+    /// </summary>
     static void ZombieEnemy()
     {
         GameObject go = new GameObject("Zombie");
@@ -468,6 +474,14 @@ public static class DemoLevel
     }
 
     #endregion
+
+    /// <summary>
+    /// Ground from left to right, its top at y 0.
+    /// </summary>
+    static void Ground(float left, float right)
+    {
+        Solid("Ground", new Vector3((left + right) / 2f, -0.5f, 0f), new Vector3(right - left, 1f, 10f));
+    }
 
     static GameObject Solid(string name, Vector3 center, Vector3 size)
     {

@@ -43,6 +43,8 @@ public abstract class DeathMode : MonoBehaviour
         character.Show();
         dieSkill.ResetSkills(false);
         character.health.Reset();
+        // Enemy hits count down HealthPoints from its starting value of 100.
+        character.HealthPoints = 100;
         character.platformerPlayerAnimation.enabled = true;
         character.isDead = false;
     }
