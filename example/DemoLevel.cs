@@ -46,8 +46,6 @@ public static class DemoLevel
         // before MainFlow (whose input reads the HUD), and MainFlow before the characters, whose
         // skills and the enemy look up the father and the son that MainFlow sets up.
         Common(LevelLeft, LevelRight);
-        new GameObject("MainFlow").AddComponent<MainFlow>();
-        new GameObject("CollectibleItemManager").AddComponent<CollectibleItemManager>();
 
         // The ground, with the pit the block is pushed into: as deep as the block is tall (and two
         // millimetres more, so the sunk block, resting a contact skin above the pit's floor, is
@@ -56,12 +54,9 @@ public static class DemoLevel
         Solid("Pit floor", new Vector3((PitLeft + PitRight) / 2f, -3.002f, 0f), new Vector3(PitRight - PitLeft, 1f, 10f));
         Ground(PitRight, LevelRight);
 
-        PlatformerController father = Character("Father", true);
-        PlatformerController son = Character("Son", false);
-        SpawnPoint fatherPoint = Spawn("FatherSpawn", father, true, FatherStartX);
-        SpawnPoint sonPoint = Spawn("SonSpawn", son, false, SonStartX);
-        Checkpoint(fatherPoint);
-        Checkpoint(sonPoint);
+        SpawnPoint[] points = FatherAndSon(FatherStartX, SonStartX);
+        Checkpoint(points[0], CheckpointX);
+        Checkpoint(points[1], CheckpointX);
 
         ClimbWall();
         Picks();
@@ -70,34 +65,38 @@ public static class DemoLevel
         Wall();
         Rune();
         Hazard();
-        ZombieEnemy();
+        ZombieEnemy(ZombieX);
         Exit();
     }
 
     static void BuildSecond()
     {
-        Common(-20f, 40f);
-        new GameObject("MainFlow").AddComponent<MainFlow>();
-        new GameObject("CollectibleItemManager").AddComponent<CollectibleItemManager>();
-        Ground(-20f, 40f);
-
-        PlatformerController father = Character("Father", true);
-        PlatformerController son = Character("Son", false);
-        Spawn("FatherSpawn", father, true, 0f);
-        Spawn("SonSpawn", son, false, -3f);
+        Flat(-20f, 40f, 0f, -3f);
     }
 
     /// <summary>
-    /// What every level holds: its bounds from left to right, the switch manager, the camera and
-    /// the HUD.
+    /// A level of flat ground from left to right, with the father (controlled) and the son at their
+    /// spawn points. Returns the father's spawn point and the son's.
+    /// </summary>
+    internal static SpawnPoint[] Flat(float left, float right, float fatherX, float sonX)
+    {
+        Common(left, right);
+        Ground(left, right);
+        return FatherAndSon(fatherX, sonX);
+    }
+
+    /// <summary>
+    /// What every level holds: its bounds from left to right, the switch manager, the camera, the
+    /// HUD, MainFlow and the collectible item manager.
     /// </summary>
     static void Common(float left, float right)
     {
         new GameObject("LevelAttributes").AddComponent<LevelAttributes>().bounds = new Rect(left, -10f, right - left, 40f);
         new GameObject("SwitchSensitiveManager").AddComponent<SwitchSensitiveManager>();
-        new GameObject("Scale Down Screen Rect");
         Camera();
-        Hud();
+        Hud().gameObject.SetActive(true);
+        new GameObject("MainFlow").AddComponent<MainFlow>();
+        new GameObject("CollectibleItemManager").AddComponent<CollectibleItemManager>();
     }
 
     #endregion
@@ -172,6 +171,17 @@ public static class DemoLevel
         return dead.transform;
     }
 
+    /// <summary>
+    /// The father and the son, then their spawn points at fatherX and sonX; the father starts
+    /// controlled. Returns the father's spawn point and the son's.
+    /// </summary>
+    static SpawnPoint[] FatherAndSon(float fatherX, float sonX)
+    {
+        PlatformerController father = Character("Father", true);
+        PlatformerController son = Character("Son", false);
+        return new[] { Spawn("FatherSpawn", father, true, fatherX), Spawn("SonSpawn", son, false, sonX) };
+    }
+
     static SpawnPoint Spawn(string name, PlatformerController character, bool isFather, float x)
     {
         GameObject go = new GameObject(name);
@@ -187,15 +197,16 @@ public static class DemoLevel
     /// A checkpoint is a child of the character's spawn point: walking through it makes it the
     /// place the character comes back to.
     /// </summary>
-    static void Checkpoint(SpawnPoint point)
+    internal static GameObject Checkpoint(SpawnPoint point, float x)
     {
         GameObject go = Child(point.gameObject, "Checkpoint1");
-        go.transform.position = new Vector3(CheckpointX, 0f, 0f);
+        go.transform.position = new Vector3(x, 0f, 0f);
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.isTrigger = true;
         box.center = new Vector3(0f, 2f, 0f);
         box.size = new Vector3(1f, 4f, 4f);
         go.AddComponent<Checkpoint>();
+        return go;
     }
 
     #endregion
@@ -341,12 +352,12 @@ public static class DemoLevel
     /// <summary>
     /// A zombie facing left: it patrols, chases a character it sees and punches.
     /// </summary>
-    static void ZombieEnemy()
+    internal static Zombie ZombieEnemy(float x)
     {
         GameObject go = new GameObject("Zombie");
         go.SetActive(false);
         go.layer = LayerMask.NameToLayer("Zombie");
-        go.transform.position = new Vector3(ZombieX, 0f, 0f);
+        go.transform.position = new Vector3(x, 0f, 0f);
         go.transform.rotation = Quaternion.AngleAxis(270f, Vector3.up);
         CharacterController controller = go.AddComponent<CharacterController>();
         controller.height = 2f;
@@ -371,6 +382,7 @@ public static class DemoLevel
         zombie.walkCollisionCheckOffset = new Vector3(0f, 1f, 0f);
         zombie.CTRL_ALL = Child(go, "CTRL_ALL").transform;
         go.SetActive(true);
+        return zombie;
     }
 
     /// <summary>
@@ -405,10 +417,12 @@ public static class DemoLevel
     }
 
     /// <summary>
-    /// The HUD prefab's hierarchy, as HUDManager finds it.
+    /// The HUD prefab's hierarchy, as HUDManager finds it, and the screen rect it looks for. The
+    /// HUD is left inactive, for the caller to finish and wake.
     /// </summary>
-    static void Hud()
+    internal static HUDManager Hud()
     {
+        new GameObject("Scale Down Screen Rect");
         GameObject hud = new GameObject("HUD");
         hud.SetActive(false);
         string[] widgets =
@@ -439,16 +453,11 @@ public static class DemoLevel
         };
         foreach (string path in widgets)
         {
-            Transform parent = hud.transform;
-            foreach (string name in path.Split('/'))
-            {
-                Transform next = parent.Find(name);
-                parent = next != null ? next : Child(parent.gameObject, name).transform;
-            }
-            if (parent.name == "Label")
-                parent.gameObject.AddComponent<UILabel>();
+            GameObject widget = Path(hud, path);
+            if (widget.name == "Label")
+                widget.AddComponent<UILabel>();
             else
-                parent.gameObject.AddComponent<UISprite>();
+                widget.AddComponent<UISprite>();
         }
 
         HUDManager manager = hud.AddComponent<HUDManager>();
@@ -470,7 +479,7 @@ public static class DemoLevel
         manager.ThoughText = Child(hud.transform.Find("Camera/Anchor/Panel_HUD").gameObject, "Thought").AddComponent<UILabel>();
         // The thumbstick's press area: the lower left quarter of the screen.
         manager.JoystickPressArea = new Rect(0f, 0f, 0.5f, 0.5f);
-        hud.SetActive(true);
+        return manager;
     }
 
     #endregion
@@ -483,7 +492,7 @@ public static class DemoLevel
         Solid("Ground", new Vector3((left + right) / 2f, -0.5f, 0f), new Vector3(right - left, 1f, 10f));
     }
 
-    static GameObject Solid(string name, Vector3 center, Vector3 size)
+    internal static GameObject Solid(string name, Vector3 center, Vector3 size)
     {
         GameObject go = new GameObject(name);
         go.layer = LayerMask.NameToLayer("Platforms");
@@ -492,11 +501,25 @@ public static class DemoLevel
         return go;
     }
 
-    static GameObject Child(GameObject parent, string name)
+    internal static GameObject Child(GameObject parent, string name)
     {
         GameObject child = new GameObject(name);
         child.transform.parent = parent.transform;
         child.transform.localPosition = Vector3.zero;
         return child;
+    }
+
+    /// <summary>
+    /// The object at a slash-separated path under root, made where missing.
+    /// </summary>
+    internal static GameObject Path(GameObject root, string path)
+    {
+        Transform parent = root.transform;
+        foreach (string name in path.Split('/'))
+        {
+            Transform next = parent.Find(name);
+            parent = next != null ? next : Child(parent.gameObject, name).transform;
+        }
+        return parent.gameObject;
     }
 }

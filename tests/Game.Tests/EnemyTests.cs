@@ -2,24 +2,24 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Enemies in a level with the father and the son (DeathLevel): the zombie's sight, chase and
-/// punch, and the ghosts that DieOnDistance sends after a son left behind.
+/// Enemies in a level with the father and the son (GameTest.StartLevel): the zombie's sight, chase
+/// and punch, and the ghosts that DieOnDistance sends after a son left behind.
 /// </summary>
 public class EnemyTests : GameTest
 {
     [Fact]
     public void AZombieSeesTheControlledFatherChasesHimAndPunches()
     {
-        DeathLevel level = DeathLevel.Start();
-        PlatformerController father = level.father;
-        Zombie zombie = MakeZombie(new Vector3(7f, 0f, 0f));
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        Zombie zombie = MakeZombie(7f);
         float start = zombie.transform.position.x;
 
-        DeathLevel.StepUntil(() => zombie.GetState() == Enemy.eState.Chasing, 120);
+        StepUntil(() => zombie.GetState() == Enemy.eState.Chasing, 120);
         Assert.Equal(Enemy.eState.Chasing, zombie.GetState());
         Assert.True(father.IsInDanger);
 
-        DeathLevel.StepUntil(() => father.HealthPoints < 100, 900);
+        StepUntil(() => father.HealthPoints < 100, 900);
 
         Assert.True(zombie.transform.position.x < start - 3f, "zombie at " + zombie.transform.position.x);
         Assert.Equal(100 - zombie.attackDamage, father.HealthPoints);
@@ -28,13 +28,14 @@ public class EnemyTests : GameTest
     [Fact]
     public void AChasingZombieClimbsOverAHoistableBoxInItsWay()
     {
-        DeathLevel level = DeathLevel.Start();
-        GameObject box = DeathLevel.Solid("Crate", new Vector3(4f, 0.5f, 0f), new Vector3(1f, 1f, 10f));
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        GameObject box = DemoLevel.Solid("Crate", new Vector3(4f, 0.5f, 0f), new Vector3(1f, 1f, 10f));
         box.tag = "Hoistable";
-        Zombie zombie = MakeZombie(new Vector3(7f, 0f, 0f));
+        Zombie zombie = MakeZombie(7f);
         float highest = 0f;
 
-        for (int i = 0; i < 900 && level.father.HealthPoints == 100; i++)
+        for (int i = 0; i < 900 && father.HealthPoints == 100; i++)
         {
             Host.Step(1);
             highest = Mathf.Max(highest, zombie.transform.position.y);
@@ -42,15 +43,17 @@ public class EnemyTests : GameTest
 
         Assert.True(highest >= 1f, "highest " + highest);
         Assert.True(zombie.transform.position.x < 3.5f, "zombie at " + zombie.transform.position.x);
-        Assert.True(level.father.HealthPoints < 100);
+        Assert.True(father.HealthPoints < 100);
     }
 
     [Fact]
     public void DieOnDistanceSendsGhostsAfterTheSonStaysTooFarBehindForTheConfiguredTime()
     {
-        DeathLevel level = DeathLevel.Start(-30f);
-        PlatformerController son = level.son;
-        DeathLevel.SetConfig(ConfigurationManager.ConfigurationName.DeathElement, "Distance death", "Ghost prefab", MakeGhostPrefab());
+        StartLevel(-30f);
+        PlatformerController son = PlatformerController.GetSon();
+        // The level camera stands far back with a narrow view.
+        Camera.main.fieldOfView = 2f;
+        SetConfig(ConfigurationManager.ConfigurationName.DeathElement, "Distance death", "Ghost prefab", MakeGhostPrefab());
 
         // Distance checks start five seconds after the son wakes; he must then stay too far for
         // more than the minimum time (2 s), over checks 1.2 s apart.
@@ -58,49 +61,25 @@ public class EnemyTests : GameTest
         Assert.Empty(Object.FindObjectsOfType(typeof(Ghost)));
         Assert.False(son.mvDieOnDistance.AreGhostsActive());
 
-        DeathLevel.StepUntil(() => Object.FindObjectsOfType(typeof(Ghost)).Length > 0, 60 * 6);
+        StepUntil(() => Object.FindObjectsOfType(typeof(Ghost)).Length > 0, 60 * 6);
 
         Assert.Equal(3, Object.FindObjectsOfType(typeof(Ghost)).Length);
         Assert.True(son.mvDieOnDistance.AreGhostsActive());
         Assert.Same(son, PlatformerController.GetControlled());
 
         // The ghosts fly at the son and hit him.
-        DeathLevel.StepUntil(() => son.health.GetLifes() < son.health.maxLifes, 60 * 10);
+        StepUntil(() => son.health.GetLifes() < son.health.maxLifes, 60 * 10);
         Assert.Equal(son.health.maxLifes - 0.25f, son.health.GetLifes());
     }
 
     /// <summary>
-    /// A zombie facing left, with the parts its scene object has: the hands, the rig under
-    /// CTRL_ALL, and a punch clip whose event deals the damage.
+    /// The demo's zombie at x, able to hoist itself; it sees farther, runs faster and punches
+    /// sooner, from farther.
     /// </summary>
-    private static Zombie MakeZombie(Vector3 position)
+    private static Zombie MakeZombie(float x)
     {
-        GameObject go = new GameObject("Zombie");
-        go.layer = LayerMask.NameToLayer("Zombie");
-        go.transform.position = position;
-        go.transform.forward = Vector3.left;
-        CharacterController controller = go.AddComponent<CharacterController>();
-        controller.height = 2f;
-        controller.radius = 0.4f;
-        controller.center = new Vector3(0f, 1f, 0f);
-        go.AddComponent<AudioSource>();
-        Animation animation = go.AddComponent<Animation>();
-        AnimationClip punch = new AnimationClip();
-        AnimationEvent hit = new AnimationEvent();
-        hit.time = 0.5f;
-        hit.functionName = "DealDamage";
-        punch.AddEvent(hit);
-        animation.AddClip(punch, "LeftPunch");
-        DeathLevel.Child(go, "Hands");
-
-        go.AddComponent<AIAnimationController>();
-        go.AddComponent<AIHoistSkill>();
-        Zombie zombie = go.AddComponent<Zombie>();
-        zombie.CTRL_ALL = DeathLevel.Child(go, "CTRL_ALL").transform;
-        zombie.eyeOffset = new Vector3(0f, 1.5f, 0f);
-        zombie.walkCollisionCheckOffset = new Vector3(0f, 1f, 0.6f);
-        zombie.seeableLayers = 1 << LayerMask.NameToLayer("Players");
-        zombie.collisionLayers = 1 << LayerMask.NameToLayer("Platforms");
+        Zombie zombie = DemoLevel.ZombieEnemy(x);
+        zombie.gameObject.AddComponent<AIHoistSkill>();
         zombie.sightDistance = 10f;
         zombie.runSpeed = 3f;
         zombie.prepareForAttack = 0.5f;
@@ -114,14 +93,25 @@ public class EnemyTests : GameTest
     /// </summary>
     private static GameObject MakeGhostPrefab()
     {
-        GameObject ghost = DeathLevel.Prefab("Ghost");
+        GameObject ghost = Prefab("Ghost");
         Rigidbody body = ghost.AddComponent<Rigidbody>();
         body.useGravity = false;
         body.drag = 2f;
         ghost.AddComponent<SphereCollider>().isTrigger = true;
         ghost.AddComponent<AudioSource>();
         Ghost component = ghost.AddComponent<Ghost>();
-        component.AttackVisualFX = DeathLevel.Prefab("Ghost attack");
+        component.AttackVisualFX = Prefab("Ghost attack");
         return ghost;
+    }
+
+    /// <summary>
+    /// An object under an inactive holder, so it stays out of play like a prefab, while
+    /// Instantiate makes active copies of it.
+    /// </summary>
+    private static GameObject Prefab(string name)
+    {
+        GameObject holder = new GameObject(name + " prefab");
+        holder.SetActive(false);
+        return DemoLevel.Child(holder, name);
     }
 }

@@ -42,10 +42,13 @@ public class LevelFlowTests : GameTest
         Assert.Equal(FatherCheckpoint.x, PlatformerController.GetFather().transform.position.x, 3);
         Assert.Equal(SonStart.x, PlatformerController.GetSon().transform.position.x, 3);
 
-        // The pause menu's restart button.
+        // The pause menu's restart button, the game paused.
+        HUDManager.Pause();
+        Host.Step();
         LoadAndStart(() => HUDManager.Singleton.gameObject.SendMessage("Pause_Restart"));
 
         Assert.Equal(FatherStart.x, PlatformerController.GetFather().transform.position.x, 3);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -143,185 +146,16 @@ public class LevelFlowTests : GameTest
 
     static void StepUntil(System.Func<bool> done)
     {
-        for (int i = 0; i < 600 && !done(); i++)
-            Host.Step(1);
+        StepUntil(done, 600);
         Assert.True(done());
     }
 
+    /// <summary>
+    /// Level1 is a flat level of the demo's, the father's spawn point with a checkpoint.
+    /// </summary>
     static void RegisterLevels()
     {
         Host.RegisterLevel("TransitionScene", () => new GameObject("Transition").AddComponent<TransitionScene>());
-        Host.RegisterLevel("Level1", BuildLevel);
+        Host.RegisterLevel("Level1", () => DemoLevel.Checkpoint(DemoLevel.Flat(-50f, 50f, FatherStart.x, SonStart.x)[0], FatherCheckpoint.x));
     }
-
-    #region Level
-
-    /// <summary>
-    /// A level as its scene holds it: ground, the camera, the HUD, the father and the son with their
-    /// spawn points (the father's with a checkpoint), and MainFlow.
-    /// </summary>
-    static void BuildLevel()
-    {
-        GameObject ground = new GameObject("Ground");
-        ground.layer = LayerMask.NameToLayer("Platforms");
-        ground.transform.position = new Vector3(0f, -0.5f, 0f);
-        ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 10f);
-
-        new GameObject("LevelAttributes").AddComponent<LevelAttributes>().bounds = new Rect(-50f, -10f, 100f, 40f);
-        new GameObject("SwitchSensitiveManager").AddComponent<SwitchSensitiveManager>();
-        new GameObject("Scale Down Screen Rect");
-        BuildCamera();
-        BuildHud();
-        // MainFlow starts before the characters, as its early script order puts it.
-        new GameObject("MainFlow").AddComponent<MainFlow>();
-
-        PlatformerController father = BuildCharacter("Father", true);
-        PlatformerController son = BuildCharacter("Son", false);
-        SpawnPoint fatherPoint = BuildSpawnPoint("FatherSpawn", father, true, FatherStart);
-        BuildSpawnPoint("SonSpawn", son, false, SonStart);
-
-        GameObject checkpoint = new GameObject("Checkpoint1");
-        checkpoint.transform.parent = fatherPoint.transform;
-        checkpoint.transform.position = FatherCheckpoint;
-        BoxCollider checkpointTrigger = checkpoint.AddComponent<BoxCollider>();
-        checkpointTrigger.isTrigger = true;
-        checkpointTrigger.size = new Vector3(1f, 4f, 4f);
-        checkpoint.AddComponent<Checkpoint>();
-    }
-
-    static SpawnPoint BuildSpawnPoint(string name, PlatformerController character, bool father, Vector3 position)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.position = position;
-        SpawnPoint point = go.AddComponent<SpawnPoint>();
-        point.character = character;
-        point.isFather = father;
-        point.startsControlled = father;
-        return point;
-    }
-
-    static PlatformerController BuildCharacter(string name, bool father)
-    {
-        GameObject go = new GameObject(name);
-        go.tag = "Player";
-        go.layer = LayerMask.NameToLayer("Players");
-        CharacterController controller = go.AddComponent<CharacterController>();
-        controller.center = new Vector3(0f, 1f, 0f);
-        controller.height = 2f;
-        controller.radius = 0.4f;
-        Rigidbody body = go.AddComponent<Rigidbody>();
-        body.isKinematic = true;
-        body.useGravity = false;
-        go.AddComponent<AudioSource>();
-        go.AddComponent<Animation>();
-        Child(go.transform, "Hands").AddComponent<BoxCollider>().isTrigger = true;
-
-        PlatformerController pc = go.AddComponent<PlatformerController>();
-        pc.mIndicator = Child(go.transform, "Indicator").transform;
-        pc.mIndicator.gameObject.AddComponent<MeshRenderer>();
-        pc.mIndicator.gameObject.AddComponent<SphereIndicator>();
-        pc.Staff = Child(go.transform, "Staff").transform;
-        pc.PivotNode = Child(go.transform, "Pivot").transform;
-        go.AddComponent<PlatformerPlayerAnimation>().punchTransforms = new Transform[0];
-        go.AddComponent<MoveSkill>();
-        go.AddComponent<JumpSkill>();
-        go.AddComponent<FollowSkill>();
-        go.AddComponent<HoistSkill>();
-        go.AddComponent<CharacterPushSkill>();
-        if (father)
-        {
-            go.AddComponent<PunchSkill>();
-            go.AddComponent<ClimbSkill>();
-        }
-        return pc;
-    }
-
-    static void BuildCamera()
-    {
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(0f, 2f, -20f);
-        camera.AddComponent<Camera>();
-        camera.AddComponent<CameraFade>();
-        Child(camera.transform, "3D Main Camera").AddComponent<Camera>();
-        Child(camera.transform, "AudioListenerHolder");
-        camera.AddComponent<CameraController>();
-    }
-
-    /// <summary>
-    /// The HUD prefab's hierarchy, as HUDManager.Sprites.Init finds it.
-    /// </summary>
-    static void BuildHud()
-    {
-        GameObject hud = new GameObject("HUD");
-        hud.SetActive(false);
-        string[] widgets =
-        {
-            "Camera/Anchor/Panel_HUD/Arrows/Sprite (tapIndicator_big)",
-            "Camera/Anchor/Panel_HUD/Arrows/Sprite (tapIndicator_small)",
-            "Camera/Anchor/Panel_HUD/Compass",
-            "Camera/Anchor_Top_Left/Panel_HUD/btn_pause/Sprite (pause)",
-            "Camera/Anchor_Top_Left/Panel_HUD/btn_play/Sprite (playButton)",
-            "Camera/Anchor_Bottom_Right/Panel_HUD",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Sprite_punch_outline",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Sprite_jump",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_fly",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_Jump",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_Punch",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_MaxExec",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump/Indicator_Teleport",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_punch/Sprite_punch",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Ataa",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Fenlerix",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Sprite_switch",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/Thumbstick/Sprite_Joystick_Inner",
-            "Camera/Anchor_Bottom_Left/Panel_HUD/Input/Thumbstick/Sprite_Joystick_Outer",
-            "Camera/Anchor/Panel_Pause/Sprite (resume)",
-            "Camera/Anchor/Panel_LvlSelect/Sprite (level)",
-        };
-        foreach (string path in widgets)
-            Path(hud.transform, path).AddComponent<UISprite>();
-        Path(hud.transform, "Camera/Anchor/Panel_Pause/Container/04_Visuals/Label").AddComponent<UILabel>();
-        Path(hud.transform, "Camera/Anchor/Panel_Pause/Container/06_HandToggle/Label").AddComponent<UILabel>();
-        hud.transform.Find("Camera").gameObject.AddComponent<Camera>().orthographic = true;
-
-        HUDManager manager = hud.AddComponent<HUDManager>();
-        manager.LvlSelectMenu = hud.transform.Find("Camera/Anchor/Panel_LvlSelect").gameObject;
-        manager.PauseMenu = hud.transform.Find("Camera/Anchor/Panel_Pause").gameObject;
-        manager.HUDCamera = hud.transform.Find("Camera").camera;
-        manager.HUDMirrorNode = hud.transform.Find("Camera/Anchor_Bottom_Left");
-        manager.PauseButton = hud.transform.Find("Camera/Anchor_Top_Left/Panel_HUD/btn_pause").gameObject;
-        manager.PlayButton = hud.transform.Find("Camera/Anchor_Top_Left/Panel_HUD/btn_play").gameObject;
-        manager.Switch_Head_Ataa = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Ataa").gameObject;
-        manager.Switch_Head_Fenlerix = hud.transform.Find("Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch/Head_Fenlerix").gameObject;
-        manager.switchControlHelp = hud.AddComponent<PlayMakerFSM>();
-        manager.actionControlHelp = hud.AddComponent<PlayMakerFSM>();
-        manager.punchControlHelp = hud.AddComponent<PlayMakerFSM>();
-        manager.teleportControlHelp = hud.AddComponent<PlayMakerFSM>();
-        manager.flyControlHelp = hud.AddComponent<PlayMakerFSM>();
-        hud.SetActive(true);
-    }
-
-    static GameObject Child(Transform parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent;
-        child.transform.localPosition = Vector3.zero;
-        return child;
-    }
-
-    /// <summary>
-    /// The object at a slash-separated path under parent, made where missing.
-    /// </summary>
-    static GameObject Path(Transform parent, string path)
-    {
-        foreach (string name in path.Split('/'))
-        {
-            Transform next = parent.Find(name);
-            parent = next != null ? next : Child(parent, name).transform;
-        }
-        return parent.gameObject;
-    }
-
-    #endregion
 }

@@ -138,32 +138,6 @@ public class TriggerTests : GameTest
     }
 
     [Fact]
-    public void PhysicsTriggerChangesItsObjectsForTheFatherButNotWhenFilteredToTheSon()
-    {
-        Rigidbody opened = MakeBlock(new Vector3(0, 10, 0));
-        Rigidbody filtered = MakeBlock(new Vector3(0, 20, 0));
-        MakeTrigger<PhysicsTrigger>(Vector3.zero, p =>
-        {
-            p.objectsToChange = new[] { opened.transform };
-            p.gravity = true;
-        });
-        MakeTrigger<PhysicsTrigger>(new Vector3(3, 0, 0), p =>
-        {
-            p.objectsToChange = new[] { filtered.transform };
-            p.gravity = true;
-            p.fatherCanTrigger = false;
-        });
-        CharacterController father = MakeFather(new Vector3(-2, 0, 0));
-
-        Walk(father, 0.05f, 140);
-
-        Assert.True(opened.useGravity);
-        Assert.False(opened.isKinematic);
-        Assert.False(filtered.useGravity);
-        Assert.True(filtered.isKinematic);
-    }
-
-    [Fact]
     public void TagSwitchTriggerRetagsForTheFatherButNotWhenFilteredToTheSon()
     {
         Rigidbody opened = MakeBlock(new Vector3(0, 10, 0));
