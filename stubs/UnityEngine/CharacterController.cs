@@ -47,8 +47,11 @@ namespace UnityEngine
 
         /// <summary>
         /// Moves by motion in three passes (y, then x, then z), each stopping a skin short of solid
-        /// colliders. Sends OnControllerColliderHit for each collider hit, with the direction and
-        /// length of the pass that hit it.
+        /// colliders, then, when motion does not go up and nothing was hit below, in a fourth pass
+        /// down by one skin, as PhysX's controller ends a move with its step down: ground within a
+        /// skin of the feet holds the controller (Below), so one standing on ground stays grounded
+        /// while it walks along it or stands still. Sends OnControllerColliderHit for each collider
+        /// hit, with the direction and length of the pass that hit it.
         /// </summary>
         public CollisionFlags Move(Vector3 motion)
         {
@@ -63,10 +66,15 @@ namespace UnityEngine
             Vector3 offset = Vector3.zero;
             CollisionFlags flags = CollisionFlags.None;
             List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
-            int[] order = { 1, 0, 2 };
-            foreach (int axis in order)
+            int[] order = { 1, 0, 2, 1 };
+            for (int pass = 0; pass < order.Length; pass++)
             {
+                int axis = order[pass];
                 float wanted = Physics.Axis(motion, axis);
+                if (pass == 3)
+                {
+                    wanted = motion.y > 0f || (flags & CollisionFlags.Below) != 0 ? 0f : -Physics.Skin;
+                }
                 if (wanted == 0f)
                 {
                     continue;

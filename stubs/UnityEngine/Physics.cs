@@ -559,7 +559,7 @@ namespace UnityEngine
                     max = new Vector3(Math.Max(max.x, b.max.x), Math.Max(max.y, b.max.y), Math.Max(max.z, b.max.z));
                 }
                 Bounds box = new Bounds((min + max) * 0.5f, max - min);
-                offset = Vector3.zero;
+                offset = PushOut(ref box, ref v, frozen, solids);
                 int[] order = { 1, 0, 2 };
                 foreach (int axis in order)
                 {
@@ -586,6 +586,43 @@ namespace UnityEngine
             }
             body.velocity = v;
             body.angularVelocity = w;
+        }
+
+        /// <summary>
+        /// Moves box out of each solid it has sunk into (a body placed there by its transform), along
+        /// the free axis of least depth to a skin away, and stops v along that axis, as the solver
+        /// does. Returns how far the box moved.
+        /// </summary>
+        private static Vector3 PushOut(ref Bounds box, ref Vector3 v, RigidbodyConstraints frozen, List<Collider> solids)
+        {
+            Vector3 moved = Vector3.zero;
+            foreach (Collider c in solids)
+            {
+                Bounds o = c.bounds;
+                int axis = -1;
+                float push = float.PositiveInfinity;
+                bool inside = true;
+                for (int a = 0; a < 3 && inside; a++)
+                {
+                    float toMax = Axis(o.max, a) - Axis(box.min, a);
+                    float toMin = Axis(box.max, a) - Axis(o.min, a);
+                    inside = toMax > Eps && toMin > Eps;
+                    bool free = ((int)frozen & (2 << a)) == 0;
+                    if (inside && free && Math.Min(toMax, toMin) < Math.Abs(push))
+                    {
+                        axis = a;
+                        push = toMax < toMin ? toMax : -toMin;
+                    }
+                }
+                if (inside && axis >= 0)
+                {
+                    Vector3 step = AxisVector(axis, push + Math.Sign(push) * Skin);
+                    box.center = box.center + step;
+                    moved = moved + step;
+                    v = v - AxisVector(axis, Axis(v, axis));
+                }
+            }
+            return moved;
         }
 
         private static Vector3 VelocityOf(Collider c)

@@ -30,16 +30,11 @@ public class CharacterTests : GameTest
     [Fact]
     public void FatherJumpsOnActionAndLands()
     {
-        // One physics step a frame. Standing still, the controller touches the ground only on the
-        // steps that pull it down, so the press comes right after a step without contact.
-        Host.FrameTime = Time.fixedDeltaTime;
         StartLevel(canJump: true);
         PlatformerController father = PlatformerController.GetFather();
         // A jump may follow the previous one only after jumpRepeatTime, counted from -1 s.
         Host.Step(300);
         float ground = father.transform.position.y;
-        for (int i = 0; i < 10 && father.IsGrounded(); i++)
-            Host.Step(1);
 
         Host.SetKey(KeyCode.Space, true);
         Host.Step(1);
