@@ -300,12 +300,17 @@ public class ClimbSkill : MonoBehaviour
     }
 
     /// <summary>
-    /// A step up needs the whole step below the wall's top.
+    /// A step up needs the whole step below the wall's top; at the top the hoist skill pulls the
+    /// character up onto the wall.
     /// </summary>
     private void StartStep(bool up)
     {
         if (up && controller.bounds.max.y + ClimbStepSize > wall.bounds.max.y)
+        {
+            if (pController.hoistSkill)
+                pController.hoistSkill.PerformHighHoist(wall as BoxCollider);
             return;
+        }
 
         stepping = true;
         stepUp = up;

@@ -1,10 +1,7 @@
 /// <summary>
 /// The studio's shared library from its first game. Destroyable and DestroyMe still import it, but
-/// nothing in it is used here; the anchor keeps the namespace in the build so the imports resolve.
+/// nothing in it is used here; the empty namespace keeps the imports resolving.
 /// </summary>
 namespace CoDe
 {
-    internal static class CoDeAnchor
-    {
-    }
 }

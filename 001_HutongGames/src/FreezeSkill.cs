@@ -32,11 +32,6 @@ public class FreezeSkill : MonoBehaviour
     /// </summary>
     public bool IsStandingAtFire { get; set; }
 
-    public bool IsActive
-    {
-        get { return active; }
-    }
-
     void Awake()
     {
         pController = GetComponent<PlatformerController>();

@@ -24,8 +24,6 @@ public class HitReactionSkill : MonoBehaviour
     /// </summary>
     public HitReaction YetiHitReaction = new HitReaction();
 
-    public bool IsReacting { get; private set; }
-
     public void PlayHitReaction(HitReaction reaction, Transform source)
     {
         // A new hit replaces the one still playing.
@@ -35,7 +33,6 @@ public class HitReactionSkill : MonoBehaviour
 
     IEnumerator React(HitReaction reaction, Transform source)
     {
-        IsReacting = true;
         if (reaction.Delay > 0)
             yield return new WaitForSeconds(reaction.Delay);
 
@@ -53,6 +50,5 @@ public class HitReactionSkill : MonoBehaviour
             elapsed += Time.deltaTime;
             yield return null;
         }
-        IsReacting = false;
     }
 }

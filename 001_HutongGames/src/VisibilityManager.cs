@@ -30,8 +30,6 @@ public class VisibilityManager : MonoBehaviour
     /// </summary>
     public GameObject[] TemporaryObjects = new GameObject[0];
 
-    public Character CurrentCharacter { get; private set; }
-
     public bool TemporaryVisibility { get; private set; }
 
     /// <summary>
@@ -58,7 +56,6 @@ public class VisibilityManager : MonoBehaviour
 
     public void CameraSwitch(Character character)
     {
-        CurrentCharacter = character;
         SetVisible(FatherObjects, character == Character.Father);
         SetVisible(SonObjects, character == Character.Son);
     }

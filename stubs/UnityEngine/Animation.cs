@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         Default = 0,
         Once = 1,
-        Clamp = 1,
         Loop = 2,
         PingPong = 4,
         ClampForever = 8
@@ -35,11 +34,6 @@ namespace UnityEngine
         public string functionName;
         public float time;
         public int intParameter;
-        public float floatParameter;
-        public string stringParameter;
-        public Object objectReferenceParameter;
-
-        public AnimationState animationState { get; internal set; }
     }
 
     /// <summary>
@@ -63,12 +57,6 @@ namespace UnityEngine
         internal List<AnimationEvent> Events
         {
             get { return mEvents; }
-        }
-
-        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-        {
-            float end = curve.length > 0 ? curve[curve.length - 1].time : 0f;
-            mCurveLength = Math.Max(mCurveLength, end);
         }
 
         public void AddEvent(AnimationEvent evt)
@@ -368,7 +356,7 @@ namespace UnityEngine
         /// </summary>
         private void Tick(float dt)
         {
-            List<KeyValuePair<AnimationEvent, AnimationState>> fired = new List<KeyValuePair<AnimationEvent, AnimationState>>();
+            List<AnimationEvent> fired = new List<AnimationEvent>();
             foreach (AnimationState state in mStates.ToArray())
             {
                 if (!state.enabled)
@@ -388,7 +376,7 @@ namespace UnityEngine
                     int crossings = Crossings(evt.time, lo, hi, state.length, repeats);
                     for (int i = 0; i < crossings; i++)
                     {
-                        fired.Add(new KeyValuePair<AnimationEvent, AnimationState>(evt, state));
+                        fired.Add(evt);
                     }
                 }
                 if (ended)
@@ -402,14 +390,13 @@ namespace UnityEngine
                 mQueue.RemoveAt(0);
                 Play(next.name, next.mode);
             }
-            foreach (KeyValuePair<AnimationEvent, AnimationState> entry in fired)
+            foreach (AnimationEvent evt in fired)
             {
                 if (this == null)
                 {
                     break;
                 }
-                entry.Key.animationState = entry.Value;
-                gameObject.SendMessage(entry.Key.functionName, entry.Key, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(evt.functionName, evt, SendMessageOptions.DontRequireReceiver);
             }
         }
 

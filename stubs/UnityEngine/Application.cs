@@ -1,24 +1,12 @@
 // Stand-in for Unity: Application, the levels the host registered (loaded by index or name), the data folders and the platform.
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
-    }
-
     public enum NetworkReachability
     {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
+        NotReachable = 0
     }
 
     public static class Application
@@ -105,29 +93,12 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static RuntimePlatform platform
-        {
-            get
-            {
-                if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
-                {
-                    return RuntimePlatform.WindowsPlayer;
-                }
-                return RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-            }
-        }
-
         /// <summary>
         /// There is no network here.
         /// </summary>
         public static NetworkReachability internetReachability
         {
             get { return NetworkReachability.NotReachable; }
-        }
-
-        public static void Quit()
-        {
-            Host.Quit();
         }
     }
 }

@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public enum AudioRolloffMode
     {
-        Logarithmic,
-        Linear,
-        Custom
+        Logarithmic
     }
 
     /// <summary>
@@ -23,20 +21,6 @@ namespace UnityEngine
         {
             get { return mFrequency > 0 ? (float)mSamples / mFrequency : 0f; }
         }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-        {
-            return Create(name, lengthSamples, channels, frequency, stream);
-        }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            AudioClip clip = new AudioClip();
-            clip.name = name;
-            clip.mSamples = lengthSamples;
-            clip.mFrequency = frequency;
-            return clip;
-        }
     }
 
     public class AudioSource : Behaviour
@@ -45,7 +29,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public float dopplerLevel = 1f;
         public float minDistance = 1f;
         public float maxDistance = 500f;

@@ -97,7 +97,6 @@ namespace UnityEngine
                     Vector3 normal = Physics.AxisVector(axis, wanted < 0f ? 1f : -1f);
                     hits.Add(new ControllerColliderHit
                     {
-                        controller = this,
                         collider = hit,
                         normal = normal,
                         point = hit.ClosestPointOnBounds(box.center - normal * Physics.Axis(box.extents, axis)),

@@ -145,37 +145,11 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        public float height = 2f;
-
-        /// <summary>
-        /// The capsule's axis: 0 = X, 1 = Y, 2 = Z.
-        /// </summary>
-        public int direction = 1;
-
-        internal override Bounds ComputeBounds()
-        {
-            float along = Math.Max(height, 2f * radius);
-            Vector3 size = new Vector3(
-                direction == 0 ? along : 2f * radius,
-                direction == 1 ? along : 2f * radius,
-                direction == 2 ? along : 2f * radius);
-            return WorldBox(center, size);
-        }
-    }
-
     /// <summary>
     /// No mesh data exists here, so a MeshCollider has no shape and takes no part in physics.
     /// </summary>
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh;
-        public bool convex;
-        public bool smoothSphereCollisions;
-
         internal override bool HasShape
         {
             get { return false; }

@@ -15,19 +15,9 @@ namespace UnityEngine
             Console.Out.WriteLine(Text(message));
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Console.Out.WriteLine("Warning: " + Text(message));
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
         }
 
         public static void LogError(object message)
@@ -45,15 +35,7 @@ namespace UnityEngine
             Console.Error.WriteLine("Exception: " + exception);
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
         {
         }
 
@@ -73,10 +55,6 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling)
-        {
-        }
-
         public static void DrawLine(Vector3 from, Vector3 to)
         {
         }
@@ -85,19 +63,11 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawRay(Ray r)
-        {
-        }
-
         public static void DrawSphere(Vector3 center, float radius)
         {
         }
 
         public static void DrawWireSphere(Vector3 center, float radius)
-        {
-        }
-
-        public static void DrawCube(Vector3 center, Vector3 size)
         {
         }
 
@@ -113,8 +83,6 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
 
-        public static int depth { get; set; }
-
         public static void DrawTexture(Rect position, Texture image)
         {
         }
@@ -122,10 +90,6 @@ namespace UnityEngine
         public static bool Button(Rect position, string text)
         {
             return false;
-        }
-
-        public static void Label(Rect position, string text)
-        {
         }
     }
 }

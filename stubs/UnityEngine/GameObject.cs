@@ -17,10 +17,6 @@ namespace UnityEngine
         internal bool m_DontDestroyOnLoad;
         Transform m_Transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -42,19 +38,9 @@ namespace UnityEngine
             get { return m_Transform; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
 
         public bool activeSelf
         {
@@ -226,11 +212,6 @@ namespace UnityEngine
             return (T[])ToArray(typeof(T), typeof(T), GetAll(typeof(T), false, true));
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
         /// <summary>
         /// The first component of the type on this object or a descendant (depth first), on active objects
         /// unless includeInactive.
@@ -244,11 +225,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return (Component[])ToArray(type, typeof(Component), GetAll(type, includeInactive, false));
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -415,11 +391,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

@@ -259,12 +259,10 @@ namespace UnityEngine
             }
             foreach (AsyncOperation operation in s_AsyncLoads.ToArray())
             {
-                operation.progress = 0.9f;
                 if (operation.allowSceneActivation)
                 {
                     s_AsyncLoads.Remove(operation);
                     LoadNow(operation.m_Level);
-                    operation.progress = 1f;
                     operation.isDone = true;
                 }
             }
@@ -285,7 +283,6 @@ namespace UnityEngine
             }
             Application.s_LoadedLevel = index;
             Application.s_LoadedLevelName = s_Levels[index].Key;
-            Time.s_LevelLoadTime = Time.s_Time;
             s_DeferAwake = true;
             try
             {

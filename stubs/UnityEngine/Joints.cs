@@ -3,32 +3,18 @@ namespace UnityEngine
 {
     public enum ConfigurableJointMotion
     {
-        Locked,
-        Limited,
-        Free
     }
 
     public struct SoftJointLimit
     {
-        public float limit;
-        public float spring;
-        public float damper;
-        public float bounciness;
     }
 
     public struct JointDrive
     {
-        public float positionSpring;
-        public float positionDamper;
-        public float maximumForce;
     }
 
     public struct JointLimits
     {
-        public float min;
-        public float max;
-        public float minBounce;
-        public float maxBounce;
     }
 
     public class Joint : Component

@@ -135,16 +135,6 @@ namespace UnityEngine
             Coroutine.Stop(c => ReferenceEquals(c.m_Owner, this) && c.m_MethodName == methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutine.Stop(c => ReferenceEquals(c.m_Owner, this) && c.m_Routine == routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            Coroutine.Stop(c => ReferenceEquals(c, routine));
-        }
-
         public void StopAllCoroutines()
         {
             Coroutine.StopAll(this);
@@ -188,10 +178,6 @@ namespace UnityEngine
         internal int m_Level = -1;
 
         public bool isDone { get; internal set; }
-
-        public float progress { get; internal set; }
-
-        public int priority { get; set; }
 
         public bool allowSceneActivation { get; set; } = true;
     }

@@ -11,9 +11,6 @@ namespace UnityEngine
             public Vector3 velocity { get; set; }
             /// <summary>Seconds the particle has left to live.</summary>
             public float lifetime { get; set; }
-            public float startLifetime { get; set; }
-            public float size { get; set; }
-            public Color color { get; set; }
         }
 
         public float duration = 5f;
@@ -86,9 +83,6 @@ namespace UnityEngine
                 particle.position = transform.position;
                 particle.velocity = transform.forward * startSpeed;
                 particle.lifetime = startLifetime;
-                particle.startLifetime = startLifetime;
-                particle.size = startSize;
-                particle.color = startColor;
                 m_Particles.Add(particle);
             }
         }

@@ -12,9 +12,7 @@ namespace UnityEngine
         Sides = 1,
         CollidedSides = 1,
         Above = 2,
-        CollidedAbove = 2,
-        Below = 4,
-        CollidedBelow = 4
+        Below = 4
     }
 
     [Flags]
@@ -27,7 +25,6 @@ namespace UnityEngine
         FreezeRotationX = 16,
         FreezeRotationY = 32,
         FreezeRotationZ = 64,
-        FreezePosition = 14,
         FreezeRotation = 112,
         FreezeAll = 126
     }
@@ -35,15 +32,13 @@ namespace UnityEngine
     public enum RigidbodyInterpolation
     {
         None,
-        Interpolate,
-        Extrapolate
+        Interpolate
     }
 
     public enum CollisionDetectionMode
     {
         Discrete,
-        Continuous,
-        ContinuousDynamic
+        Continuous
     }
 
     public enum ForceMode
@@ -88,10 +83,7 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     /// <summary>
@@ -124,17 +116,11 @@ namespace UnityEngine
     /// </summary>
     public class ControllerColliderHit
     {
-        public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
         public float moveLength { get; internal set; }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider.attachedRigidbody; }
-        }
 
         public GameObject gameObject
         {
@@ -163,7 +149,6 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         private static readonly HashSet<Pair> sIgnoredPairs = new HashSet<Pair>();
-        private static readonly int[] sIgnoredLayers = new int[32];
         private static Dictionary<Pair, Pair> sTriggerPairs = new Dictionary<Pair, Pair>();
         private static Dictionary<Pair, Pair> sContactPairs = new Dictionary<Pair, Pair>();
 
@@ -213,32 +198,7 @@ namespace UnityEngine
             }
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore)
-            {
-                sIgnoredLayers[layer1] |= 1 << layer2;
-                sIgnoredLayers[layer2] |= 1 << layer1;
-            }
-            else
-            {
-                sIgnoredLayers[layer1] &= ~(1 << layer2);
-                sIgnoredLayers[layer2] &= ~(1 << layer1);
-            }
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            return (sIgnoredLayers[layer1] & (1 << layer2)) != 0;
-        }
-
         // ------------------------------------------------------------------ queries
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, distance, layerMask);
-        }
 
         /// <summary>
         /// The nearest hit along the ray. Triggers are hit too. A LayerMask passed fourth binds to
@@ -249,12 +209,6 @@ namespace UnityEngine
             RaycastHit[] hits = RaycastAll(origin, direction, distance, layerMask);
             hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
             return hits.Length > 0;
-        }
-
-        public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -340,7 +294,7 @@ namespace UnityEngine
 
         private static bool Ignored(Collider a, Collider b)
         {
-            return sIgnoredPairs.Contains(new Pair(a, b)) || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer);
+            return sIgnoredPairs.Contains(new Pair(a, b));
         }
 
         /// <summary>
@@ -714,10 +668,7 @@ namespace UnityEngine
             }
             ContactPoint contact = new ContactPoint
             {
-                normal = AxisVector(axis, Axis(selfBox.center, axis) >= Axis(otherBox.center, axis) ? 1f : -1f),
-                point = other.ClosestPointOnBounds(selfBox.center),
-                thisCollider = self,
-                otherCollider = other
+                normal = AxisVector(axis, Axis(selfBox.center, axis) >= Axis(otherBox.center, axis) ? 1f : -1f)
             };
             return new Collision
             {

@@ -149,11 +149,5 @@ namespace UnityEngine
                 Save();
             }
         }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public struct Quaternion
     {
-        public const float kEpsilon = 1e-06f;
-
         public float x;
         public float y;
         public float z;
@@ -47,10 +45,6 @@ namespace UnityEngine
             return point + t * rotation.w + Vector3.Cross(q, t);
         }
 
-        /// <summary>Equal when the rotations are the same up to float error (Unity compares the dot product).</summary>
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
         public static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
@@ -64,13 +58,6 @@ namespace UnityEngine
                 return identity;
             }
             return new Quaternion(-rotation.x / sqr, -rotation.y / sqr, -rotation.z / sqr, rotation.w / sqr);
-        }
-
-        /// <summary>Angle in degrees between two rotations.</summary>
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-            return dot > 1f - kEpsilon ? 0f : Mathf.Acos(dot) * 2f * Mathf.Rad2Deg;
         }
 
         /// <summary>A rotation of angle degrees about axis (identity for a zero axis).</summary>
@@ -140,27 +127,6 @@ namespace UnityEngine
             }
             Vector3 c = Vector3.Cross(a, b);
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
-        }
-
-        /// <summary>Spherical interpolation along the shorter arc; t is clamped to [0, 1].</summary>
-        public static Quaternion Slerp(Quaternion from, Quaternion to, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float dot = Dot(from, to);
-            if (dot < 0f)
-            {
-                to = new Quaternion(-to.x, -to.y, -to.z, -to.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995f)
-            {
-                return Lerp(from, to, t);
-            }
-            float angle = Mathf.Acos(Mathf.Min(dot, 1f));
-            float sin = Mathf.Sin(angle);
-            float a = Mathf.Sin((1f - t) * angle) / sin;
-            float b = Mathf.Sin(t * angle) / sin;
-            return new Quaternion(from.x * a + to.x * b, from.y * a + to.y * b, from.z * a + to.z * b, from.w * a + to.w * b);
         }
 
         /// <summary>Linear interpolation along the shorter arc, normalized; t is clamped to [0, 1].</summary>

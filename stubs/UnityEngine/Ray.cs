@@ -39,25 +39,6 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            m_Normal = inNormal.normalized;
-            m_Distance = d;
-        }
-
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-        public float GetDistanceToPoint(Vector3 inPt)
-        {
-            return Vector3.Dot(m_Normal, inPt) + m_Distance;
-        }
-
-        public bool GetSide(Vector3 inPt)
-        {
-            return GetDistanceToPoint(inPt) > 0f;
-        }
-
         /// <summary>
         /// True when the ray meets the plane ahead of its origin; enter is the distance along the ray
         /// (0 for a ray parallel to the plane; negative when the plane lies behind).

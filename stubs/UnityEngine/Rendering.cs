@@ -5,16 +5,13 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
         RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGBA32 = 4
     }
 
     public enum TextureWrapMode
     {
-        Repeat = 0,
-        Clamp = 1
+        Repeat = 0
     }
 
     public class Shader : Object
@@ -97,17 +94,6 @@ namespace UnityEngine
         private bool m_OwnsMaterial;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-
-        /// <summary>The material as assigned, possibly shared with other renderers.</summary>
-        public Material sharedMaterial
-        {
-            get { return m_SharedMaterial; }
-            set
-            {
-                m_SharedMaterial = value;
-                m_OwnsMaterial = false;
-            }
-        }
 
         /// <summary>This renderer's own material: the first read copies the shared one, as in Unity.</summary>
         public Material material
@@ -249,8 +235,6 @@ namespace UnityEngine
 
     public struct CombineInstance
     {
-        public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
     }
 
     public class Texture : Object
@@ -275,11 +259,6 @@ namespace UnityEngine
         private readonly int m_Width;
         private readonly int m_Height;
 
-        public Texture2D(int width, int height)
-            : this(width, height, TextureFormat.RGBA32, true)
-        {
-        }
-
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             m_Width = width;
@@ -298,11 +277,6 @@ namespace UnityEngine
             {
                 m_Pixels[y * m_Width + x] = color;
             }
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
         }
 
         /// <summary>Uploads the pixels to the graphics card in Unity; here they are already in place.</summary>

@@ -13,15 +13,6 @@ namespace UnityEngine
     {
         byte[] m_Bytes;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         internal TextAsset(byte[] bytes)
         {
             m_Bytes = bytes;
@@ -30,11 +21,6 @@ namespace UnityEngine
         public string text
         {
             get { return Encoding.UTF8.GetString(m_Bytes); }
-        }
-
-        public byte[] bytes
-        {
-            get { return m_Bytes; }
         }
 
         public override string ToString()
@@ -90,11 +76,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return (T)Load(path, typeof(T));
-        }
-
         /// <summary>
         /// The live objects of the type, on inactive GameObjects too.
         /// </summary>
@@ -105,7 +86,7 @@ namespace UnityEngine
 
         public static AsyncOperation UnloadUnusedAssets()
         {
-            return new AsyncOperation { isDone = true, progress = 1f };
+            return new AsyncOperation { isDone = true };
         }
     }
 }

@@ -45,12 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             mSleeping = false;
@@ -110,11 +104,6 @@ namespace UnityEngine
         public void Sleep()
         {
             mSleeping = true;
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
         }
 
         /// <summary>

@@ -3,21 +3,14 @@ namespace UnityEngine
 {
     public enum DeviceType
     {
-        Unknown = 0,
         Handheld = 1,
-        Console = 2,
         Desktop = 3
     }
 
     public enum ScreenOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3
+        AutoRotation = 5
     }
 
     /// <summary>

@@ -6,9 +6,7 @@ namespace UnityEngine
         internal static double s_Time;
         internal static double s_FixedTime;
         internal static double s_UnscaledTime;
-        internal static double s_LevelLoadTime;
         internal static float s_DeltaTime;
-        internal static float s_UnscaledDeltaTime;
         internal static int s_FrameCount;
         internal static bool s_InFixedStep;
         static float s_TimeScale = 1f;
@@ -29,16 +27,6 @@ namespace UnityEngine
             get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; }
         }
 
-        public static float unscaledDeltaTime
-        {
-            get { return s_UnscaledDeltaTime; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)s_UnscaledTime; }
-        }
-
         public static float timeScale
         {
             get { return s_TimeScale; }
@@ -46,11 +34,6 @@ namespace UnityEngine
         }
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float fixedTime
-        {
-            get { return (float)s_FixedTime; }
-        }
 
         public static float realtimeSinceStartup
         {
@@ -60,11 +43,6 @@ namespace UnityEngine
         public static int frameCount
         {
             get { return s_FrameCount; }
-        }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return time - (float)s_LevelLoadTime; }
         }
 
         /// <summary>
@@ -78,7 +56,6 @@ namespace UnityEngine
         internal static void BeginFrame(float frameTime)
         {
             s_FrameCount++;
-            s_UnscaledDeltaTime = frameTime;
             s_UnscaledTime += frameTime;
             s_DeltaTime = frameTime * s_TimeScale;
             s_Time += s_DeltaTime;
@@ -89,9 +66,7 @@ namespace UnityEngine
             s_Time = 0;
             s_FixedTime = 0;
             s_UnscaledTime = 0;
-            s_LevelLoadTime = 0;
             s_DeltaTime = 0f;
-            s_UnscaledDeltaTime = 0f;
             s_FrameCount = 0;
             s_InFixedStep = false;
             s_TimeScale = 1f;

@@ -1,5 +1,4 @@
 // Stand-in for Unity: Vector3, a point or direction in Unity's left-handed space.
-using System;
 using System.Globalization;
 
 namespace UnityEngine
@@ -24,30 +23,6 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
             z = 0f;
-        }
-
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
         }
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }

@@ -8,7 +8,7 @@ using Xunit;
 public class CharacterTests : GameTest
 {
     [Fact]
-    public void ControlledFatherWalksRightWhileDIsHeldAndStopsAfter()
+    public void ControlledFatherWalksRightWhileDIsHeldStopsAfterAndWalksBackOnA()
     {
         StartLevel();
         PlatformerController father = PlatformerController.GetFather();
@@ -25,6 +25,10 @@ public class CharacterTests : GameTest
         Assert.True(walked > start + 0.5f, "walked from " + start + " to " + walked);
         Assert.True(stopped >= walked);
         Assert.Equal(stopped, father.transform.position.x, 3);
+
+        Host.SetKey(KeyCode.A, true);
+        Host.Step(90);
+        Assert.True(father.transform.position.x < stopped - 0.5f, "walked back to " + father.transform.position.x);
     }
 
     [Fact]

@@ -69,6 +69,18 @@ public class LevelFlowTests : GameTest
     }
 
     [Fact]
+    public void GoingToTheBackgroundSchedulesTheRemindersForTheStoryReachedOnce()
+    {
+        StartLevel();
+
+        Host.Pause(true);
+        Host.Pause(true);
+
+        Assert.Equal(12, RenronexExtentions.Scheduled.Count);
+        Assert.All(RenronexExtentions.Scheduled, n => Assert.Equal("Push1_a", n.Message));
+    }
+
+    [Fact]
     public void NextLevelLoadsTheNextRegisteredLevel()
     {
         RegisterLevels();

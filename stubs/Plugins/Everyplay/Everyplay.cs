@@ -1,4 +1,4 @@
-// Stand-in for the Everyplay SDK: recording and face-camera calls keep their state and raise their events; nothing is recorded.
+// Stand-in for the Everyplay SDK: recording and face-camera sessions keep their state and raise their events; nothing is recorded.
 using System;
 
 public class Everyplay
@@ -25,15 +25,7 @@ public class Everyplay
     }
 
     public bool IsRecording { get; private set; }
-    public bool IsPaused { get; private set; }
     public bool FaceCamSessionRunning { get; private set; }
-    public bool FaceCamPreviewVisible { get; private set; }
-    public int FaceCamTargetTextureId { get; private set; }
-    public int FaceCamTargetTextureWidth { get; private set; }
-    public int FaceCamTargetTextureHeight { get; private set; }
-
-    /// <summary>How many frames were handed over with SnapshotRenderbuffer while recording.</summary>
-    public int SnapshotCount { get; private set; }
 
     public void StartRecording()
     {
@@ -42,7 +34,6 @@ public class Everyplay
             return;
         }
         IsRecording = true;
-        IsPaused = false;
         if (RecordingStarted != null)
         {
             RecordingStarted();
@@ -51,10 +42,6 @@ public class Everyplay
 
     public void PauseRecording()
     {
-        if (IsRecording)
-        {
-            IsPaused = true;
-        }
     }
 
     public void StopRecording()
@@ -64,7 +51,6 @@ public class Everyplay
             return;
         }
         IsRecording = false;
-        IsPaused = false;
         if (RecordingStopped != null)
         {
             RecordingStopped();
@@ -113,30 +99,22 @@ public class Everyplay
 
     public void FaceCamSetTargetTextureId(int textureId)
     {
-        FaceCamTargetTextureId = textureId;
     }
 
     public void FaceCamSetTargetTextureWidth(int width)
     {
-        FaceCamTargetTextureWidth = width;
     }
 
     public void FaceCamSetTargetTextureHeight(int height)
     {
-        FaceCamTargetTextureHeight = height;
     }
 
     public void FaceCamSetPreviewVisible(bool visible)
     {
-        FaceCamPreviewVisible = visible;
     }
 
-    /// <summary>Hands the frame just drawn to the recorder.</summary>
+    /// <summary>Would hand the frame just drawn to the recorder.</summary>
     public void SnapshotRenderbuffer()
     {
-        if (IsRecording && !IsPaused)
-        {
-            SnapshotCount++;
-        }
     }
 }

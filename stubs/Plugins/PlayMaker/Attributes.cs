@@ -13,7 +13,6 @@ namespace HutongGames.PlayMaker
 
     public enum UIHint
     {
-        None,
         FsmFloat,
         FsmGameObject,
         FsmString,
@@ -74,13 +73,5 @@ namespace HutongGames.PlayMaker
 
         public float MinValue { get; private set; }
         public float MaxValue { get; private set; }
-    }
-}
-
-namespace HutongGames.PlayMaker.Actions
-{
-    // PlayMaker's own actions live in this namespace; the game's files import it.
-    internal static class ActionsNamespace
-    {
     }
 }

@@ -22,11 +22,6 @@ namespace HutongGames.PlayMaker
     {
         public int Value { get; set; }
 
-        public static implicit operator FsmInt(int value)
-        {
-            return new FsmInt { Value = value };
-        }
-
         public override string ToString()
         {
             return Value.ToString();
@@ -76,11 +71,6 @@ namespace HutongGames.PlayMaker
     public class FsmVector3
     {
         public Vector3 Value { get; set; }
-
-        public static implicit operator FsmVector3(Vector3 value)
-        {
-            return new FsmVector3 { Value = value };
-        }
 
         public override string ToString()
         {

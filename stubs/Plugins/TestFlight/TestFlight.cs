@@ -3,12 +3,8 @@ using System;
 
 public static class TestFlight
 {
-    /// <summary>The token the app took off with, or null.</summary>
-    public static string Token { get; private set; }
-
     public static void TakeOff(string token)
     {
-        Token = token;
         Console.WriteLine("TestFlight: take off");
     }
 
