@@ -102,11 +102,11 @@ public class CharacterTests : GameTest
     }
 
     [Fact]
-    public void ClimbingAClimbableWallWithPicksMovesTheFatherUpInSteps()
+    public void ClimbingAClimbableWallWithPicksMovesTheFatherUpInStepsAndOntoItsTop()
     {
         StartLevel();
         PlatformerController father = PlatformerController.GetFather();
-        GameObject wall = DemoLevel.Solid("Ice wall", new Vector3(3f, 5f, 0f), new Vector3(1f, 10f, 10f));
+        GameObject wall = DemoLevel.Solid("Ice wall", new Vector3(3f, 2.5f, 0f), new Vector3(1f, 5f, 10f));
         wall.tag = "Climbable";
         father.climbSkill.GivePicks();
         float ground = father.transform.position.y;
@@ -116,16 +116,20 @@ public class CharacterTests : GameTest
         Host.Step(300);
         Host.SetKey(KeyCode.D, false);
         Host.SetKey(KeyCode.W, true);
-        Host.Step(300);
-        Host.SetKey(KeyCode.W, false);
-        Host.Step(120);
+        Host.Step(150);
 
         float step = father.climbSkill.ClimbStepSize;
         float steps = (father.transform.position.y - ground) / step;
         Assert.True(father.climbSkill.IsActive());
-        Assert.True(Mathf.Round(steps) >= 2f, "climbed " + steps + " steps");
+        Assert.True(Mathf.Round(steps) >= 1f, "climbed " + steps + " steps");
         Assert.Equal(Mathf.Round(steps), steps, 2);
-        Assert.Equal(PlatformerController.State.SideClimbIdle, father.GetState());
+
+        // At the top the hoist pulls him up onto the wall.
+        Host.Step(420);
+        Host.SetKey(KeyCode.W, false);
+        Host.Step(120);
+        Assert.False(father.climbSkill.IsActive());
+        Assert.Equal(5f, father.transform.position.y, 1);
     }
 
     [Fact]
