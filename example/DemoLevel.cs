@@ -409,9 +409,10 @@ public static class DemoLevel
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0f, 2f, -20f);
-        camera.AddComponent<UnityEngine.Camera>();
+        // A long lens: from the configured distance of 600 it frames about 20 units of height.
+        camera.AddComponent<UnityEngine.Camera>().fieldOfView = 2f;
         camera.AddComponent<CameraFade>();
-        Child(camera, "3D Main Camera").AddComponent<UnityEngine.Camera>();
+        Child(camera, "3D Main Camera").AddComponent<UnityEngine.Camera>().fieldOfView = 2f;
         Child(camera, "AudioListenerHolder");
         camera.AddComponent<CameraController>();
     }

@@ -133,6 +133,7 @@ public class CeilingClimbSkill : MonoBehaviour
 		mvIsClimbing = true;
 		mvPlatformerController.ResetHangTime();
 		mvPlatformerController.moveSkill.movementSpeed = 0f;
+		mvPlatformerController.moveSkill.verticalSpeed = 0f;
 		Vector3 position = base.transform.position;
 		// Places the character so its scaled height plus mConnectedOffset fits under the ceiling
 		// bottom. With the ceiling bottom at 10, height 2 at scale 1 and offset 0.8, y becomes 10

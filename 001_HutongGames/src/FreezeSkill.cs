@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The cold: while active the character's warmth (FreezeAmount) drains, a HeatSource within reach
-/// refills it, and running out of warmth kills the character. Below 50 the character is in danger.
+/// refills it, and running out of warmth kills the character.
 /// </summary>
 public class FreezeSkill : MonoBehaviour
 {

@@ -20,7 +20,8 @@ public class HitReactionSkill : MonoBehaviour
     }
 
     /// <summary>
-    /// The Yeti's punch; its delay matches the Yeti's attack preparation.
+    /// The Yeti's punch; its delay is the time from the start of the Yeti's attack to the blow
+    /// landing (its preparation, then the punch clip's hit).
     /// </summary>
     public HitReaction YetiHitReaction = new HitReaction();
 

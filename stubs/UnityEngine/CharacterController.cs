@@ -50,8 +50,9 @@ namespace UnityEngine
         /// colliders, then, when motion does not go up and nothing was hit below, in a fourth pass
         /// down by one skin, as PhysX's controller ends a move with its step down: ground within a
         /// skin of the feet holds the controller (Below), so one standing on ground stays grounded
-        /// while it walks along it or stands still. Sends OnControllerColliderHit for each collider
-        /// hit, with the direction and length of the pass that hit it.
+        /// while it walks along it or stands still; with nothing there it stays where it was.
+        /// Sends OnControllerColliderHit for each collider hit, with the direction and length of
+        /// the pass that hit it.
         /// </summary>
         public CollisionFlags Move(Vector3 motion)
         {
@@ -81,6 +82,11 @@ namespace UnityEngine
                 }
                 Collider hit;
                 float moved = Physics.Sweep(box, axis, wanted, solids, out hit);
+                if (pass == 3 && hit == null)
+                {
+                    // Nothing below within a skin: the step down leaves the controller where it was.
+                    continue;
+                }
                 Vector3 step = Physics.AxisVector(axis, moved);
                 box.center = box.center + step;
                 offset = offset + step;

@@ -51,8 +51,6 @@ public class EnemyTests : GameTest
     {
         StartLevel(-30f);
         PlatformerController son = PlatformerController.GetSon();
-        // The level camera stands far back with a narrow view.
-        Camera.main.fieldOfView = 2f;
         SetConfig(ConfigurationManager.ConfigurationName.DeathElement, "Distance death", "Ghost prefab", MakeGhostPrefab());
 
         // Distance checks start five seconds after the son wakes; he must then stay too far for

@@ -1,0 +1,238 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The father's skills and the other enemies in a flat level of the demo's (GameTest.StartLevel):
+/// the cold, ice, ceilings, and the wolf's and the yeti's attacks.
+/// </summary>
+public class SkillTests : GameTest
+{
+    [Fact]
+    public void InTheColdWarmthDrainsAFireRefillsItAndRunningOutKillsTheFather()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        FreezeSkill freeze = father.gameObject.AddComponent<FreezeSkill>();
+        freeze.FreezePerSecond = 25f;
+        ColdZone(2f);
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => father.transform.position.x > 3f, 300);
+        Host.SetKey(KeyCode.D, false);
+        Host.Step(30);
+        float cold = freeze.FreezeAmount;
+        Assert.True(cold < 90f, "warmth " + cold);
+
+        GameObject fire = new GameObject("Fire");
+        fire.transform.position = father.transform.position;
+        BoxCollider box = fire.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(4f, 4f, 4f);
+        fire.AddComponent<HeatSource>();
+        Host.Step(60);
+        Assert.True(freeze.FreezeAmount > cold + 15f, "warmth " + freeze.FreezeAmount + " from " + cold);
+
+        Object.Destroy(fire);
+        StepUntil(() => father.IsDead(), 60 * 5);
+        Assert.True(father.IsDead());
+    }
+
+    [Fact]
+    public void OnIceTheFatherSlidesOnWithoutInputAndStopsWhereItEnds()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        // The ground from 3 to 10 is ice.
+        Object.Destroy(GameObject.Find("Ground"));
+        DemoLevel.Solid("Ground", new Vector3(-98.5f, -0.5f, 0f), new Vector3(203f, 1f, 10f));
+        DemoLevel.Solid("Ground", new Vector3(105f, -0.5f, 0f), new Vector3(190f, 1f, 10f));
+        GameObject ice = DemoLevel.Solid("Ice", new Vector3(6.5f, -0.5f, 0f), new Vector3(7f, 1f, 10f));
+        ice.tag = "Sliding";
+        ice.AddComponent<SlidingSurface>();
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => father.GetState() == PlatformerController.State.Sliding, 600);
+        Host.SetKey(KeyCode.D, false);
+        Assert.Equal(PlatformerController.State.Sliding, father.GetState());
+
+        StepUntil(() => father.GetState() != PlatformerController.State.Sliding, 60 * 15);
+        Host.Step(60);
+        Assert.Equal(PlatformerController.State.Basic, father.GetState());
+        Assert.Equal(10f + father.controller.radius, father.transform.position.x, 1);
+    }
+
+    [Fact]
+    public void TheCeilingListenerTellsATapOnTheCeilingAboveTheFatherUntilHeWalksFromUnderIt()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        father.climbSkill.GivePicks();
+        GameObject ceiling = DemoLevel.Solid("Ceiling", new Vector3(0f, 3.6f, 0f), new Vector3(8f, 1f, 10f));
+        ceiling.AddComponent<Ceiling>();
+        Host.Step(2);
+        Ray tap = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(new Vector3(1f, 3.3f, -5f)));
+
+        Assert.True(father.mCeilingClimbSkill.CheckCeilingTap(tap));
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => father.transform.position.x > 6f, 900);
+        Host.SetKey(KeyCode.D, false);
+        Host.Step(2);
+        Assert.False(father.mCeilingClimbSkill.CheckCeilingTap(tap));
+    }
+
+    [Fact]
+    public void UnderACeilingTheFatherJumpsToHangFromItClimbsAlongAndDropsAtItsEnd()
+    {
+        StartLevel(canJump: true);
+        PlatformerController father = PlatformerController.GetFather();
+        father.climbSkill.GivePicks();
+        // The prefab's hands reach above the head (the demo's sit at the feet), and tell the
+        // skills what they touch.
+        Transform hands = father.transform.Find("Hands");
+        hands.localPosition = new Vector3(0f, 2.5f, 0f);
+        hands.gameObject.AddComponent<HandsTrigger>();
+        // Its bottom 1.1 above the father's head, within the connect distances (1 to 1.2).
+        GameObject ceiling = DemoLevel.Solid("Ceiling", new Vector3(0f, 3.6f, 0f), new Vector3(8f, 1f, 10f));
+        ceiling.AddComponent<Ceiling>();
+        Host.Step(300);
+
+        Host.SetKey(KeyCode.Space, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Space, false);
+        Host.Step(30);
+        // He hangs with his head the connected offset (0.8) below the ceiling.
+        Assert.True(father.mCeilingClimbSkill.IsActive());
+        Assert.Equal(3.1f - 2.8f, father.transform.position.y, 2);
+        float x = father.transform.position.x;
+
+        Host.SetKey(KeyCode.D, true);
+        Host.Step(60);
+        Assert.True(father.mCeilingClimbSkill.IsActive());
+        Assert.True(father.transform.position.x > x + 1f, "climbed from " + x + " to " + father.transform.position.x);
+        Assert.Equal(0.3f, father.transform.position.y, 2);
+
+        StepUntil(() => !father.mCeilingClimbSkill.IsActive(), 300);
+        Host.SetKey(KeyCode.D, false);
+        Host.Step(120);
+        Assert.True(father.transform.position.x > 4f, "let go at " + father.transform.position.x);
+        Assert.True(father.IsGrounded());
+        Assert.Equal(0f, father.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void AYetiPunchKnocksTheFatherBackAsItLands()
+    {
+        StartLevelWith<HitReactionSkill>();
+        PlatformerController father = PlatformerController.GetFather();
+        // The father's prefab times the reaction to the yeti's blow: the prepare clip (1 s here),
+        // then the punch clip's hit at 0.4 s.
+        father.hitReactionSkill.YetiHitReaction.Delay = 1.4f;
+        Yeti yeti = MakeEnemy<Yeti>(6f, null);
+
+        StepUntil(() => father.HealthPoints < 100, 900);
+        Assert.Equal(100 - yeti.attackDamage, father.HealthPoints);
+        float hit = father.transform.position.x;
+        Host.Step(60);
+
+        Assert.True(father.transform.position.x < hit - 0.8f, "knocked from " + hit + " to " + father.transform.position.x);
+    }
+
+    [Fact]
+    public void AWolfSeesTheFatherHoldsForItsWindupThenChasesAndPunches()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        Wolf wolf = MakeEnemy<Wolf>(6f, w =>
+        {
+            w.EyeParticles = new ParticleSystem[0];
+            w.EyeTrails = new TrailRenderer[0];
+        });
+
+        StepUntil(() => wolf.GetState() == Enemy.eState.DashPrepare, 300);
+        Assert.Equal(Enemy.eState.DashPrepare, wolf.GetState());
+        float x = wolf.transform.position.x;
+        Host.Step(30);
+        Assert.Equal(x, wolf.transform.position.x, 3);
+
+        StepUntil(() => father.HealthPoints < 100, 600);
+        Assert.Equal(100 - wolf.attackDamage, father.HealthPoints);
+        Assert.True(wolf.transform.position.x < x - 2f, "wolf at " + wolf.transform.position.x);
+    }
+
+    /// <summary>
+    /// A trigger at x whose FSM turns the cold on for the father walking in.
+    /// </summary>
+    private static void ColdZone(float x)
+    {
+        GameObject go = new GameObject("Cold");
+        go.SetActive(false);
+        go.transform.position = new Vector3(x, 1f, 0f);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(1f, 2f, 4f);
+        PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+        fsm.AddState("Wait").AddTransition("Triggered", "Freeze");
+        ActivateFreezeMechanic activate = new ActivateFreezeMechanic();
+        activate.Activate = true;
+        fsm.AddState("Freeze").AddAction(activate);
+        go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
+        go.SetActive(true);
+    }
+
+    /// <summary>
+    /// StartLevel with T on the father and the son, as their prefab holds it.
+    /// </summary>
+    private static void StartLevelWith<T>() where T : Component
+    {
+        foreach (SpawnPoint point in DemoLevel.Flat(-200f, 200f, 0f, -3f))
+        {
+            point.character.isFollowing = false;
+            point.character.gameObject.AddComponent<T>();
+        }
+        StepUntil(() => MainFlow.Initialized, 60);
+        Host.Step(30);
+    }
+
+    /// <summary>
+    /// An enemy built as the demo's zombie is (DemoLevel.ZombieEnemy), facing left at x; it sees
+    /// ten units, runs at 3 and punches sooner, from 2.5.
+    /// </summary>
+    private static T MakeEnemy<T>(float x, System.Action<T> setup) where T : Zombie
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        go.layer = LayerMask.NameToLayer("Zombie");
+        go.transform.position = new Vector3(x, 0f, 0f);
+        go.transform.rotation = Quaternion.AngleAxis(270f, Vector3.up);
+        CharacterController controller = go.AddComponent<CharacterController>();
+        controller.height = 2f;
+        controller.radius = 0.4f;
+        controller.center = new Vector3(0f, 1f, 0f);
+        go.AddComponent<AudioSource>();
+        AnimationClip punch = new AnimationClip();
+        AnimationEvent hit = new AnimationEvent();
+        hit.functionName = "DealDamage";
+        hit.time = 0.4f;
+        punch.AddEvent(hit);
+        go.AddComponent<Animation>().AddClip(punch, "LeftPunch");
+        BoxCollider hands = DemoLevel.Child(go, "Hands").AddComponent<BoxCollider>();
+        hands.isTrigger = true;
+        hands.center = new Vector3(0f, 1f, 0.6f);
+        go.AddComponent<AIAnimationController>();
+        T enemy = go.AddComponent<T>();
+        enemy.seeableLayers = (1 << LayerMask.NameToLayer("Players")) | (1 << LayerMask.NameToLayer("Platforms"));
+        enemy.collisionLayers = 1 << LayerMask.NameToLayer("Platforms");
+        enemy.eyeOffset = new Vector3(0f, 1.6f, 0f);
+        enemy.walkCollisionCheckOffset = new Vector3(0f, 1f, 0f);
+        enemy.CTRL_ALL = DemoLevel.Child(go, "CTRL_ALL").transform;
+        enemy.sightDistance = 10f;
+        enemy.runSpeed = 3f;
+        enemy.prepareForAttack = 0.5f;
+        enemy.attackDamageRange = 2.5f;
+        if (setup != null)
+            setup(enemy);
+        go.SetActive(true);
+        return enemy;
+    }
+}
