@@ -131,8 +131,11 @@ public static class DemoLevel
         bodyCollider.isTrigger = true;
         bodyCollider.center = new Vector3(0f, 1f, 0f);
         bodyCollider.size = new Vector3(0.6f, 1.8f, 0.6f);
+        // The hands reach above the head and tell the hoist and ceiling skills what they touch.
         BoxCollider hands = Child(go, "Hands").AddComponent<BoxCollider>();
         hands.isTrigger = true;
+        hands.transform.localPosition = new Vector3(0f, 2.5f, 0f);
+        hands.gameObject.AddComponent<HandsTrigger>();
         GameObject indicator = Child(go, "Indicator");
         indicator.AddComponent<MeshRenderer>();
         indicator.AddComponent<SphereIndicator>();

@@ -87,11 +87,6 @@ public class SkillTests : GameTest
         StartLevel(canJump: true);
         PlatformerController father = PlatformerController.GetFather();
         father.climbSkill.GivePicks();
-        // The prefab's hands reach above the head (the demo's sit at the feet), and tell the
-        // skills what they touch.
-        Transform hands = father.transform.Find("Hands");
-        hands.localPosition = new Vector3(0f, 2.5f, 0f);
-        hands.gameObject.AddComponent<HandsTrigger>();
         // Its bottom 1.1 above the father's head, within the connect distances (1 to 1.2).
         GameObject ceiling = DemoLevel.Solid("Ceiling", new Vector3(0f, 3.6f, 0f), new Vector3(8f, 1f, 10f));
         ceiling.AddComponent<Ceiling>();
