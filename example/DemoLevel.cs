@@ -65,7 +65,7 @@ public static class DemoLevel
         Wall();
         Rune();
         Hazard();
-        ZombieEnemy(ZombieX);
+        ZombieEnemy<Zombie>(ZombieX);
         Exit();
     }
 
@@ -353,11 +353,12 @@ public static class DemoLevel
     }
 
     /// <summary>
-    /// A zombie facing left: it patrols, chases a character it sees and punches.
+    /// A zombie (or an enemy of its kind) facing left: it patrols, chases a character it sees and
+    /// punches.
     /// </summary>
-    internal static Zombie ZombieEnemy(float x)
+    internal static T ZombieEnemy<T>(float x) where T : Zombie
     {
-        GameObject go = new GameObject("Zombie");
+        GameObject go = new GameObject(typeof(T).Name);
         go.SetActive(false);
         go.layer = LayerMask.NameToLayer("Zombie");
         go.transform.position = new Vector3(x, 0f, 0f);
@@ -378,7 +379,7 @@ public static class DemoLevel
         hands.isTrigger = true;
         hands.center = new Vector3(0f, 1f, 0.6f);
         go.AddComponent<AIAnimationController>();
-        Zombie zombie = go.AddComponent<Zombie>();
+        T zombie = go.AddComponent<T>();
         zombie.seeableLayers = (1 << LayerMask.NameToLayer("Players")) | (1 << LayerMask.NameToLayer("Platforms"));
         zombie.collisionLayers = 1 << LayerMask.NameToLayer("Platforms");
         zombie.eyeOffset = new Vector3(0f, 1.6f, 0f);

@@ -76,7 +76,7 @@ public class EnemyTests : GameTest
     /// </summary>
     private static Zombie MakeZombie(float x)
     {
-        Zombie zombie = DemoLevel.ZombieEnemy(x);
+        Zombie zombie = DemoLevel.ZombieEnemy<Zombie>(x);
         zombie.gameObject.AddComponent<AIHoistSkill>();
         zombie.sightDistance = 10f;
         zombie.runSpeed = 3f;

@@ -195,39 +195,13 @@ public class SkillTests : GameTest
     /// </summary>
     private static T MakeEnemy<T>(float x, System.Action<T> setup) where T : Zombie
     {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        go.layer = LayerMask.NameToLayer("Zombie");
-        go.transform.position = new Vector3(x, 0f, 0f);
-        go.transform.rotation = Quaternion.AngleAxis(270f, Vector3.up);
-        CharacterController controller = go.AddComponent<CharacterController>();
-        controller.height = 2f;
-        controller.radius = 0.4f;
-        controller.center = new Vector3(0f, 1f, 0f);
-        go.AddComponent<AudioSource>();
-        AnimationClip punch = new AnimationClip();
-        AnimationEvent hit = new AnimationEvent();
-        hit.functionName = "DealDamage";
-        hit.time = 0.4f;
-        punch.AddEvent(hit);
-        go.AddComponent<Animation>().AddClip(punch, "LeftPunch");
-        BoxCollider hands = DemoLevel.Child(go, "Hands").AddComponent<BoxCollider>();
-        hands.isTrigger = true;
-        hands.center = new Vector3(0f, 1f, 0.6f);
-        go.AddComponent<AIAnimationController>();
-        T enemy = go.AddComponent<T>();
-        enemy.seeableLayers = (1 << LayerMask.NameToLayer("Players")) | (1 << LayerMask.NameToLayer("Platforms"));
-        enemy.collisionLayers = 1 << LayerMask.NameToLayer("Platforms");
-        enemy.eyeOffset = new Vector3(0f, 1.6f, 0f);
-        enemy.walkCollisionCheckOffset = new Vector3(0f, 1f, 0f);
-        enemy.CTRL_ALL = DemoLevel.Child(go, "CTRL_ALL").transform;
+        T enemy = DemoLevel.ZombieEnemy<T>(x);
         enemy.sightDistance = 10f;
         enemy.runSpeed = 3f;
         enemy.prepareForAttack = 0.5f;
         enemy.attackDamageRange = 2.5f;
         if (setup != null)
             setup(enemy);
-        go.SetActive(true);
         return enemy;
     }
 }
