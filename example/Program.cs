@@ -27,6 +27,9 @@ public static class Program
 
         Host.Reset(save);
         Host.SetScreen(1024, 768);
+        // The player reports the machine's network, as the engine's player does.
+        Host.SetInternetReachability(System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable()
+            ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
         DemoLevel.Register();
         Application.LoadLevel(DemoLevel.FirstLevel);
 

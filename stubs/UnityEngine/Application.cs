@@ -6,7 +6,9 @@ namespace UnityEngine
 {
     public enum NetworkReachability
     {
-        NotReachable = 0
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2
     }
 
     public static class Application
@@ -93,12 +95,14 @@ namespace UnityEngine
             get { return true; }
         }
 
+        internal static NetworkReachability s_InternetReachability;
+
         /// <summary>
-        /// There is no network here.
+        /// What the host reports of the network (Host.SetInternetReachability); none after a reset.
         /// </summary>
         public static NetworkReachability internetReachability
         {
-            get { return NetworkReachability.NotReachable; }
+            get { return s_InternetReachability; }
         }
     }
 }

@@ -54,6 +54,7 @@ namespace UnityEngine
             Screen.Reset();
             Application.s_LoadedLevel = 0;
             Application.s_LoadedLevelName = "";
+            Application.s_InternetReachability = NetworkReachability.NotReachable;
             Resources.Reset();
             Social.Reset();
 
@@ -340,6 +341,14 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] touches)
         {
             Input.s_Touches = (Touch[])touches.Clone();
+        }
+
+        /// <summary>
+        /// What Application.internetReachability reports until the next Reset.
+        /// </summary>
+        public static void SetInternetReachability(NetworkReachability reachability)
+        {
+            Application.s_InternetReachability = reachability;
         }
 
         public static void SetScreen(int width, int height)
