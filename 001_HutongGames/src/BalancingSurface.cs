@@ -13,6 +13,7 @@ public class BalancingSurface : CharacterTrigger
 
     protected override void OnEnter(PlatformerController pc)
     {
+        StartCoroutine(BalanceCoroutine(pc));
     }
 
     /// <summary>

@@ -96,6 +96,15 @@ public class WalkRun : MonoBehaviour
 
         hangTime = 0f;
 
+        // On the desktop a jump (JumpSkill sets the flag) ends where it lands unless a key is held.
+        JumpSkill jumpSkill = moveSkill.jumpSkill;
+        if (jumpSkill && jumpSkill.doNotWalkAfterJumpDesktopOnly && !moveSkill.jumping && UniversalInputManager.CurrentInputType == UniversalInputManager.InputType.Keyboard)
+        {
+            jumpSkill.doNotWalkAfterJumpDesktopOnly = false;
+            if (!pushing)
+                movementSpeed = 0f;
+        }
+
         if (!pushing)
         {
             wasRunning = false;
@@ -124,6 +133,10 @@ public class WalkRun : MonoBehaviour
             // From the low to the high run speed over highRunSpeedTime, e.g. 5 to 10 over 2 s.
             float ramp = accel.highRunSpeedTime > 0f ? Mathf.Clamp01((Time.time - runStartTime) / accel.highRunSpeedTime) : 1f;
             targetSpeed = Mathf.Lerp(accel.lowRunSpeed, accel.highRunSpeed, ramp);
+            // Off a boost surface maxBoostSpeed is the slope's top speed; once a boost surface's
+            // delay is over MoveSkill raises it, and the run speeds up to it.
+            if (moveSkill.maxBoostSpeed != moveSkill.slope.slopeMaxSpeed)
+                targetSpeed = Mathf.Max(targetSpeed, moveSkill.maxBoostSpeed);
             if (!pController.canControl && followSkill)
                 targetSpeed *= followSkill.GetSpeedFactor();
         }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>
@@ -32,7 +33,7 @@ public class CharacterTests : GameTest
     }
 
     [Fact]
-    public void FatherJumpsOnActionAndLands()
+    public void FatherJumpsOnActionAndStandsWhereHeLands()
     {
         StartLevel(canJump: true);
         PlatformerController father = PlatformerController.GetFather();
@@ -53,6 +54,67 @@ public class CharacterTests : GameTest
         Assert.True(highest > ground + 0.3f, "highest " + highest + " from " + ground);
         Assert.True(father.IsGrounded());
         Assert.Equal(ground, father.transform.position.y, 1);
+
+        // On the desktop, with no key held, he does not walk on.
+        float landed = father.transform.position.x;
+        Host.Step(120);
+        Assert.Equal(landed, father.transform.position.x, 2);
+    }
+
+    [Fact]
+    public void ARunOntoABoostSurfaceGoesFasterThanOnTheFloorBesideIt()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        // The ground from 3 on is a boost surface.
+        Object.Destroy(GameObject.Find("Ground"));
+        DemoLevel.Solid("Ground", new Vector3(-98.5f, -0.5f, 0f), new Vector3(203f, 1f, 10f));
+        GameObject boost = DemoLevel.Solid("Boost", new Vector3(101.5f, -0.5f, 0f), new Vector3(197f, 1f, 10f));
+        boost.tag = "Boost";
+        boost.AddComponent<BoostSurface>();
+
+        Host.SetKey(KeyCode.D, true);
+        Host.Step(60);
+        float x = father.transform.position.x;
+        Host.Step(60);
+        float floor = father.transform.position.x - x;
+        StepUntil(() => father.transform.position.x > 4f, 300);
+        x = father.transform.position.x;
+        Host.Step(60);
+        float boosted = father.transform.position.x - x;
+
+        Assert.True(boosted > floor * 1.2f, "boosted " + boosted + ", floor " + floor);
+    }
+
+    [Fact]
+    public void OnABalancingSurfaceTheFatherStopsToBalanceUntilHeWalksOff()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        // A beam from 3 to 6, level with the ground, balanced on in the zone above it.
+        GameObject beam = DemoLevel.Solid("Beam", new Vector3(4.5f, -0.5f, 0f), new Vector3(3f, 1f, 10f));
+        BoxCollider zone = beam.AddComponent<BoxCollider>();
+        zone.isTrigger = true;
+        zone.center = new Vector3(0f, 1.5f, 0f);
+        zone.size = new Vector3(3f, 2f, 4f);
+        beam.AddComponent<BalancingSurface>();
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => father.Balancing, 600);
+        Host.Step(90);
+        float x = father.transform.position.x;
+        Host.Step(30);
+        Assert.Equal(BaseState.StateName.Balance, father.animationManager.CurrentStateName);
+        Assert.Equal(x, father.transform.position.x, 3);
+
+        // Pressing D again walks him off the beam.
+        Host.SetKey(KeyCode.D, false);
+        Host.Step(1);
+        Host.SetKey(KeyCode.D, true);
+        Host.Step(240);
+        Assert.True(father.transform.position.x > 7f, "at " + father.transform.position.x);
+        Assert.False(father.Balancing);
+        Assert.Equal(BaseState.StateName.Run, father.animationManager.CurrentStateName);
     }
 
     [Fact]
