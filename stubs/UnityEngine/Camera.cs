@@ -1,5 +1,6 @@
 // Stand-in for Unity: Camera, the perspective or orthographic projection between the world, the viewport and the screen.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -123,6 +124,24 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position)
         {
             return ViewportPointToRay(ScreenToViewportPoint(position));
+        }
+
+        /// <summary>
+        /// OnPostRender to the started, enabled scripts on each enabled camera's object, the cameras in
+        /// depth order, as each camera finishes drawing the frame.
+        /// </summary>
+        internal static void SendPostRender()
+        {
+            foreach (Camera camera in allCameras.OrderBy(c => c.depth))
+            {
+                foreach (MonoBehaviour b in camera.GetComponents<MonoBehaviour>())
+                {
+                    if (b.m_Started && b.isActiveAndEnabled)
+                    {
+                        Messages.Send(b, "OnPostRender");
+                    }
+                }
+            }
         }
 
         // Half the width and height of the view at that depth.

@@ -1,4 +1,4 @@
-// Stand-in for Unity: Debug logs one line to the console; Debug's lines, Gizmos and GUI draw nothing (GUI.Button is never pressed).
+// Stand-in for Unity: Debug logs one line to the console; Debug's lines, Gizmos and GUI draw nothing (GUI.Button answers the mouse).
 using System;
 
 namespace UnityEngine
@@ -77,7 +77,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Immediate-mode GUI; OnGUI is never called and nothing is drawn here.
+    /// Immediate-mode GUI, called from OnGUI; nothing is drawn here.
     /// </summary>
     public static class GUI
     {
@@ -87,9 +87,13 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>
+        /// True in the frame mouse button 0 is released inside position (GUI coordinates: origin top left).
+        /// </summary>
         public static bool Button(Rect position, string text)
         {
-            return false;
+            Vector3 mouse = Input.mousePosition;
+            return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(mouse.x, Screen.height - mouse.y));
         }
     }
 }

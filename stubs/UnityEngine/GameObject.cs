@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -156,8 +157,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Adds a new component (and the components its RequireComponent names); a behaviour on an
-        /// active object gets Awake and OnEnable at once.
+        /// Adds a new component (and the components its RequireComponent names), its serialized class
+        /// fields made; a behaviour on an active object gets Awake and OnEnable at once.
         /// </summary>
         public Component AddComponent(Type componentType)
         {
@@ -176,6 +177,7 @@ namespace UnityEngine
                 }
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);
+            CreateSerializedFields(component, 0);
             Attach(component);
             MonoBehaviour b = component as MonoBehaviour;
             if ((object)b != null && !Host.s_DeferAwake && activeInHierarchy)
@@ -183,6 +185,26 @@ namespace UnityEngine
                 b.DoAwake();
             }
             return component;
+        }
+
+        /// <summary>
+        /// Fills the null public fields of [Serializable] class types with new objects, and theirs in
+        /// turn (to Unity's depth of 7), as the engine's serializer does: such a field is never null.
+        /// </summary>
+        static void CreateSerializedFields(object target, int depth)
+        {
+            foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                Type type = f.FieldType;
+                if (depth < 7 && (f.Attributes & (FieldAttributes.NotSerialized | FieldAttributes.InitOnly)) == 0 && f.GetValue(target) == null
+                    && type.IsClass && !type.IsAbstract && !type.IsGenericType && !typeof(Object).IsAssignableFrom(type)
+                    && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
+                {
+                    object value = Activator.CreateInstance(type, true);
+                    CreateSerializedFields(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
         }
 
         public Component GetComponent(Type type)

@@ -90,7 +90,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs frames of FrameTime seconds each: input edges, Start, FixedUpdate and physics per fixed step,
-        /// Update, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys, level loads.
+        /// Update, coroutines, animation, LateUpdate, particle collisions, OnPostRender, OnGUI, end-of-frame
+        /// coroutines, destroys, level loads.
         /// </summary>
         public static void Step(int frames = 1)
         {
@@ -134,6 +135,9 @@ namespace UnityEngine
             Coroutine.ResumeFrame();
             Animation.TickAll(Time.deltaTime);
             Broadcast("LateUpdate");
+            ParticleSystem.SendCollisions();
+            Camera.SendPostRender();
+            Broadcast("OnGUI");
             Coroutine.ResumeEndOfFrame();
             RunDestroys();
             RunLevelLoads();

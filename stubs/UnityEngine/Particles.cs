@@ -1,4 +1,4 @@
-// Stand-in for Unity: particle systems and legacy emitters, kept as state (playing, emitting, settings, emitted particles).
+// Stand-in for Unity: particle systems and legacy emitters, kept as state (playing, emitting, settings, emitted particles); a system with collision on sends OnParticleCollision.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,6 +20,14 @@ namespace UnityEngine
         public float startSize = 1f;
         public Color startColor = Color.white;
         public bool enableEmission = true;
+
+        /// <summary>The Shape module as set in the inspector: particles start on a disc of this radius and
+        /// fly out along forward, spreading by shapeAngle degrees (Unity's default cone).</summary>
+        public float shapeRadius = 1f;
+        public float shapeAngle = 25f;
+
+        /// <summary>The Collision module's switch as set in the inspector: on, the particles hit colliders.</summary>
+        public bool collisionEnabled;
 
         private bool m_Playing = true;
         private float m_PlayStart = Time.time;
@@ -112,6 +120,55 @@ namespace UnityEngine
             base.AfterClone();
             m_Particles = new List<Particle>(m_Particles);
             m_PlayStart = Time.time;
+        }
+
+        /// <summary>
+        /// Once a frame: OnParticleCollision(the system's GameObject) to each object with a collider that
+        /// the particles of a playing system with collision on reach.
+        /// </summary>
+        internal static void SendCollisions()
+        {
+            foreach (ParticleSystem system in (ParticleSystem[])FindObjectsOfType(typeof(ParticleSystem)))
+            {
+                if (!system.m_Playing || !system.collisionEnabled)
+                {
+                    continue;
+                }
+                Bounds reach = system.Reach();
+                List<GameObject> reached = new List<GameObject>();
+                foreach (Collider c in Physics.LiveColliders())
+                {
+                    if (Physics.Overlap(c.bounds, reach, 0f) && !reached.Contains(c.gameObject))
+                    {
+                        reached.Add(c.gameObject);
+                    }
+                }
+                foreach (GameObject go in reached)
+                {
+                    go.SendMessage("OnParticleCollision", system.gameObject, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
+
+        // The box around the cone the particles fly through in their lifetime: from the start disc to the
+        // wider disc startSpeed × startLifetime along forward.
+        private Bounds Reach()
+        {
+            Vector3 forward = transform.forward;
+            float length = startSpeed * startLifetime;
+            Bounds reach = Disc(transform.position, forward, shapeRadius);
+            Bounds end = Disc(transform.position + forward * length, forward, shapeRadius + length * Mathf.Tan(shapeAngle * Mathf.Deg2Rad));
+            reach.Encapsulate(end.min);
+            reach.Encapsulate(end.max);
+            return reach;
+        }
+
+        // The box around a disc of that radius facing normal.
+        private static Bounds Disc(Vector3 center, Vector3 normal, float radius)
+        {
+            Vector3 n = Vector3.Scale(normal, normal);
+            Vector3 extents = new Vector3(Mathf.Sqrt(n.y + n.z), Mathf.Sqrt(n.x + n.z), Mathf.Sqrt(n.x + n.y));
+            return new Bounds(center, extents * (2f * radius));
         }
 
         private IEnumerable<ParticleSystem> Affected(bool withChildren)

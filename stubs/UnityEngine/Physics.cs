@@ -427,7 +427,7 @@ namespace UnityEngine
             return true;
         }
 
-        private static bool Overlap(Bounds a, Bounds b, float margin)
+        internal static bool Overlap(Bounds a, Bounds b, float margin)
         {
             Vector3 amin = a.min;
             Vector3 amax = a.max;

@@ -263,6 +263,17 @@ namespace HutongGames.PlayMaker
                 Start();
                 return;
             }
+            Run(action => action.OnUpdate());
+        }
+
+        /// <summary>OnGUI of the active state's unfinished actions, then the transitions they caused.</summary>
+        internal void OnGUI()
+        {
+            Run(action => action.OnGUI());
+        }
+
+        private void Run(Action<FsmStateAction> step)
+        {
             if (ActiveState == null)
             {
                 return;
@@ -272,7 +283,7 @@ namespace HutongGames.PlayMaker
             {
                 if (!action.Finished)
                 {
-                    action.OnUpdate();
+                    step(action);
                 }
                 if (m_Pending != null)
                 {

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Holds named states (actions and event transitions). The first state added is entered on Start;
-/// each Update runs OnUpdate of the active state's unfinished actions; when it is destroyed the active
-/// state is left (OnExit runs).
+/// each Update runs OnUpdate of the active state's unfinished actions, and each OnGUI their OnGUI;
+/// when it is destroyed the active state is left (OnExit runs).
 /// </summary>
 public class PlayMakerFSM : MonoBehaviour
 {
@@ -54,6 +54,11 @@ public class PlayMakerFSM : MonoBehaviour
     private void Update()
     {
         Fsm.Update();
+    }
+
+    private void OnGUI()
+    {
+        Fsm.OnGUI();
     }
 
     private void OnDestroy()

@@ -1,0 +1,180 @@
+using HutongGames.PlayMaker;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs that wait on what the engine sends or sets: OnGUI and its buttons, particle collisions,
+/// the serialized fields of a new component, the network's reachability.
+/// </summary>
+public class EngineMessageTests : GameTest
+{
+    [Fact]
+    public void APixelRevealOrbsEffectRevealsTheRevealablesUnderItWhileTheSonDragsIt()
+    {
+        SpawnPoint[] points = DemoLevel.Flat(-40f, 40f, 0f, -3f);
+        points[0].character.isFollowing = false;
+        GameObject mainOrb = new GameObject("MainOrb");
+        mainOrb.SetActive(false);
+        mainOrb.AddComponent<MainOrb>();
+        points[1].character.gameObject.AddComponent<PixelRevealSkill>().MainOrb = mainOrb;
+        PixelRevealOrb orb = Orb(new Vector3(-3f, 3.5f, 0f));
+        PixelRevealable[] hidden = { Revealable<PixelRevealable>(-4f), Revealable<PixelRevealMovable>(-2f) };
+        StepUntil(() => MainFlow.Initialized, 60);
+        Camera.main.gameObject.AddComponent<GlowEffect>();
+        Host.Step(30);
+        Host.SetKey(KeyCode.Tab, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Tab, false);
+        Host.Step(2);
+
+        Host.SetMouse(Camera.main.WorldToScreenPoint(orb.transform.position));
+        Host.SetMouseButton(0, true);
+        Host.Step(10);
+        Assert.All(hidden, r => Assert.False(r.renderer.enabled));
+        // The eleventh hit reveals.
+        Host.Step(2);
+        Assert.All(hidden, r => Assert.True(r.renderer.enabled));
+    }
+
+    [Fact]
+    public void CollisionEnabledByParticlesTurnsSolidUnderASprayAndBackToATriggerAfterIt()
+    {
+        GameObject bridge = DemoLevel.Solid("Bridge", new Vector3(0f, 1f, 0f), new Vector3(4f, 1f, 4f));
+        bridge.collider.isTrigger = true;
+        bridge.AddComponent<CollisionEnabledByParticles>();
+        ParticleSystem spray = Spray(new Vector3(0f, 3f, 0f));
+
+        // The switch comes with hit minExecutions + 2, one a frame.
+        Host.Step(101);
+        Assert.True(bridge.collider.isTrigger);
+        Host.Step(1);
+        Assert.False(bridge.collider.isTrigger);
+
+        spray.Stop();
+        Host.Step(5 * 60 + 1);
+        Assert.True(bridge.collider.isTrigger);
+    }
+
+    [Fact]
+    public void PlayAllAnimsStepsThroughTheClipsByItsButtons()
+    {
+        Animation animation = new GameObject("Preview").AddComponent<Animation>();
+        foreach (string name in new[] { "Idle", "Walk" })
+        {
+            AnimationClip clip = new AnimationClip();
+            clip.name = name;
+            animation.AddClip(clip, name);
+        }
+        animation.clip = animation["Idle"].clip;
+        animation.gameObject.AddComponent<PlayAllAnims>();
+        Host.Step(1);
+        Assert.True(animation.IsPlaying("Idle"));
+
+        Click(285f, 34f);
+        Assert.True(animation.IsPlaying("Walk"));
+        Assert.False(animation.IsPlaying("Idle"));
+        Click(35f, 34f);
+        Assert.True(animation.IsPlaying("Idle"));
+        // Back from the first, it wraps round to the last.
+        Click(35f, 34f);
+        Assert.True(animation.IsPlaying("Walk"));
+    }
+
+    [Fact]
+    public void ShowTutorialSlideClosesOnAClickOnceItsTimeHasPassed()
+    {
+        StartLevel();
+        PlayMakerFSM fsm = new GameObject("Tutorial").AddComponent<PlayMakerFSM>();
+        FsmState slide = fsm.AddState("Slide");
+        slide.AddAction(new ShowTutorialSlide());
+        slide.AddTransition(Fsm.FinishedEvent, "Done");
+        fsm.AddState("Done");
+
+        // A click before its 3 s are up does not close it; one after does.
+        Click(500f, 400f);
+        Host.Step(3 * 60);
+        Assert.Equal("Slide", fsm.ActiveStateName);
+        Click(500f, 400f);
+        Assert.Equal("Done", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void AZombieWithNoDieSoundDiesOfALongFallAndIsReported()
+    {
+        StartLevel();
+        Achievements.ClearAllAchievements();
+        DemoLevel.Solid("Pillar", new Vector3(20f, 4f, 0f), new Vector3(1f, 8f, 10f));
+        Zombie zombie = DemoLevel.ZombieEnemy<Zombie>(20f);
+        zombie.transform.position = new Vector3(20f, 8f, 0f);
+        zombie.DieParticleFX = new GameObject("ZombieDeathFx");
+
+        StepUntil(() => zombie == null, 600);
+
+        Assert.True(zombie == null);
+        Assert.True(SteamManager.sharedManager().GetAchievementStatus("EnemyDefeat"));
+    }
+
+    [Fact]
+    public void ShowRatePopupRecordsEachPopupOnceAndOnlyWithANetwork()
+    {
+        MainFlow.ShowRatePopup(0);
+        Assert.False(PlayerPrefs.HasKey("RatePopupsShown"));
+
+        Host.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        MainFlow.ShowRatePopup(0);
+        string shown = PlayerPrefs.GetString("RatePopupsShown");
+        MainFlow.ShowRatePopup(0);
+        Assert.Equal("{\"0\":true}", shown);
+        Assert.Equal(shown, PlayerPrefs.GetString("RatePopupsShown"));
+    }
+
+    /// <summary>
+    /// A reveal orb as the level holds it, with its particles, glow and idle emitter, and the
+    /// prefab of its reveal effect: a spray with collision on, stopped until a drag plays it.
+    /// </summary>
+    static PixelRevealOrb Orb(Vector3 place)
+    {
+        GameObject go = new GameObject("PixelRevealOrb");
+        go.SetActive(false);
+        go.transform.position = place;
+        go.AddComponent<ParticleSystem>();
+        PixelRevealOrb orb = go.AddComponent<PixelRevealOrb>();
+        orb.ActivationRange = 3f;
+        orb.PixelRevealGlow = DemoLevel.Child(go, "Glow");
+        orb.InactiveParticleEmitter = DemoLevel.Child(go, "InactiveEmitter");
+        orb.PixelRevealEffectPrefab = Spray(new Vector3(0f, -50f, 0f)).gameObject;
+        orb.PixelRevealEffectPrefab.particleSystem.Stop();
+        go.SetActive(true);
+        return orb;
+    }
+
+    static T Revealable<T>(float x) where T : PixelRevealable
+    {
+        GameObject go = DemoLevel.Solid(typeof(T).Name, new Vector3(x, 2f, 0f), Vector3.one);
+        go.AddComponent<MeshRenderer>();
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>A spray pointing down from place, its particles reaching 2 units; collision on.</summary>
+    static ParticleSystem Spray(Vector3 place)
+    {
+        GameObject go = new GameObject("Spray");
+        go.transform.position = place;
+        go.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        ParticleSystem spray = go.AddComponent<ParticleSystem>();
+        spray.startSpeed = 2f;
+        spray.startLifetime = 1f;
+        spray.collisionEnabled = true;
+        return spray;
+    }
+
+    /// <summary>A click at a GUI point (origin top left): the mouse goes down one frame, up the next.</summary>
+    static void Click(float x, float y)
+    {
+        Host.SetMouse(new Vector3(x, Screen.height - y, 0f));
+        Host.SetMouseButton(0, true);
+        Host.Step(1);
+        Host.SetMouseButton(0, false);
+        Host.Step(1);
+    }
+}
