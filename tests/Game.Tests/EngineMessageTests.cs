@@ -12,7 +12,7 @@ public class EngineMessageTests : GameTest
     public void APixelRevealOrbsEffectRevealsTheRevealablesUnderItWhileTheSonDragsIt()
     {
         SpawnPoint[] points = DemoLevel.Flat(-40f, 40f, 0f, -3f);
-        points[0].character.isFollowing = false;
+        Camera.main.gameObject.AddComponent<GlowEffect>();
         GameObject mainOrb = new GameObject("MainOrb");
         mainOrb.SetActive(false);
         mainOrb.AddComponent<MainOrb>();
@@ -20,7 +20,6 @@ public class EngineMessageTests : GameTest
         PixelRevealOrb orb = Orb(new Vector3(-3f, 3.5f, 0f));
         PixelRevealable[] hidden = { Revealable<PixelRevealable>(-4f), Revealable<PixelRevealMovable>(-2f) };
         StepUntil(() => MainFlow.Initialized, 60);
-        Camera.main.gameObject.AddComponent<GlowEffect>();
         Host.Step(30);
         Host.SetKey(KeyCode.Tab, true);
         Host.Step(1);
