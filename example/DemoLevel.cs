@@ -484,7 +484,96 @@ public static class DemoLevel
         manager.ThoughText = Child(hud.transform.Find("Camera/Anchor/Panel_HUD").gameObject, "Thought").AddComponent<UILabel>();
         // The thumbstick's press area: the lower left quarter of the screen.
         manager.JoystickPressArea = new Rect(0f, 0f, 0.5f, 0.5f);
+
+        // The pause and help windows, each with a widget; Awake dismisses both.
+        manager.pauseMenuWindow = Path(hud, "Camera/Anchor/Panel_Pause/Container").AddComponent<UIWindow>();
+        manager.controlHelpWindow = Path(hud, "Camera/Anchor/Panel_Help/Container").AddComponent<UIWindow>();
+        Path(hud, "Camera/Anchor/Panel_Help/Container/Hint").AddComponent<UIWidget>();
+        // The tap hints, particle systems the HUD plays and stops.
+        manager.JumpTapHint = Path(hud, "Camera/Anchor/Hints/JumpTapHint");
+        manager.JumpTapHintLeft = Path(hud, "Camera/Anchor/Hints/JumpTapHintLeft");
+        manager.SwitchTapHint = Path(hud, "Camera/Anchor/Hints/SwitchTapHint");
+        manager.SwitchTapHintLeft = Path(hud, "Camera/Anchor/Hints/SwitchTapHintLeft");
+        manager.MoveTapHint = Path(hud, "Camera/Anchor/Hints/MoveTapHint");
+        manager.MoveTapHintLeft = Path(hud, "Camera/Anchor/Hints/MoveTapHintLeft");
+        manager.PunchTapHint = Path(hud, "Camera/Anchor/Hints/PunchTapHint");
+        manager.PunchTapHintLeft = Path(hud, "Camera/Anchor/Hints/PunchTapHintLeft");
+        foreach (Transform hint in hud.transform.Find("Camera/Anchor/Hints"))
+            hint.gameObject.AddComponent<ParticleSystem>();
+
+        HudButtons(manager);
         return manager;
+    }
+
+    /// <summary>
+    /// The HUD camera sees the UI layer alone, one unit a pixel of the 1024x768 screen, and sends
+    /// NGUI's clicks to the buttons: the pause area and the pause and play buttons in the top left
+    /// corner; in the pause window play, restart and level select; in the level selector one item a
+    /// reached level. The anchors sit at the screen's centre and corners, in front of the camera.
+    /// </summary>
+    static void HudButtons(HUDManager manager)
+    {
+        GameObject hud = manager.gameObject;
+        UnityEngine.Camera camera = manager.HUDCamera;
+        camera.orthographic = true;
+        camera.orthographicSize = 384f;
+        camera.cullingMask = 1 << LayerMask.NameToLayer("UILayer");
+        camera.gameObject.AddComponent<UICamera>();
+        Path(hud, "Camera/Anchor").transform.localPosition = new Vector3(0f, 0f, 10f);
+        Path(hud, "Camera/Anchor_Top_Left").transform.localPosition = new Vector3(-512f, 384f, 10f);
+        Path(hud, "Camera/Anchor_Bottom_Left").transform.localPosition = new Vector3(-512f, -384f, 10f);
+        Path(hud, "Camera/Anchor_Bottom_Right").transform.localPosition = new Vector3(512f, -384f, 10f);
+
+        // btnPause and btnPlay are empty in the game's HUD: the pause area's function shows the
+        // pause button, then pauses and plays.
+        Button(Path(hud, "Camera/Anchor_Top_Left/Panel_HUD/btn_pauseArea"), new Vector2(100f, -75f), new Vector2(200f, 150f), manager, "btnPauseArea");
+        Button(manager.PauseButton, new Vector2(50f, -50f), new Vector2(80f, 80f), manager, "btnPauseArea");
+        Button(manager.PlayButton, new Vector2(50f, -50f), new Vector2(80f, 80f), manager, "btnPauseArea");
+        Button(Path(hud, "Camera/Anchor/Panel_Pause/Container/01_Resume"), new Vector2(0f, 100f), new Vector2(300f, 80f), manager, "btnPauseArea");
+        Button(Path(hud, "Camera/Anchor/Panel_Pause/Container/02_Restart"), new Vector2(0f, 0f), new Vector2(300f, 80f), manager, "Pause_Restart");
+        Button(Path(hud, "Camera/Anchor/Panel_Pause/Container/03_LvlSelect"), new Vector2(0f, -100f), new Vector2(300f, 80f), manager, "Pause_LvlSelect");
+
+        // The level selector: an item for each reached level, from the top down, a step nearer the
+        // camera than the pause window it replaces.
+        UILevelSelector selector = manager.LvlSelectMenu.AddComponent<UILevelSelector>();
+        selector.gameSlots = new[] { LevelSlot(FirstLevel), LevelSlot(SecondLevel) };
+        selector.grid = Child(manager.LvlSelectMenu, "Grid").transform;
+        selector.grid.localPosition = new Vector3(0f, 100f, -1f);
+        GameObject template = Child(manager.LvlSelectMenu, "LevelItem");
+        template.SetActive(false);
+        Button(template, Vector2.zero, new Vector2(300f, 80f), null, null);
+        LevelSelectorItem item = template.AddComponent<LevelSelectorItem>();
+        item.levelSprite = Child(template, "Sprite").AddComponent<UISprite>();
+        item.lbTitle = Child(template, "Title").AddComponent<UILabel>();
+        item.lbTitle.gameObject.AddComponent<LocalizedObject>();
+        item.lbDescription = Child(template, "Description").AddComponent<UILabel>();
+        selector.itemPrefab = item;
+    }
+
+    /// <summary>
+    /// An NGUI button: a trigger box on the UI layer at that place (pixels from its anchor), and,
+    /// given a function, the message that calls it on the HUD.
+    /// </summary>
+    static void Button(GameObject go, Vector2 place, Vector2 size, HUDManager target, string function)
+    {
+        go.layer = LayerMask.NameToLayer("UILayer");
+        go.transform.localPosition = place;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(size.x, size.y, 1f);
+        if (function == null)
+            return;
+        UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+        message.target = target.gameObject;
+        message.functionName = function;
+    }
+
+    static UILevelSelector.GameSlot LevelSlot(string level)
+    {
+        UILevelSelector.GameSlot slot = new UILevelSelector.GameSlot();
+        slot.LevelTitle = level;
+        slot.Level = level;
+        return slot;
     }
 
     #endregion

@@ -74,12 +74,13 @@ public static class Program
             {
                 return "expected: touch <x> <y>";
             }
+            // On a desktop a touch is a mouse click there: pressed one frame, released the next.
             Host.ReleaseAll();
-            Touch(new Vector2(x, y), TouchPhase.Began);
+            Host.SetMouse(new Vector3(x, y, 0f));
+            Host.SetMouseButton(0, true);
             Host.Step(1);
-            Touch(new Vector2(x, y), TouchPhase.Ended);
+            Host.SetMouseButton(0, false);
             Host.Step(1);
-            Host.SetTouches();
             return null;
         }
 
@@ -110,16 +111,6 @@ public static class Program
         return null;
     }
 
-    static void Touch(Vector2 position, TouchPhase phase)
-    {
-        Touch touch = new Touch();
-        touch.fingerId = 0;
-        touch.position = position;
-        touch.phase = phase;
-        touch.tapCount = 1;
-        Host.SetTouches(touch);
-    }
-
     /// <summary>
     /// One line: frame, level, controlled character, each character, then the level's objects that
     /// are in this level.
@@ -134,6 +125,7 @@ public static class Program
         Character(text, PlatformerController.GetFather());
         Character(text, PlatformerController.GetSon());
         Objects(text);
+        Menu(text);
         return text.ToString();
     }
 
@@ -202,6 +194,26 @@ public static class Program
         if (items != null && (rune != null || Application.loadedLevelName == DemoLevel.FirstLevel))
         {
             text.Append(" | rune ").Append(items.isItemCollected(CollectibleItems.Rune1) ? "taken" : "-");
+        }
+    }
+
+    /// <summary>
+    /// Whether the game is paused, and the levels the level selector lists while it is open.
+    /// </summary>
+    static void Menu(StringBuilder text)
+    {
+        if (HUDManager.Singleton != null && HUDManager.Paused)
+        {
+            text.Append(" | paused");
+        }
+        UILevelSelector selector = UnityEngine.Object.FindObjectOfType<UILevelSelector>();
+        if (selector != null && selector.gameObject.activeInHierarchy)
+        {
+            text.Append(" | level select:");
+            foreach (LevelSelectorItem item in selector.grid.GetComponentsInChildren<LevelSelectorItem>())
+            {
+                text.Append(' ').Append(item.lbTitle.text);
+            }
         }
     }
 

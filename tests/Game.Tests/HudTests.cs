@@ -8,55 +8,34 @@ using Xunit;
 public class HudTests : GameTest
 {
     /// <summary>
-    /// The demo's HUD with the parts the pause menu uses besides: the pause and help windows (each
-    /// with a widget) and the tap hints it stops.
+    /// A mouse click at that screen point: pressed one frame, released the next.
     /// </summary>
-    private static HUDManager MakeHud()
+    private static void Click(float x, float y)
     {
-        HUDManager hud = DemoLevel.Hud();
-        GameObject root = hud.gameObject;
-        DemoLevel.Path(root, "Camera/Anchor/Panel_Pause/Container/01_Resume").AddComponent<UIWidget>();
-        DemoLevel.Path(root, "Camera/Anchor/Panel_Help/Container/Hint").AddComponent<UIWidget>();
-        hud.pauseMenuWindow = DemoLevel.Path(root, "Camera/Anchor/Panel_Pause/Container").AddComponent<UIWindow>();
-        hud.controlHelpWindow = DemoLevel.Path(root, "Camera/Anchor/Panel_Help/Container").AddComponent<UIWindow>();
-        hud.JumpTapHint = TapHint(root, "JumpTapHint");
-        hud.JumpTapHintLeft = TapHint(root, "JumpTapHintLeft");
-        hud.SwitchTapHint = TapHint(root, "SwitchTapHint");
-        hud.SwitchTapHintLeft = TapHint(root, "SwitchTapHintLeft");
-        hud.MoveTapHint = TapHint(root, "MoveTapHint");
-        hud.MoveTapHintLeft = TapHint(root, "MoveTapHintLeft");
-        root.SetActive(true);
-        return hud;
-    }
-
-    private static GameObject TapHint(GameObject root, string name)
-    {
-        GameObject hint = DemoLevel.Path(root, "Camera/Anchor/Hints/" + name);
-        hint.AddComponent<ParticleSystem>();
-        return hint;
+        Host.SetMouse(new Vector3(x, y, 0f));
+        Host.SetMouseButton(0, true);
+        Host.Step();
+        Host.SetMouseButton(0, false);
+        Host.Step();
     }
 
     [Fact]
-    public void PauseButtonPausesTheGameAndPlayResumesIt()
+    public void ClicksOnThePauseAreaAndButtonPauseTheGameAndPlayResumesIt()
     {
-        HUDManager hud = MakeHud();
-        UIWidget resume = hud.pauseMenuWindow.transform.Find("01_Resume").GetComponent<UIWidget>();
-        Host.Step();
-        hud.SetPauseButtonActive(true);
-
-        hud.SendMessage("btnPauseArea");
+        StartLevel();
+        // The first click on the pause area shows the pause button; a click on it pauses.
+        Click(100f, 700f);
+        Assert.False(HUDManager.Paused);
+        Click(50f, 718f);
         Host.Step(60);
+        Assert.True(HUDManager.Paused);
+        Assert.True(HUDManager.Singleton.pauseMenuWindow.gameObject.activeSelf);
 
-        Assert.Equal(0f, Time.timeScale);
-        Assert.True(hud.pauseMenuWindow.gameObject.activeSelf);
-        Assert.False(hud.pauseMenuWindow.isInTransition);
-        Assert.Equal(1f, resume.alpha);
-
-        hud.SendMessage("btnPauseArea");
+        // Play, in the pause window.
+        Click(512f, 484f);
         Host.Step(60);
-
-        Assert.Equal(1f, Time.timeScale);
-        Assert.False(hud.pauseMenuWindow.gameObject.activeSelf);
+        Assert.False(HUDManager.Paused);
+        Assert.False(HUDManager.Singleton.pauseMenuWindow.gameObject.activeSelf);
     }
 
     private static UILevelSelector.GameSlot Slot(string title, string level)
