@@ -533,6 +533,12 @@ public static class DemoLevel
         Button(Path(hud, "Camera/Anchor/Panel_Pause/Container/02_Restart"), new Vector2(0f, 0f), new Vector2(300f, 80f), manager, "Pause_Restart");
         Button(Path(hud, "Camera/Anchor/Panel_Pause/Container/03_LvlSelect"), new Vector2(0f, -100f), new Vector2(300f, 80f), manager, "Pause_LvlSelect");
 
+        // The touch controls: the thumbstick takes presses in the lower left quarter (the press
+        // area above), the jump (and punch) and switch buttons sit at the lower right.
+        Path(hud, "Camera/Anchor_Bottom_Left/Panel_HUD/Input/Thumbstick").transform.localPosition = new Vector3(256f, 192f, 0f);
+        OnScreen(Path(hud, "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_jump"), new Rect(0.8f, 0f, 0.2f, 0.25f), manager, "btnJump");
+        OnScreen(Path(hud, "Camera/Anchor_Bottom_Left/Panel_HUD/Input/btn_switch"), new Rect(0.6f, 0f, 0.2f, 0.25f), manager, "btnSwitch");
+
         // The level selector: an item for each reached level, from the top down, a step nearer the
         // camera than the pause window it replaces.
         UILevelSelector selector = manager.LvlSelectMenu.AddComponent<UILevelSelector>();
@@ -566,6 +572,20 @@ public static class DemoLevel
         UIButtonMessage message = go.AddComponent<UIButtonMessage>();
         message.target = target.gameObject;
         message.functionName = function;
+    }
+
+    /// <summary>
+    /// A button the game reads itself: a rect in screen fractions that calls function on the HUD
+    /// when pressed, placed where the rect is on the screen.
+    /// </summary>
+    static void OnScreen(GameObject go, Rect rect, HUDManager target, string function)
+    {
+        go.transform.localPosition = new Vector3((rect.x + rect.width / 2f) * 1024f, (rect.y + rect.height / 2f) * 768f, 0f);
+        OnScreenButton button = go.AddComponent<OnScreenButton>();
+        button.ScreenRect = rect;
+        button.Camera = target.HUDCamera;
+        button.Target = target.gameObject;
+        button.Function = function;
     }
 
     static UILevelSelector.GameSlot LevelSlot(string level)

@@ -27,6 +27,11 @@ public static class Program
 
         Host.Reset(save);
         Host.SetScreen(1024, 768);
+        // Started with "handheld", the player runs as on a phone, which takes touches.
+        if (Array.IndexOf(args, "handheld") >= 0)
+        {
+            Host.SetDeviceType(DeviceType.Handheld);
+        }
         // The player reports the machine's network, as the engine's player does.
         Host.SetInternetReachability(System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable()
             ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
@@ -60,34 +65,54 @@ public static class Program
     }
 
     /// <summary>
-    /// Runs one command: "keys frames" (KeyCode names joined with '+', or none) or "touch x y".
+    /// Runs one command: "keys frames" (KeyCode names joined with '+', or none), "touch x y [frames]"
+    /// or "drag x1 y1 x2 y2 frames".
     /// Returns what is wrong with the line, or null.
     /// </summary>
     static string Run(string line)
     {
         string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-        if (words[0] == "touch")
+        if (words[0] == "touch" || words[0] == "drag")
         {
-            float x, y;
-            if (words.Length != 3 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
-                || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            bool drag = words[0] == "drag";
+            float[] v = new float[words.Length - 1];
+            for (int i = 0; i < v.Length; i++)
             {
-                return "expected: touch <x> <y>";
+                if (!float.TryParse(words[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]))
+                {
+                    v = null;
+                    break;
+                }
             }
-            // On a desktop a touch is a mouse click there: pressed one frame, released the next.
+            // The frames come last: five numbers for a drag, two or three for a touch.
+            bool ok = v != null && (drag ? v.Length == 5 : v.Length == 2 || v.Length == 3);
+            int steps = ok && v.Length % 2 == 1 ? (int)v[v.Length - 1] : 1;
+            if (!ok || steps < 1 || (v.Length % 2 == 1 && steps != v[v.Length - 1]))
+            {
+                return drag ? "expected: drag <x1> <y1> <x2> <y2> <frames>" : "expected: touch <x> <y> [frames]";
+            }
+            Vector2 from = new Vector2(v[0], v[1]);
+            Vector2 to = drag ? new Vector2(v[2], v[3]) : from;
+            // The finger goes down at the first point; a drag then moves it to the second over the
+            // frames, a touch holds it still; it lifts the frame after.
             Host.ReleaseAll();
-            Host.SetMouse(new Vector3(x, y, 0f));
-            Host.SetMouseButton(0, true);
+            Finger(from, TouchPhase.Began);
             Host.Step(1);
-            Host.SetMouseButton(0, false);
+            for (int i = 1; i <= (drag ? steps : steps - 1); i++)
+            {
+                Finger(drag ? Vector2.Lerp(from, to, i / (float)steps) : from, drag ? TouchPhase.Moved : TouchPhase.Stationary);
+                Host.Step(1);
+            }
+            Finger(to, TouchPhase.Ended);
             Host.Step(1);
+            Host.SetTouches();
             return null;
         }
 
         int frames;
         if (words.Length != 2 || !int.TryParse(words[1], out frames) || frames < 0)
         {
-            return "expected: <keys> <frames>, e.g. D 60, D+Space 10, none 30, or touch <x> <y>";
+            return "expected: <keys> <frames>, e.g. D 60, D+Space 10, none 30, touch <x> <y> [frames] or drag <x1> <y1> <x2> <y2> <frames>";
         }
         KeyCode[] keys = new KeyCode[0];
         if (words[0] != "none")
@@ -109,6 +134,28 @@ public static class Program
         }
         Host.Step(frames);
         return null;
+    }
+
+    /// <summary>
+    /// Puts the finger there: on a handheld device a touch in that phase, on a desktop the mouse,
+    /// its button held until the finger lifts.
+    /// </summary>
+    static void Finger(Vector2 position, TouchPhase phase)
+    {
+        if (SystemInfo.deviceType == DeviceType.Handheld)
+        {
+            Touch touch = new Touch();
+            touch.fingerId = 0;
+            touch.position = position;
+            touch.phase = phase;
+            touch.tapCount = 1;
+            Host.SetTouches(touch);
+        }
+        else
+        {
+            Host.SetMouse(position);
+            Host.SetMouseButton(0, phase != TouchPhase.Ended);
+        }
     }
 
     /// <summary>

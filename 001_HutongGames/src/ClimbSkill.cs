@@ -262,7 +262,7 @@ public class ClimbSkill : MonoBehaviour
             return false;
         if (WallSide(indicatedWall) != pController.GetLookingDirection())
             return false;
-        return UniversalInput.key.W;
+        return UniversalInput.key.W || TouchscreenInput.GetMovementJoystick().Value.y > 0;
     }
 
     private void StartClimbing()

@@ -164,12 +164,6 @@ public class Flick {
 				// The countdown starts at time. A release only counts while elapsedTime is still
 				// above zero.
 				elapsedTime = time;
-			} else if (touchDown && startPosition != Input.mousePosition) {
-				Vector3 difference = Input.mousePosition - startPosition;
-				difference.Normalize ();
-				// Atan2 gives -180..180 degrees, with 0 pointing right and 90 pointing up. For
-				// example, a difference of (0, 1) gives 90.
-				angleInDegrees = Mathf.Atan2 (difference.y, difference.x) * 180 / Mathf.PI;
 			} else if (Input.GetMouseButtonUp (touchIndex) && touchDown && startPosition != Input.mousePosition && elapsedTime > 0) {
 				if (Vector3.Distance (Input.mousePosition, startPosition) > length) {
 					Vector3 difference = Input.mousePosition - startPosition;
@@ -181,6 +175,12 @@ public class Flick {
 			} else if (Input.GetMouseButtonUp (touchIndex) && touchDown) {
 				touchDown = false;
 				elapsedTime = 0f;
+			} else if (touchDown && startPosition != Input.mousePosition) {
+				Vector3 difference = Input.mousePosition - startPosition;
+				difference.Normalize ();
+				// Atan2 gives -180..180 degrees, with 0 pointing right and 90 pointing up. For
+				// example, a difference of (0, 1) gives 90.
+				angleInDegrees = Mathf.Atan2 (difference.y, difference.x) * 180 / Mathf.PI;
 			}
 			elapsedTime -= Time.deltaTime;
 			if (elapsedTime < 0f) {

@@ -351,6 +351,15 @@ namespace UnityEngine
             Application.s_InternetReachability = reachability;
         }
 
+        /// <summary>
+        /// The device SystemInfo reports until the next Reset (a desktop after it), as the engine's
+        /// player on a phone reports the phone.
+        /// </summary>
+        public static void SetDeviceType(DeviceType type)
+        {
+            SystemInfo.s_DeviceType = type;
+        }
+
         public static void SetScreen(int width, int height)
         {
             Screen.s_Width = width;

@@ -1,4 +1,4 @@
-// Stand-in for Unity: Input, read from what the host holds (keys, mouse, touches); Down/Up last one frame; axes and buttons from a fixed settings table.
+// Stand-in for Unity: Input, read from what the host holds (keys, mouse, touches; on a handheld device the first touch is also the mouse); Down/Up last one frame; axes and buttons from a fixed settings table.
 using System;
 using System.Collections.Generic;
 
@@ -156,6 +156,16 @@ namespace UnityEngine
         /// </summary>
         internal static void BeginFrame()
         {
+            // On a handheld device the engine reports the first touch as the mouse: its position,
+            // and button 0 held from its start until it ends.
+            if (SystemInfo.deviceType == DeviceType.Handheld)
+            {
+                if (s_Touches.Length > 0)
+                {
+                    s_MousePosition = s_Touches[0].position;
+                }
+                SetHeld(KeyCode.Mouse0, s_Touches.Length > 0 && s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled);
+            }
             s_Down.Clear();
             s_Up.Clear();
             foreach (KeyCode key in s_Held)

@@ -1,4 +1,4 @@
-// Stand-in for Unity: the screen size the host sets, the device's settings kept as values, and the device type (a desktop).
+// Stand-in for Unity: the screen size the host sets, the device's settings kept as values, and the device type the host reports (a desktop unless it reports a handheld).
 namespace UnityEngine
 {
     public enum DeviceType
@@ -59,14 +59,17 @@ namespace UnityEngine
             autorotateToPortraitUpsideDown = true;
             autorotateToLandscapeLeft = true;
             autorotateToLandscapeRight = true;
+            SystemInfo.s_DeviceType = DeviceType.Desktop;
         }
     }
 
     public static class SystemInfo
     {
+        internal static DeviceType s_DeviceType = DeviceType.Desktop;
+
         public static DeviceType deviceType
         {
-            get { return DeviceType.Desktop; }
+            get { return s_DeviceType; }
         }
     }
 }

@@ -46,4 +46,54 @@ public class InputTests : GameTest
         Host.Step(1);
         Assert.Null(press.Phase);
     }
+
+    private static void Finger(float x, TouchPhase phase)
+    {
+        Touch touch = new Touch();
+        touch.position = new Vector2(x, 150f);
+        touch.phase = phase;
+        Host.SetTouches(touch);
+        Host.Step(1);
+    }
+
+    [Fact]
+    public void ADragOnTheThumbstickWalksTheFatherOnAHandheldDevice()
+    {
+        Host.SetDeviceType(DeviceType.Handheld);
+        StartLevel();
+        Transform father = PlatformerController.GetFather().transform;
+        // The shared press last followed the mouse, in the tests before: a finger put down and
+        // gone frees it, as on a phone.
+        Finger(0f, TouchPhase.Began);
+        Host.SetTouches();
+        Host.Step(1);
+
+        Finger(200f, TouchPhase.Began);
+        for (int i = 1; i <= 60; i++)
+            Finger(200f + 5f * i, TouchPhase.Moved);
+        Finger(500f, TouchPhase.Ended);
+
+        Assert.True(father.position.x > 0.5f, "x " + father.position.x);
+    }
+
+    [Fact]
+    public void AFlickStopsReportingItsDirectionOnceTheMouseIsReleased()
+    {
+        Flick flick = new Flick(0);
+        Host.SetMouse(new Vector3(100f, 100f, 0f));
+        Host.SetMouseButton(0, true);
+        Host.Step();
+        flick.Update();
+        Host.SetMouse(new Vector3(300f, 100f, 0f));
+        Host.Step();
+        flick.Update();
+        Assert.True(flick.Right);
+
+        Host.SetMouseButton(0, false);
+        Host.Step();
+        flick.Update();
+        Host.Step();
+        flick.Update();
+        Assert.False(flick.Right);
+    }
 }
