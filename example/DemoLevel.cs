@@ -509,7 +509,8 @@ public static class DemoLevel
     /// The HUD camera sees the UI layer alone, one unit a pixel of the 1024x768 screen, and sends
     /// NGUI's clicks to the buttons: the pause area and the pause and play buttons in the top left
     /// corner; in the pause window play, restart and level select; in the level selector one item a
-    /// reached level. The anchors sit at the screen's centre and corners, in front of the camera.
+    /// reached level. Then the touch controls the game reads itself. The anchors sit at the
+    /// screen's centre and corners, in front of the camera.
     /// </summary>
     static void HudButtons(HUDManager manager)
     {
