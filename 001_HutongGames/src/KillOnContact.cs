@@ -21,6 +21,8 @@ public class KillOnContact : MonoBehaviour
         if ((isEnabled && (c.gameObject.tag.CompareTo("Player") == 0)))
         {
             var controller = c.gameObject.GetComponent<PlatformerController>();
+            if (controller.IsFather() ? !killsFather : !killsSon)
+                return;
             controller.OnDeath(DeathReason.DeathTriggers);
             if (shakeCamera)
             {
@@ -29,6 +31,11 @@ public class KillOnContact : MonoBehaviour
                 instance.StartShaking(new Vector4(shakeWidth, shakeFreq, shakeDecay, shakeTime));
             }
         }
+    }
+
+    public void DisableKill()
+    {
+        isEnabled = false;
     }
 
     private void OnTriggerEnter(Collider c)

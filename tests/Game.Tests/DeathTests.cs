@@ -100,6 +100,57 @@ public class DeathTests : GameTest
         Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(DeathMode)));
     }
 
+    [Fact]
+    public void ADisableKillTriggerDisarmsTheRockAheadOfTheFather()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        GameObject rock = Rock(6f);
+        GameObject go = new GameObject("Disable kill");
+        go.SetActive(false);
+        go.transform.position = new Vector3(3f, 1f, 0f);
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        go.AddComponent<DisableKillTrigger>().objectToDisable = new[] { rock.transform };
+        go.SetActive(true);
+
+        WalkFather(KeyCode.D, 5f);
+
+        Assert.False(father.IsDead());
+        Assert.True(father.transform.position.x > 4.5f, "father at " + father.transform.position.x);
+    }
+
+    [Fact]
+    public void ARockThatKillsTheFatherOnlyLetsTheSonPass()
+    {
+        StartLevel();
+        PlatformerController son = PlatformerController.GetSon();
+        Rock(-6f).GetComponent<KillOnContact>().killsSon = false;
+
+        Host.SetKey(KeyCode.Tab, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Tab, false);
+        Host.Step(30);
+        Host.SetKey(KeyCode.A, true);
+        Host.Step(120);
+        Host.SetKey(KeyCode.A, false);
+        Host.Step(60);
+
+        Assert.Same(son, PlatformerController.GetControlled());
+        Assert.False(son.IsDead());
+        Assert.True(son.transform.position.x < -4.5f, "son at " + son.transform.position.x);
+    }
+
+    /// <summary>
+    /// A rock lying on the ground at x that kills on contact.
+    /// </summary>
+    private static GameObject Rock(float x)
+    {
+        GameObject rock = DemoLevel.Solid("Rock", new Vector3(x, 0.5f, 0f), Vector3.one);
+        rock.AddComponent<Rigidbody>();
+        rock.AddComponent<KillOnContact>();
+        return rock;
+    }
+
     /// <summary>
     /// Holds the key until the father has walked the distance.
     /// </summary>
