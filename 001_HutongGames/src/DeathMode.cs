@@ -25,6 +25,8 @@ public abstract class DeathMode : MonoBehaviour
         this.otherCharacter = otherCharacter;
 
         StartCoroutine(DeathProcess(respawn));
+        // As DieSkill.Die does, after the death has started; Revive clears it.
+        character.isDead = true;
     }
 
     /// <summary>

@@ -43,8 +43,9 @@ public class DistanceEnemy : Enemy
     }
 
     /// <summary>
-    /// Moves toward a living target until within attackDistance, then attacks it. OnTargetDeath runs
-    /// once each time the target dies.
+    /// Moves toward a living target until within attackDistance, then attacks it. When the target
+    /// dies, OnTargetDeath runs and the enemy goes: its work is done (Ghost.Update then counts no
+    /// ghosts left).
     /// </summary>
     protected override void Update()
     {
@@ -56,6 +57,7 @@ public class DistanceEnemy : Enemy
             {
                 targetDead = true;
                 OnTargetDeath();
+                destroySelf();
             }
         }
         else

@@ -47,7 +47,7 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void DieOnDistanceSendsGhostsAfterTheSonStaysTooFarBehindForTheConfiguredTime()
+    public void DieOnDistanceSendsGhostsAfterTheSonLeftTooFarBehindThatKillHimAndGoBeforeHeIsBack()
     {
         StartLevel(-30f);
         PlatformerController son = PlatformerController.GetSon();
@@ -68,6 +68,15 @@ public class EnemyTests : GameTest
         // The ghosts fly at the son and hit him.
         StepUntil(() => son.health.GetLifes() < son.health.maxLifes, 60 * 10);
         Assert.Equal(son.health.maxLifes - 0.25f, son.health.GetLifes());
+
+        // They go on until he dies; he is dead until he is back, and they are gone by then.
+        DeathManager deaths = DeathManager.GetInstance();
+        StepUntil(() => deaths.DyingProcessStarted, 60 * 40);
+        Assert.True(son.IsDead());
+        StepUntil(() => !deaths.DyingProcessStarted, 60 * 10);
+        Assert.False(son.IsDead());
+        Host.Step(60 * 10);
+        Assert.Equal(son.health.maxLifes, son.health.GetLifes());
     }
 
     /// <summary>
