@@ -69,15 +69,15 @@ public class SaveSlotManager : MonoBehaviour
 
     /// <summary>
     /// Makes the slot current and loads its prefs and progression into the game. An unused slot holds
-    /// no data and leaves them as they are.
+    /// no data: it starts with nothing collected and no progression.
     /// </summary>
     public void SetCurrentSlotIndex(int slot)
     {
         saveFile.currentSlot = slot;
         SaveSlotData data = GetSlot(slot);
 
-        OneGamePrefab.SetSavedData(data.prefData);
-        GameProgression.SetData(data.gameProgressionData);
+        OneGamePrefab.SetSavedData(data.prefData ?? new List<GamePrefData>());
+        GameProgression.SetData(data.gameProgressionData ?? new GameProgressionData { LevelsCompleted = new List<object>() });
 
         SaveGameWriter.Write(SaveFilePath, saveFile);
     }

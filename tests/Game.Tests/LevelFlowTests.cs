@@ -132,6 +132,23 @@ public class LevelFlowTests : GameTest
         Assert.True(items.isItemCollected(CollectibleItems.Rune3));
     }
 
+    [Fact]
+    public void AnUnusedSlotStartsEmptyAndTheFirstKeepsItsRune()
+    {
+        CollectibleItemManager items = new GameObject("Items").AddComponent<CollectibleItemManager>();
+        items.CollectItem(CollectibleItems.Rune3);
+        GameProgression.TrinityReached.Set(true);
+        SaveSlotManager slots = SaveSlotManager.sharedManager();
+        slots.SaveDataToCloud();
+
+        slots.SetCurrentSlotIndex(1);
+        Assert.False(items.isItemCollected(CollectibleItems.Rune3));
+        Assert.False(GameProgression.TrinityReached);
+
+        slots.SetCurrentSlotIndex(0);
+        Assert.True(items.isItemCollected(CollectibleItems.Rune3));
+    }
+
     /// <summary>
     /// Drops the save manager, so the next one reads the slots from the file.
     /// </summary>
