@@ -188,6 +188,7 @@ public class Pushable : Entity {
 
     public void EndPointReached() {
         mvBlocked = true;
+        blockSide = PlatformerController.GetFather().GetLookingDirection();
     }
 
     // -------- ContinuePoint Functions -------

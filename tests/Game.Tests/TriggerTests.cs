@@ -64,6 +64,27 @@ public class TriggerTests : GameTest
     }
 
     [Fact]
+    public void APushedBlockStopsAtAStopPushableTrigger()
+    {
+        StartLevel();
+        // The demo's ice block at 3, and a stop line at 7.
+        GameObject block = new GameObject("Pushable block");
+        block.SetActive(false);
+        block.transform.position = new Vector3(3f, 1.25f, 0f);
+        block.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2.5f, 2f);
+        block.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
+        block.AddComponent<Pushable>();
+        block.SetActive(true);
+        MakeTrigger<StopPushableTrigger>(new Vector3(7f, 1f, 0f), t => { });
+
+        Host.SetKey(KeyCode.D, true);
+        Host.Step(60 * 12);
+        Host.SetKey(KeyCode.D, false);
+
+        Assert.InRange(block.transform.position.x, 5.5f, 7f);
+    }
+
+    [Fact]
     public void WalkingIntoAMoveTriggerMovesItsObjectToTheEndPoint()
     {
         GameObject origin = new GameObject("origin");
