@@ -11,6 +11,7 @@ public class LevelStartupFadeIn : MonoBehaviour
 	
 	void Start () 
 	{
+		StartCoroutine(Init());
 	}
 	
 	IEnumerator Init()

@@ -9,5 +9,7 @@ public class ShowRatePopup : FsmStateAction
 	
 	public override void OnEnter() 
 	{
+		MainFlow.ShowRatePopup(RateMessageIndex.Value);
+		Finish();
 	}
 }
