@@ -1349,6 +1349,14 @@ public partial class PlatformerController : MonoBehaviour
 	
         yield return 0;//wait for a frame
 
+		// An animation state that doesn't take the Shout event (a turn, a fall, a landing) drops it,
+		// so it is sent again until the shout plays: ShoutState ends the shout when it has played.
+		while (GetState() == State.Shout && !(animationManager.GetCurrentState() is ShoutState))
+		{
+			animationManager.PushEvent(CharacterAnimationManager.AnimEvent.Shout);
+			yield return 0;
+		}
+
 		// The flags clear one frame after the shout starts; the Shout state lasts until
 		// EndShoutingAction.
 		ShouldShout = false;

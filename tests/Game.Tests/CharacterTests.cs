@@ -56,6 +56,31 @@ public class CharacterTests : GameTest
     }
 
     [Fact]
+    public void AFatherWalkingAwayFromTheSonTurnsToBeckonAndWalksOnOnceTheBeckonEnds()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        // A trigger at 3 whose FSM has the father walking in beckon to the son.
+        GameObject go = new GameObject("Beckon");
+        go.SetActive(false);
+        go.transform.position = new Vector3(3f, 1f, 0f);
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+        fsm.AddState("Wait").AddTransition("Triggered", "Beckon");
+        fsm.AddState("Beckon").AddAction(new CharacterShout { Beckon = true });
+        go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
+        go.SetActive(true);
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => father.GetState() == PlatformerController.State.Shout, 300);
+        Assert.False(father.canControl);
+        StepUntil(() => father.transform.position.x > 4f, 60 * 5);
+
+        Assert.Equal(PlatformerController.State.Basic, father.GetState());
+        Assert.True(father.transform.position.x > 4f, "father at " + father.transform.position.x);
+    }
+
+    [Fact]
     public void SwitchingHandsControlToTheSonAndRaisesOnCharacterSwitch()
     {
         StartLevel();
