@@ -1350,7 +1350,7 @@ public partial class PlatformerController : MonoBehaviour
         yield return 0;//wait for a frame
 
 		// An animation state that doesn't take the Shout event (a turn, a fall, a landing) drops it,
-		// so it is sent again until the shout plays: ShoutState ends the shout when it has played.
+		// so it is sent again until ShoutState takes it: that state ends the shout once it has played.
 		while (GetState() == State.Shout && !(animationManager.GetCurrentState() is ShoutState))
 		{
 			animationManager.PushEvent(CharacterAnimationManager.AnimEvent.Shout);
