@@ -86,13 +86,16 @@ public static class DemoLevel
     }
 
     /// <summary>
-    /// What every level holds: its bounds from left to right, the switch manager, the camera, the
-    /// HUD, MainFlow and the collectible item manager.
+    /// What every level holds: its bounds from left to right, walls at both ends, the switch
+    /// manager, the sound manager, the camera, the HUD, MainFlow and the collectible item manager.
     /// </summary>
     static void Common(float left, float right)
     {
         new GameObject("LevelAttributes").AddComponent<LevelAttributes>().bounds = new Rect(left, -10f, right - left, 40f);
+        Solid("Left end", new Vector3(left - 0.5f, 10f, 0f), new Vector3(1f, 40f, 10f));
+        Solid("Right end", new Vector3(right + 0.5f, 10f, 0f), new Vector3(1f, 40f, 10f));
         new GameObject("SwitchSensitiveManager").AddComponent<SwitchSensitiveManager>();
+        new GameObject("AudioManager").AddComponent<AudioManager>();
         Camera();
         Hud().gameObject.SetActive(true);
         new GameObject("MainFlow").AddComponent<MainFlow>();
@@ -134,7 +137,8 @@ public static class DemoLevel
         // The hands reach above the head and tell the hoist and ceiling skills what they touch.
         BoxCollider hands = Child(go, "Hands").AddComponent<BoxCollider>();
         hands.isTrigger = true;
-        hands.transform.localPosition = new Vector3(0f, 2.5f, 0f);
+        hands.transform.localPosition = new Vector3(0f, 1.75f, 0.3f);
+        hands.size = new Vector3(1f, 2.5f, 0.6f);
         hands.gameObject.AddComponent<HandsTrigger>();
         GameObject indicator = Child(go, "Indicator");
         indicator.AddComponent<MeshRenderer>();
@@ -152,6 +156,7 @@ public static class DemoLevel
         go.AddComponent<FollowSkill>();
         go.AddComponent<HoistSkill>();
         go.AddComponent<CharacterPushSkill>();
+        go.AddComponent<HitReactionSkill>();
         DieSkill die = go.AddComponent<DieSkill>();
         die.deadReplacement = DeadBody(name);
         die.LightningFlashOnDeath = false;
@@ -416,6 +421,7 @@ public static class DemoLevel
         // A long lens: from the configured distance of 600 it frames about 20 units of height.
         camera.AddComponent<UnityEngine.Camera>().fieldOfView = 2f;
         camera.AddComponent<CameraFade>();
+        camera.AddComponent<CameraShake>();
         Child(camera, "3D Main Camera").AddComponent<UnityEngine.Camera>().fieldOfView = 2f;
         Child(camera, "AudioListenerHolder");
         camera.AddComponent<CameraController>();

@@ -121,7 +121,7 @@ public static class Program
     }
 
     /// <summary>
-    /// One line: frame, level, controlled character, each character, then the level's objects that
+    /// One line: frame, level, controlled character, the listener's volume, each character, then the level's objects that
     /// are in this level.
     /// </summary>
     static string Describe()
@@ -131,6 +131,7 @@ public static class Program
         text.Append("frame ").Append(Time.frameCount);
         text.Append(" | level ").Append(Application.loadedLevelName);
         text.Append(" | controlled ").Append(controlled != null ? controlled.name : "-");
+        text.Append(" | volume ").Append(Number(AudioListener.volume));
         Character(text, PlatformerController.GetFather());
         Character(text, PlatformerController.GetSon());
         Objects(text);
