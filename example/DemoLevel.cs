@@ -36,6 +36,7 @@ public static class DemoLevel
         Host.RegisterLevel("TransitionScene", () => new GameObject("Transition").AddComponent<TransitionScene>());
         Host.RegisterLevel(FirstLevel, BuildFirst);
         Host.RegisterLevel(SecondLevel, BuildSecond);
+        Host.RegisterPrefab("Ghost", Ghost);
     }
 
     #region Levels
@@ -392,6 +393,25 @@ public static class DemoLevel
         zombie.CTRL_ALL = Child(go, "CTRL_ALL").transform;
         go.SetActive(true);
         return zombie;
+    }
+
+    /// <summary>
+    /// The ghost prefab, named in the death configuration: a floating body with the ghost, whose
+    /// copies DieOnDistance sends after a son left behind. Its attack effect is an inactive child.
+    /// </summary>
+    internal static GameObject Ghost()
+    {
+        GameObject go = new GameObject("Ghost");
+        go.SetActive(false);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.drag = 2f;
+        go.AddComponent<SphereCollider>().isTrigger = true;
+        go.AddComponent<AudioSource>();
+        GameObject effect = Child(go, "Attack effect");
+        effect.SetActive(false);
+        go.AddComponent<Ghost>().AttackVisualFX = effect;
+        return go;
     }
 
     /// <summary>

@@ -163,7 +163,8 @@ public static class Program
 
     /// <summary>
     /// What the player sees of the level objects: where the block and the stone are, whether the
-    /// wall still stands, which checkpoint each character comes back to, whether the rune was taken.
+    /// wall still stands, which checkpoint each character comes back to, where the zombie is, how
+    /// many ghosts there are, whether the rune was taken.
     /// </summary>
     static void Objects(StringBuilder text)
     {
@@ -197,6 +198,11 @@ public static class Program
         {
             text.Append(" | zombie ").Append(Number(zombie.transform.position.x)).Append(',').Append(Number(zombie.transform.position.y))
                 .Append(' ').Append(zombie.GetComponent<Zombie>().GetState());
+        }
+        Ghost[] ghosts = (Ghost[])UnityEngine.Object.FindObjectsOfType(typeof(Ghost));
+        if (ghosts.Length > 0)
+        {
+            text.Append(" | ghosts ").Append(ghosts.Length);
         }
         GameObject rune = GameObject.Find("Rune");
         CollectibleItemManager items = CollectibleItemManager.sharedManager();

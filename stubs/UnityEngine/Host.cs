@@ -9,6 +9,7 @@ namespace UnityEngine
     public static class Host
     {
         internal static readonly List<KeyValuePair<string, Action>> s_Levels = new List<KeyValuePair<string, Action>>();
+        internal static readonly Dictionary<string, Func<GameObject>> s_Prefabs = new Dictionary<string, Func<GameObject>>();
         internal static bool s_InFrame;
         internal static bool s_DeferAwake;
         static readonly List<KeyValuePair<Object, double>> s_Destroys = new List<KeyValuePair<Object, double>>();
@@ -41,6 +42,7 @@ namespace UnityEngine
             MonoBehaviour.s_All.Clear();
             Coroutine.s_Running.Clear();
             s_Levels.Clear();
+            s_Prefabs.Clear();
             s_Destroys.Clear();
             s_AsyncLoads.Clear();
             s_PendingLevel = -1;
@@ -86,6 +88,15 @@ namespace UnityEngine
         public static void RegisterLevel(string name, Action build)
         {
             s_Levels.Add(new KeyValuePair<string, Action>(name, build));
+        }
+
+        /// <summary>
+        /// Adds a prefab that Resources.Load(name) gives. The builder makes it, inactive, the first time it is
+        /// asked for.
+        /// </summary>
+        public static void RegisterPrefab(string name, Func<GameObject> build)
+        {
+            s_Prefabs[name] = build;
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity: Resources, loading the files under Resources/ beside the game's assembly (text files as TextAsset), and TextAsset.
+// Stand-in for Unity: Resources, loading the files under Resources/ beside the game's assembly (text files as TextAsset) and the prefabs the host registers, and TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,19 +44,34 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The file Resources/&lt;path&gt;.* beside the game's assembly as a TextAsset, when that type was asked
-        /// for; null when there is no such file.
+        /// The prefab the host registered by that name, when a GameObject was asked for; else the file
+        /// Resources/&lt;path&gt;.* beside the game's assembly as a TextAsset, when that type was asked for;
+        /// null when there is no such prefab or file.
         /// </summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
+            Object asset;
+            if (s_Loaded.TryGetValue(path, out asset) && asset && systemTypeInstance.IsInstanceOfType(asset))
+            {
+                return asset;
+            }
+            Func<GameObject> build;
+            if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && Host.s_Prefabs.TryGetValue(path, out build))
+            {
+                // A prefab is out of play, as an asset is: kept under an inactive holder through level
+                // loads, itself active, so that Instantiate makes live copies of it.
+                GameObject holder = new GameObject("Resources/" + path);
+                holder.SetActive(false);
+                Object.DontDestroyOnLoad(holder);
+                GameObject prefab = build();
+                prefab.transform.parent = holder.transform;
+                prefab.SetActive(true);
+                s_Loaded[path] = prefab;
+                return prefab;
+            }
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
             {
                 return null;
-            }
-            Object asset;
-            if (s_Loaded.TryGetValue(path, out asset) && asset)
-            {
-                return asset;
             }
             string folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
             if (!Directory.Exists(folder))

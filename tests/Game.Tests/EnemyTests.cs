@@ -51,7 +51,8 @@ public class EnemyTests : GameTest
     {
         StartLevel(-30f);
         PlatformerController son = PlatformerController.GetSon();
-        SetConfig(ConfigurationManager.ConfigurationName.DeathElement, "Distance death", "Ghost prefab", MakeGhostPrefab());
+        Host.RegisterPrefab("Ghost", DemoLevel.Ghost);
+        SetConfig(ConfigurationManager.ConfigurationName.DeathElement, "Distance death", "Ghost prefab", Resources.Load("Ghost"));
 
         // Distance checks start five seconds after the son wakes; he must then stay too far for
         // more than the minimum time (2 s), over checks 1.2 s apart.
@@ -83,33 +84,5 @@ public class EnemyTests : GameTest
         zombie.prepareForAttack = 0.5f;
         zombie.attackDamageRange = 2.5f;
         return zombie;
-    }
-
-    /// <summary>
-    /// The ghost prefab of the death configuration: a floating body with the ghost and its attack
-    /// effect.
-    /// </summary>
-    private static GameObject MakeGhostPrefab()
-    {
-        GameObject ghost = Prefab("Ghost");
-        Rigidbody body = ghost.AddComponent<Rigidbody>();
-        body.useGravity = false;
-        body.drag = 2f;
-        ghost.AddComponent<SphereCollider>().isTrigger = true;
-        ghost.AddComponent<AudioSource>();
-        Ghost component = ghost.AddComponent<Ghost>();
-        component.AttackVisualFX = Prefab("Ghost attack");
-        return ghost;
-    }
-
-    /// <summary>
-    /// An object under an inactive holder, so it stays out of play like a prefab, while
-    /// Instantiate makes active copies of it.
-    /// </summary>
-    private static GameObject Prefab(string name)
-    {
-        GameObject holder = new GameObject(name + " prefab");
-        holder.SetActive(false);
-        return DemoLevel.Child(holder, name);
     }
 }

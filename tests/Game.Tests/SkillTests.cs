@@ -116,9 +116,53 @@ public class SkillTests : GameTest
     }
 
     [Fact]
+    public void EachCharacterWalkingIntoACrateAtShoulderHeightHoistsHimselfOntoIt()
+    {
+        StartLevel();
+        foreach (PlatformerController pc in new[] { PlatformerController.GetFather(), PlatformerController.GetSon() })
+        {
+            if (!pc.IsControlled())
+            {
+                Host.SetKey(KeyCode.Tab, true);
+                Host.Step(1);
+                Host.SetKey(KeyCode.Tab, false);
+            }
+            DemoLevel.Solid("Crate", new Vector3(pc.transform.position.x + 3f, 0.5f, 0f), new Vector3(1f, 1f, 10f)).tag = "Hoistable";
+            Host.SetKey(KeyCode.D, true);
+            StepUntil(() => pc.hoistSkill.IsLowHoistActive(), 300);
+            Assert.True(pc.hoistSkill.IsLowHoistActive(), pc.name);
+            StepUntil(() => pc.GetState() == PlatformerController.State.Basic, 300);
+            Host.SetKey(KeyCode.D, false);
+            Host.Step(30);
+            Assert.Equal(1f, pc.transform.position.y, 1);
+        }
+    }
+
+    [Fact]
+    public void TheFatherJumpingAtALedgeFourHighTakesHoldOfItsTopAndPullsHimselfUp()
+    {
+        StartLevel(canJump: true);
+        PlatformerController father = PlatformerController.GetFather();
+        DemoLevel.Solid("Ledge", new Vector3(5f, 2f, 0f), new Vector3(4f, 4f, 10f)).tag = "Hoistable";
+        Host.Step(300);
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => father.transform.position.x > 2f, 300);
+        Host.SetKey(KeyCode.Space, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Space, false);
+        StepUntil(() => father.GetState() == PlatformerController.State.HoistHook, 60);
+        Assert.Equal(PlatformerController.State.HoistHook, father.GetState());
+
+        StepUntil(() => father.GetState() == PlatformerController.State.Basic, 600);
+        Host.SetKey(KeyCode.D, false);
+        Assert.Equal(4f, father.transform.position.y, 1);
+    }
+
+    [Fact]
     public void AYetiPunchKnocksTheFatherBackAsItLands()
     {
-        StartLevelWith<HitReactionSkill>();
+        StartLevel();
         PlatformerController father = PlatformerController.GetFather();
         // The father's prefab times the reaction to the yeti's blow: the prepare clip (1 s here),
         // then the punch clip's hit at 0.4 s.
@@ -173,20 +217,6 @@ public class SkillTests : GameTest
         fsm.AddState("Freeze").AddAction(activate);
         go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
         go.SetActive(true);
-    }
-
-    /// <summary>
-    /// StartLevel with T on the father and the son, as their prefab holds it.
-    /// </summary>
-    private static void StartLevelWith<T>() where T : Component
-    {
-        foreach (SpawnPoint point in DemoLevel.Flat(-200f, 200f, 0f, -3f))
-        {
-            point.character.isFollowing = false;
-            point.character.gameObject.AddComponent<T>();
-        }
-        StepUntil(() => MainFlow.Initialized, 60);
-        Host.Step(30);
     }
 
     /// <summary>
