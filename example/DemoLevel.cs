@@ -135,7 +135,9 @@ public static class DemoLevel
         bodyCollider.isTrigger = true;
         bodyCollider.center = new Vector3(0f, 1f, 0f);
         bodyCollider.size = new Vector3(0.6f, 1.8f, 0.6f);
-        // The hands reach above the head and tell the hoist and ceiling skills what they touch.
+        // The hands reach a little ahead, from the waist (a box at shoulder height) to above the
+        // head (a ceiling; in the air the hoist skill raises them by its hand height offset, to a
+        // ledge 4 high), and tell the hoist and ceiling skills what they touch.
         BoxCollider hands = Child(go, "Hands").AddComponent<BoxCollider>();
         hands.isTrigger = true;
         hands.transform.localPosition = new Vector3(0f, 1.75f, 0.3f);
