@@ -36,6 +36,7 @@ public static class DemoLevel
         Host.RegisterLevel("TransitionScene", () => new GameObject("Transition").AddComponent<TransitionScene>());
         Host.RegisterLevel(FirstLevel, BuildFirst);
         Host.RegisterLevel(SecondLevel, BuildSecond);
+        Host.RegisterPrefab("Ghost", Ghost);
     }
 
     #region Levels
@@ -86,13 +87,16 @@ public static class DemoLevel
     }
 
     /// <summary>
-    /// What every level holds: its bounds from left to right, the switch manager, the camera, the
-    /// HUD, MainFlow and the collectible item manager.
+    /// What every level holds: its bounds from left to right, walls at both ends, the switch
+    /// manager, the sound manager, the camera, the HUD, MainFlow and the collectible item manager.
     /// </summary>
     static void Common(float left, float right)
     {
         new GameObject("LevelAttributes").AddComponent<LevelAttributes>().bounds = new Rect(left, -10f, right - left, 40f);
+        Solid("Left end", new Vector3(left - 0.5f, 10f, 0f), new Vector3(1f, 40f, 10f));
+        Solid("Right end", new Vector3(right + 0.5f, 10f, 0f), new Vector3(1f, 40f, 10f));
         new GameObject("SwitchSensitiveManager").AddComponent<SwitchSensitiveManager>();
+        new GameObject("AudioManager").AddComponent<AudioManager>();
         Camera();
         Hud().gameObject.SetActive(true);
         new GameObject("MainFlow").AddComponent<MainFlow>();
@@ -131,10 +135,13 @@ public static class DemoLevel
         bodyCollider.isTrigger = true;
         bodyCollider.center = new Vector3(0f, 1f, 0f);
         bodyCollider.size = new Vector3(0.6f, 1.8f, 0.6f);
-        // The hands reach above the head and tell the hoist and ceiling skills what they touch.
+        // The hands reach a little ahead, from the waist (a box at shoulder height) to above the
+        // head (a ceiling; in the air the hoist skill raises them by its hand height offset, to a
+        // ledge 4 high), and tell the hoist and ceiling skills what they touch.
         BoxCollider hands = Child(go, "Hands").AddComponent<BoxCollider>();
         hands.isTrigger = true;
-        hands.transform.localPosition = new Vector3(0f, 2.5f, 0f);
+        hands.transform.localPosition = new Vector3(0f, 1.75f, 0.3f);
+        hands.size = new Vector3(1f, 2.5f, 0.6f);
         hands.gameObject.AddComponent<HandsTrigger>();
         GameObject indicator = Child(go, "Indicator");
         indicator.AddComponent<MeshRenderer>();
@@ -152,6 +159,7 @@ public static class DemoLevel
         go.AddComponent<FollowSkill>();
         go.AddComponent<HoistSkill>();
         go.AddComponent<CharacterPushSkill>();
+        go.AddComponent<HitReactionSkill>();
         DieSkill die = go.AddComponent<DieSkill>();
         die.deadReplacement = DeadBody(name);
         die.LightningFlashOnDeath = false;
@@ -390,6 +398,25 @@ public static class DemoLevel
     }
 
     /// <summary>
+    /// The ghost prefab, named in the death configuration: a floating body with the ghost, whose
+    /// copies DieOnDistance sends after a son left behind. Its attack effect is an inactive child.
+    /// </summary>
+    internal static GameObject Ghost()
+    {
+        GameObject go = new GameObject("Ghost");
+        go.SetActive(false);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.drag = 2f;
+        go.AddComponent<SphereCollider>().isTrigger = true;
+        go.AddComponent<AudioSource>();
+        GameObject effect = Child(go, "Attack effect");
+        effect.SetActive(false);
+        go.AddComponent<Ghost>().AttackVisualFX = effect;
+        return go;
+    }
+
+    /// <summary>
     /// The way out: with both characters inside it, the level changes to the next one.
     /// </summary>
     static void Exit()
@@ -416,6 +443,7 @@ public static class DemoLevel
         // A long lens: from the configured distance of 600 it frames about 20 units of height.
         camera.AddComponent<UnityEngine.Camera>().fieldOfView = 2f;
         camera.AddComponent<CameraFade>();
+        camera.AddComponent<CameraShake>();
         Child(camera, "3D Main Camera").AddComponent<UnityEngine.Camera>().fieldOfView = 2f;
         Child(camera, "AudioListenerHolder");
         camera.AddComponent<CameraController>();

@@ -159,7 +159,7 @@ public static class Program
     }
 
     /// <summary>
-    /// One line: frame, level, controlled character, each character, then the level's objects that
+    /// One line: frame, level, controlled character, the listener's volume, each character, then the level's objects that
     /// are in this level.
     /// </summary>
     static string Describe()
@@ -169,6 +169,7 @@ public static class Program
         text.Append("frame ").Append(Time.frameCount);
         text.Append(" | level ").Append(Application.loadedLevelName);
         text.Append(" | controlled ").Append(controlled != null ? controlled.name : "-");
+        text.Append(" | volume ").Append(Number(AudioListener.volume));
         Character(text, PlatformerController.GetFather());
         Character(text, PlatformerController.GetSon());
         Objects(text);
@@ -201,7 +202,8 @@ public static class Program
 
     /// <summary>
     /// What the player sees of the level objects: where the block and the stone are, whether the
-    /// wall still stands, which checkpoint each character comes back to, whether the rune was taken.
+    /// wall still stands, which checkpoint each character comes back to, where the zombie is, how
+    /// many ghosts there are, whether the rune was taken.
     /// </summary>
     static void Objects(StringBuilder text)
     {
@@ -235,6 +237,11 @@ public static class Program
         {
             text.Append(" | zombie ").Append(Number(zombie.transform.position.x)).Append(',').Append(Number(zombie.transform.position.y))
                 .Append(' ').Append(zombie.GetComponent<Zombie>().GetState());
+        }
+        Ghost[] ghosts = (Ghost[])UnityEngine.Object.FindObjectsOfType(typeof(Ghost));
+        if (ghosts.Length > 0)
+        {
+            text.Append(" | ghosts ").Append(ghosts.Length);
         }
         GameObject rune = GameObject.Find("Rune");
         CollectibleItemManager items = CollectibleItemManager.sharedManager();
