@@ -159,8 +159,8 @@ public static class Program
     }
 
     /// <summary>
-    /// One line: frame, level, controlled character, the listener's volume, each character, then the level's objects that
-    /// are in this level.
+    /// One line: frame, level, controlled character, the listener's volume, each character, then the
+    /// level's objects that are in this level and the menu's state.
     /// </summary>
     static string Describe()
     {
