@@ -228,7 +228,7 @@ public class BaseGestureManager : GestureManager
 		}
 		else
 		{
-			TapDownPunchHandle(ref buttons, ref axis,pc);
+			shouldReachTarget = TapDownPunchHandle(ref buttons, ref axis,pc);
 			
 			if (shouldReachTarget == false && superPunchObject == null)
 			{

@@ -163,7 +163,7 @@ public class PunchSkill : MonoBehaviour
         }
         // Super-only targets are left to the charge branch, and NormalPunch applies the cooldown
         // itself.
-        if ((HUDManager.PunchButtonPressed) && !IsSuperPunch(destroyableRefs))
+        if ((HUDManager.PunchButtonPressed || InputManager.GetInstance().GetButtonDown(InputManager.Button.ACTION)) && !IsSuperPunch(destroyableRefs))
         {
             lastPunchTime = Time.time;
             NormalPunch();

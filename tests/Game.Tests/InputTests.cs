@@ -77,6 +77,45 @@ public class InputTests : GameTest
     }
 
     [Fact]
+    public void ATapOnACrackedWallInReachPunchesItOnAHandheldDevice()
+    {
+        Host.SetDeviceType(DeviceType.Handheld);
+        StartLevel();
+        GameObject wall = new GameObject("Destroyable wall");
+        wall.SetActive(false);
+        wall.transform.position = new Vector3(1.1f, 1.5f, 0f);
+        wall.AddComponent<BoxCollider>().size = new Vector3(1f, 3f, 4f);
+        wall.AddComponent<MeshRenderer>();
+        Destroyable destroyable = wall.AddComponent<Destroyable>();
+        destroyable.life = 3;
+        wall.SetActive(true);
+        // Past the punch's cooldown from the start.
+        Host.Step(60);
+
+        Vector3 onWall = Camera.main.WorldToScreenPoint(wall.collider.bounds.center);
+        Tap(new Vector2(onWall.x, onWall.y));
+        Assert.Equal(2, destroyable.life);
+        // A tap beside the wall is no punch.
+        Host.Step(60);
+        Tap(new Vector2(onWall.x, onWall.y + 200f));
+        Assert.Equal(2, destroyable.life);
+    }
+
+    private static void Tap(Vector2 position)
+    {
+        Touch touch = new Touch();
+        touch.position = position;
+        touch.phase = TouchPhase.Began;
+        Host.SetTouches(touch);
+        Host.Step(1);
+        touch.phase = TouchPhase.Ended;
+        Host.SetTouches(touch);
+        Host.Step(1);
+        Host.SetTouches();
+        Host.Step(1);
+    }
+
+    [Fact]
     public void AFlickStopsReportingItsDirectionOnceTheMouseIsReleased()
     {
         Flick flick = new Flick(0);
