@@ -63,7 +63,7 @@ public static class DemoLevel
         Picks();
         Mover();
         Block();
-        Wall();
+        Wall(DestroyableX);
         Rune();
         Hazard();
         ZombieEnemy<Zombie>(ZombieX);
@@ -114,18 +114,7 @@ public static class DemoLevel
     /// </summary>
     static PlatformerController Character(string name, bool isFather)
     {
-        GameObject go = new GameObject(name);
-        go.tag = "Player";
-        go.layer = LayerMask.NameToLayer("Players");
-        CharacterController controller = go.AddComponent<CharacterController>();
-        controller.height = 2f;
-        controller.radius = 0.4f;
-        controller.center = new Vector3(0f, 1f, 0f);
-        Rigidbody body = go.AddComponent<Rigidbody>();
-        body.isKinematic = true;
-        body.useGravity = false;
-        go.AddComponent<AudioSource>();
-        go.AddComponent<Animation>();
+        GameObject go = Body(name);
 
         // The model comes first: the die skill copies the ragdoll's pose from the first child.
         GameObject model = Child(go, name + "Model");
@@ -169,6 +158,27 @@ public static class DemoLevel
             go.AddComponent<ClimbSkill>();
         }
         return pc;
+    }
+
+    /// <summary>
+    /// A character's root as its prefab holds it: the Player tag and layer, the controller 2 high,
+    /// a kinematic body, the sound source and the animation.
+    /// </summary>
+    internal static GameObject Body(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.tag = "Player";
+        go.layer = LayerMask.NameToLayer("Players");
+        CharacterController controller = go.AddComponent<CharacterController>();
+        controller.height = 2f;
+        controller.radius = 0.4f;
+        controller.center = new Vector3(0f, 1f, 0f);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        body.useGravity = false;
+        go.AddComponent<AudioSource>();
+        go.AddComponent<Animation>();
+        return go;
     }
 
     /// <summary>
@@ -301,16 +311,18 @@ public static class DemoLevel
     /// <summary>
     /// A cracked wall the father breaks with his punches.
     /// </summary>
-    static void Wall()
+    internal static Destroyable Wall(float x)
     {
         GameObject go = new GameObject("Destroyable wall");
         go.SetActive(false);
-        go.transform.position = new Vector3(DestroyableX, 1.5f, 0f);
+        go.transform.position = new Vector3(x, 1.5f, 0f);
         go.AddComponent<BoxCollider>().size = new Vector3(1f, 3f, 4f);
         go.AddComponent<MeshRenderer>();
         // A cracked wall: three punches break it.
-        go.AddComponent<Destroyable>().life = 3;
+        Destroyable destroyable = go.AddComponent<Destroyable>();
+        destroyable.life = 3;
         go.SetActive(true);
+        return destroyable;
     }
 
     /// <summary>

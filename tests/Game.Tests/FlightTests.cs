@@ -70,18 +70,7 @@ public class FlightTests : GameTest
     /// </summary>
     static PlatformerController FlyingSon()
     {
-        GameObject go = new GameObject("Son");
-        go.tag = "Player";
-        go.layer = LayerMask.NameToLayer("Players");
-        CharacterController controller = go.AddComponent<CharacterController>();
-        controller.height = 2f;
-        controller.radius = 0.4f;
-        controller.center = new Vector3(0f, 1f, 0f);
-        Rigidbody body = go.AddComponent<Rigidbody>();
-        body.isKinematic = true;
-        body.useGravity = false;
-        go.AddComponent<AudioSource>();
-        go.AddComponent<Animation>();
+        GameObject go = DemoLevel.Body("Son");
         BoxCollider sonCollider = DemoLevel.Child(go, "SonCollider").AddComponent<BoxCollider>();
         sonCollider.gameObject.layer = LayerMask.NameToLayer("PlayerSubObjects");
         sonCollider.isTrigger = true;

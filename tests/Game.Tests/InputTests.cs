@@ -81,18 +81,11 @@ public class InputTests : GameTest
     {
         Host.SetDeviceType(DeviceType.Handheld);
         StartLevel();
-        GameObject wall = new GameObject("Destroyable wall");
-        wall.SetActive(false);
-        wall.transform.position = new Vector3(1.1f, 1.5f, 0f);
-        wall.AddComponent<BoxCollider>().size = new Vector3(1f, 3f, 4f);
-        wall.AddComponent<MeshRenderer>();
-        Destroyable destroyable = wall.AddComponent<Destroyable>();
-        destroyable.life = 3;
-        wall.SetActive(true);
+        Destroyable destroyable = DemoLevel.Wall(1.1f);
         // Past the punch's cooldown from the start.
         Host.Step(60);
 
-        Vector3 onWall = Camera.main.WorldToScreenPoint(wall.collider.bounds.center);
+        Vector3 onWall = Camera.main.WorldToScreenPoint(destroyable.collider.bounds.center);
         Tap(new Vector2(onWall.x, onWall.y));
         Assert.Equal(2, destroyable.life);
         // A tap beside the wall is no punch.
