@@ -25,6 +25,11 @@ namespace UnityEngine
     {
         private readonly List<Keyframe> m_Keys = new List<Keyframe>();
 
+        /// <summary>An empty curve, as an unset curve field holds.</summary>
+        public AnimationCurve()
+        {
+        }
+
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;
