@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// The father's skills and the other enemies in a flat level of the demo's (GameTest.StartLevel):
-/// the cold, ice, ceilings, and the wolf's and the yeti's attacks.
+/// the cold, ice, ceilings, the son's teleport, and the wolf's and the yeti's attacks.
 /// </summary>
 public class SkillTests : GameTest
 {
@@ -199,6 +199,43 @@ public class SkillTests : GameTest
         Assert.True(wolf.transform.position.x < x - 2f, "wolf at " + wolf.transform.position.x);
     }
 
+    [Fact]
+    public void TheSonsActionInATeleportStartTakesHimToItsLocationAndWithinTheWindowOnToTheNext()
+    {
+        SpawnPoint[] points = DemoLevel.Flat(-40f, 40f, -10f, 0f);
+        points[0].startsControlled = false;
+        points[1].startsControlled = true;
+        PlatformerController son = points[1].character;
+        // The son's prefab holds the teleport skill and its form; the camera, the FOV animator.
+        GameObject form = new GameObject("TeleportForm");
+        form.SetActive(false);
+        son.gameObject.AddComponent<TeleportSkill>().TeleportForm = form;
+        DemoLevel.Child(Camera.main.gameObject, "GlowDepthCamera").AddComponent<Camera>();
+        Camera.main.gameObject.AddComponent<CameraFovAnimator>();
+        TeleportLocation first = Location(new Vector3(10f, 4f, 0f));
+        TeleportLocation second = Location(new Vector3(16f, 4f, 0f));
+        first.Next = second;
+        Portal(new Vector3(4f, 1f, 0f)).Next = first;
+        StepUntil(() => MainFlow.Initialized, 60);
+        Host.Step(30);
+        Assert.True(son.IsControlled());
+
+        // Away from any start Action does nothing.
+        Action(30);
+        Assert.Equal(0f, son.transform.position.x, 2);
+        Assert.False(TeleportStart.Teleporting);
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => son.IsStandingInTeleport, 300);
+        Host.SetKey(KeyCode.D, false);
+        Host.Step(10);
+        // The flight's last frame leaves him a frame's step short of the location.
+        Action(70);
+        Assert.True(Vector2.Distance(first.transform.position, son.transform.position) < 0.2f, "at " + son.transform.position);
+        Action(70);
+        Assert.True(Vector2.Distance(second.transform.position, son.transform.position) < 0.2f, "at " + son.transform.position);
+    }
+
     /// <summary>
     /// A trigger at x whose FSM turns the cold on for the father walking in.
     /// </summary>
@@ -233,5 +270,45 @@ public class SkillTests : GameTest
         if (setup != null)
             setup(enemy);
         return enemy;
+    }
+
+    /// <summary>
+    /// Presses Action for a frame and steps the frames after.
+    /// </summary>
+    private static void Action(int frames)
+    {
+        Host.SetKey(KeyCode.Space, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Space, false);
+        Host.Step(frames);
+    }
+
+    /// <summary>
+    /// A teleport start as its prefab holds it: a trigger sphere, the idle portal's particles as its
+    /// first child, a sound source and a straight flight curve.
+    /// </summary>
+    private static TeleportStart Portal(Vector3 place)
+    {
+        GameObject go = new GameObject("Teleport");
+        go.transform.position = place;
+        SphereCollider sphere = go.AddComponent<SphereCollider>();
+        sphere.isTrigger = true;
+        sphere.radius = 1f;
+        DemoLevel.Child(go, "TeleportStartPortalFX").AddComponent<ParticleSystem>();
+        go.AddComponent<AudioSource>();
+        TeleportStart start = go.AddComponent<TeleportStart>();
+        start.TeleportSpeedCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        return start;
+    }
+
+    /// <summary>
+    /// A teleport location: a start whose portal swells as the son flies to it.
+    /// </summary>
+    private static TeleportLocation Location(Vector3 place)
+    {
+        TeleportStart start = Portal(place);
+        TeleportLocation location = start.gameObject.AddComponent<TeleportLocation>();
+        location.ParticleToScale = start.transform.GetChild(0).particleSystem;
+        return location;
     }
 }
