@@ -231,4 +231,32 @@ public class CharacterTests : GameTest
         source.Play(samples);
         Assert.False(source.isPlaying);
     }
+
+    [Fact]
+    public void ActivatedCarrySkillPutsOneCopyOfTheSonOnTheFathersBackThatWalksWithHim()
+    {
+        // The father carries the son's model, as a level with him on his back holds it.
+        SpawnPoint[] points = DemoLevel.Flat(-40f, 40f, 0f, -3f);
+        PlatformerController father = points[0].character;
+        GameObject model = new GameObject("SonCarried");
+        model.AddComponent<Animation>();
+        father.gameObject.AddComponent<CharacterCarrySkill>().OtherCharacter = model;
+        StepUntil(() => MainFlow.Initialized, 60);
+        Host.Step(30);
+        int children = father.transform.childCount;
+
+        // The scene's state machine sends Activate to the father, then again.
+        father.gameObject.SendMessage("Activate");
+        Transform copy = father.transform.Find("SonCarried(Clone)");
+        father.gameObject.SendMessage("Activate");
+        Assert.Equal(children + 1, father.transform.childCount);
+        Assert.Equal(Vector3.zero, copy.localPosition);
+
+        // He walks off with the son on his back: both play the carrying walk.
+        Host.SetKey(KeyCode.D, true);
+        Host.Step(60);
+        Assert.Equal(BaseState.StateName.Run, father.animationManager.CurrentStateName);
+        Assert.True(father.animation.IsPlaying("walk_hikoback"));
+        Assert.True(copy.animation.IsPlaying("walk_hikoback"));
+    }
 }
