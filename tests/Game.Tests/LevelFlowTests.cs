@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The level flow: MainFlow's start with the spawn points, checkpoints and reloads, the checkpoint
-/// register, the change to the next level, and the save slots.
+/// register, the change to the next level, the save slots, and the camera on the controlled
+/// character.
 /// </summary>
 public class LevelFlowTests : GameTest
 {
@@ -186,5 +187,39 @@ public class LevelFlowTests : GameTest
     {
         Host.RegisterLevel("TransitionScene", () => new GameObject("Transition").AddComponent<TransitionScene>());
         Host.RegisterLevel("Level1", () => DemoLevel.Checkpoint(DemoLevel.Flat(-50f, 50f, FatherStart.x, SonStart.x)[0], FatherCheckpoint.x));
+    }
+
+    [Fact]
+    public void TheCameraFollowsTheFatherAndAfterASwitchMovesOverToTheSonAndFollowsHim()
+    {
+        StartLevel(sonX: -10f);
+        Transform camera = Camera.main.transform;
+        Transform father = PlatformerController.GetFather().transform;
+        Transform son = PlatformerController.GetSon().transform;
+        Assert.Equal(father.position.x, camera.position.x, 0.1);
+
+        Hold(KeyCode.D);
+        Assert.True(father.position.x > 2f, "father at " + father.position.x);
+        Assert.Equal(father.position.x, camera.position.x, 0.5);
+
+        Hold(KeyCode.Tab, 1);
+        Host.Step(180);
+        Assert.Equal(CameraController.TargetMode.Son, CameraController.GetInstance().GetCurrentTargetMode());
+        Assert.Equal(son.position.x, camera.position.x, 0.5);
+
+        Hold(KeyCode.A);
+        Assert.True(son.position.x < -12f, "son at " + son.position.x);
+        Assert.Equal(son.position.x, camera.position.x, 0.5);
+    }
+
+    /// <summary>
+    /// Holds the key for that many frames, then lets the camera settle for a second.
+    /// </summary>
+    static void Hold(KeyCode key, int frames = 300)
+    {
+        Host.SetKey(key, true);
+        Host.Step(frames);
+        Host.SetKey(key, false);
+        Host.Step(60);
     }
 }
