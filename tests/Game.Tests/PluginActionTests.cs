@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game's PlayMaker actions run from a PlayMakerFSM state, and the progression kept as JSON in PlayerPrefs.
+/// The game's PlayMaker actions run from a PlayMakerFSM state (sound layers among them), and the progression kept as JSON in PlayerPrefs.
 /// </summary>
 public class PluginActionTests : GameTest
 {
@@ -105,5 +105,72 @@ public class PluginActionTests : GameTest
         wait.AddTransition("SON", "Son");
         fsm.AddState("Son").AddAction(new ReportAchievement()).Achievement = achievement;
         return gate;
+    }
+
+    [Fact]
+    public void ATriggersTwoSoundLayersFadeInOnTheirOwnSourcesAndALaterTriggerFadesOneOut()
+    {
+        StartLevel();
+        FsmState play = FatherTrigger(3f);
+        Layer(play, "Wind", 0.8f);
+        Layer(play, "Music", 0.5f);
+        FadeOutSoundOnLayer fadeOut = FatherTrigger(8f).AddAction(new FadeOutSoundOnLayer());
+        fadeOut.AudioLayer = "Wind";
+        fadeOut.FadeOutTime = 0.5f;
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => GameObject.Find("AudioLayer_Music") != null, 300);
+        Host.SetKey(KeyCode.D, false);
+        AudioSource wind = GameObject.Find("AudioLayer_Wind").GetComponent<AudioSource>();
+        AudioSource music = GameObject.Find("AudioLayer_Music").GetComponent<AudioSource>();
+        Assert.NotSame(wind, music);
+        Assert.True(wind.isPlaying && music.isPlaying);
+
+        // Half way up after half of the second's fade in, then at their volumes.
+        Host.Step(30);
+        Assert.Equal(0.4f, wind.volume, 2);
+        Assert.Equal(0.25f, music.volume, 2);
+        Host.Step(40);
+        Assert.Equal(0.8f, wind.volume);
+        Assert.Equal(0.5f, music.volume);
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => wind.volume < 0.8f, 600);
+        Host.SetKey(KeyCode.D, false);
+        Host.Step(40);
+        Assert.Equal(0f, wind.volume);
+        Assert.False(wind.isPlaying);
+        Assert.Equal(0.5f, music.volume);
+        Assert.True(music.isPlaying);
+    }
+
+    /// <summary>
+    /// A trigger box at x, built as DemoLevel's ice picks, whose FSM enters the state returned when
+    /// the father walks in.
+    /// </summary>
+    static FsmState FatherTrigger(float x)
+    {
+        GameObject go = new GameObject("Sound trigger");
+        go.transform.position = new Vector3(x, 1f, 0f);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(1f, 2f, 4f);
+        PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+        fsm.AddState("Wait").AddTransition("Triggered", "Run");
+        go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
+        return fsm.AddState("Run");
+    }
+
+    /// <summary>
+    /// A looping clip played for ever on the layer, fading in over a second to volume.
+    /// </summary>
+    static void Layer(FsmState state, string layer, float volume)
+    {
+        PlaySoundOnLayer sound = state.AddAction(new PlaySoundOnLayer());
+        sound.Samples = new[] { new AudioClip() };
+        sound.Volume = volume;
+        sound.FadeInTime = 1f;
+        sound.PlayForever = true;
+        sound.AudioLayer = layer;
     }
 }
