@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// Jobs that wait on what the engine sends or sets: OnGUI and its buttons, particle collisions,
-/// the serialized fields of a new component, the network's reachability.
+/// the serialized fields of a new component, the network's reachability, a mesh's vertices (the
+/// snow's deform).
 /// </summary>
 public class EngineMessageTests : GameTest
 {
@@ -175,5 +176,33 @@ public class EngineMessageTests : GameTest
         Host.Step(1);
         Host.SetMouseButton(0, false);
         Host.Step(1);
+    }
+
+    [Fact]
+    public void DeformMeshDentsTheSnowUnderTheObjectThatHitItOnBothFacesLessWithDistance()
+    {
+        // A strip's top edge: a vertex at each x from -3 to 3 on the front (z 1) and back (z -1).
+        Vector3[] snow = new Vector3[14];
+        for (int i = 0; i < snow.Length; i++)
+            snow[i] = new Vector3(i / 2 - 3, 1f, i % 2 == 0 ? 1f : -1f);
+        GameObject strip = new GameObject("Snow");
+        strip.transform.position = new Vector3(10f, 0f, 0f);
+        strip.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = snow };
+        strip.AddComponent<DeformMesh>();
+        GameObject rock = new GameObject("Rock");
+        rock.transform.position = new Vector3(10f, 1.1f, 0f);
+        Host.Step(1);
+
+        // The scene hands it the object that hit it, then enables it.
+        strip.SendMessage("SetTriggerObject", rock.transform);
+        strip.GetComponent<DeformMesh>().enabled = true;
+        Host.Step(1);
+
+        Vector3[] dented = strip.GetComponent<MeshFilter>().mesh.vertices;
+        for (int i = 0; i < snow.Length; i++)
+        {
+            float d = Mathf.Abs(snow[i].x);
+            Assert.Equal(d == 0f ? 0.5f : d == 1f ? 0.25f : 0f, snow[i].y - dented[i].y, 4);
+        }
     }
 }
