@@ -251,17 +251,27 @@ public static class DemoLevel
     /// </summary>
     static void Picks()
     {
-        GameObject go = new GameObject("Ice picks");
+        PlayMakerFSM fsm = FatherTrigger("Ice picks", PicksX, "Grant");
+        fsm.AddState("Grant").AddAction(new GrantIcePicks());
+        fsm.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// A trigger at x whose FSM waits, then enters state when the father walks in. It is left
+    /// inactive, for the caller to add that state with its actions and wake it.
+    /// </summary>
+    internal static PlayMakerFSM FatherTrigger(string name, float x, string state)
+    {
+        GameObject go = new GameObject(name);
         go.SetActive(false);
-        go.transform.position = new Vector3(PicksX, 1f, 0f);
+        go.transform.position = new Vector3(x, 1f, 0f);
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.isTrigger = true;
         box.size = new Vector3(1f, 2f, 4f);
         PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-        fsm.AddState("Wait").AddTransition("Triggered", "Grant");
-        fsm.AddState("Grant").AddAction(new GrantIcePicks());
+        fsm.AddState("Wait").AddTransition("Triggered", state);
         go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
-        go.SetActive(true);
+        return fsm;
     }
 
     /// <summary>

@@ -123,15 +123,9 @@ public class CharacterTests : GameTest
         StartLevel();
         PlatformerController father = PlatformerController.GetFather();
         // A trigger at 3 whose FSM has the father walking in beckon to the son.
-        GameObject go = new GameObject("Beckon");
-        go.SetActive(false);
-        go.transform.position = new Vector3(3f, 1f, 0f);
-        go.AddComponent<BoxCollider>().isTrigger = true;
-        PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-        fsm.AddState("Wait").AddTransition("Triggered", "Beckon");
+        PlayMakerFSM fsm = DemoLevel.FatherTrigger("Beckon", 3f, "Beckon");
         fsm.AddState("Beckon").AddAction(new CharacterShout { Beckon = true });
-        go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
-        go.SetActive(true);
+        fsm.gameObject.SetActive(true);
 
         Host.SetKey(KeyCode.D, true);
         StepUntil(() => father.GetState() == PlatformerController.State.Shout, 300);

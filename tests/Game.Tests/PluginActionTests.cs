@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game's PlayMaker actions run from a PlayMakerFSM state (sound layers among them), and the progression kept as JSON in PlayerPrefs.
+/// The game's PlayMaker actions run from a PlayMakerFSM state (sound layers among them), and the
+/// progression kept as JSON in PlayerPrefs.
 /// </summary>
 public class PluginActionTests : GameTest
 {
@@ -111,12 +112,16 @@ public class PluginActionTests : GameTest
     public void ATriggersTwoSoundLayersFadeInOnTheirOwnSourcesAndALaterTriggerFadesOneOut()
     {
         StartLevel();
-        FsmState play = FatherTrigger(3f);
+        PlayMakerFSM sounds = DemoLevel.FatherTrigger("Sounds", 3f, "Play");
+        FsmState play = sounds.AddState("Play");
         Layer(play, "Wind", 0.8f);
         Layer(play, "Music", 0.5f);
-        FadeOutSoundOnLayer fadeOut = FatherTrigger(8f).AddAction(new FadeOutSoundOnLayer());
+        sounds.gameObject.SetActive(true);
+        PlayMakerFSM quiet = DemoLevel.FatherTrigger("Quiet", 8f, "Fade");
+        FadeOutSoundOnLayer fadeOut = quiet.AddState("Fade").AddAction(new FadeOutSoundOnLayer());
         fadeOut.AudioLayer = "Wind";
         fadeOut.FadeOutTime = 0.5f;
+        quiet.gameObject.SetActive(true);
 
         Host.SetKey(KeyCode.D, true);
         StepUntil(() => GameObject.Find("AudioLayer_Music") != null, 300);
@@ -142,23 +147,6 @@ public class PluginActionTests : GameTest
         Assert.False(wind.isPlaying);
         Assert.Equal(0.5f, music.volume);
         Assert.True(music.isPlaying);
-    }
-
-    /// <summary>
-    /// A trigger box at x, built as DemoLevel's ice picks, whose FSM enters the state returned when
-    /// the father walks in.
-    /// </summary>
-    static FsmState FatherTrigger(float x)
-    {
-        GameObject go = new GameObject("Sound trigger");
-        go.transform.position = new Vector3(x, 1f, 0f);
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-        box.size = new Vector3(1f, 2f, 4f);
-        PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-        fsm.AddState("Wait").AddTransition("Triggered", "Run");
-        go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
-        return fsm.AddState("Run");
     }
 
     /// <summary>

@@ -241,19 +241,11 @@ public class SkillTests : GameTest
     /// </summary>
     private static void ColdZone(float x)
     {
-        GameObject go = new GameObject("Cold");
-        go.SetActive(false);
-        go.transform.position = new Vector3(x, 1f, 0f);
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-        box.size = new Vector3(1f, 2f, 4f);
-        PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-        fsm.AddState("Wait").AddTransition("Triggered", "Freeze");
+        PlayMakerFSM fsm = DemoLevel.FatherTrigger("Cold", x, "Freeze");
         ActivateFreezeMechanic activate = new ActivateFreezeMechanic();
         activate.Activate = true;
         fsm.AddState("Freeze").AddAction(activate);
-        go.AddComponent<OnCharacterEnterTrigger>().Character = CharacterType.Father;
-        go.SetActive(true);
+        fsm.gameObject.SetActive(true);
     }
 
     /// <summary>
