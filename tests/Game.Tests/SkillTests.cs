@@ -234,6 +234,10 @@ public class SkillTests : GameTest
         Assert.True(Vector2.Distance(first.transform.position, son.transform.position) < 0.2f, "at " + son.transform.position);
         Action(70);
         Assert.True(Vector2.Distance(second.transform.position, son.transform.position) < 0.2f, "at " + son.transform.position);
+        // The window over, the stay ends.
+        Host.Step(90);
+        Assert.False(TeleportStart.Teleporting);
+        Assert.False(son.teleportSkill.IsTeleporting);
     }
 
     /// <summary>
