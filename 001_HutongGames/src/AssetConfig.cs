@@ -90,7 +90,7 @@ public class AssetConfig
         {
             Configurations = new Dictionary<TargetDevice, AssetConfig>();
         }
-        else
+        else if (Configurations.ContainsKey(target))
         {
             return;
         }
