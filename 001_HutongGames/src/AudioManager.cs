@@ -202,6 +202,9 @@ public class AudioManager : MonoBehaviour
         {
             yield return new WaitForSeconds(cfg.PlayTime);
 
+            if (sources.ContainsKey(cfg.AudioLayer) && sources[cfg.AudioLayer].Config != cfg)
+                yield break;
+
             float f = 1;
 
             while (f >= 0)
@@ -209,6 +212,8 @@ public class AudioManager : MonoBehaviour
                 source.volume = f * cfg.Samples.Volume;
                 Debug.Log(source.name + " " + source.volume);
                 yield return 0;
+                if (sources.ContainsKey(cfg.AudioLayer) && sources[cfg.AudioLayer].Config != cfg)
+                    yield break;
                 // Volume falls from Samples.Volume to 0 over FadeOutTime, e.g. 0.5 s lowers f by 2
                 // per second. A FadeOutTime of 0 makes the step infinite and ends the loop after
                 // one frame.
@@ -220,7 +225,8 @@ public class AudioManager : MonoBehaviour
             source.Stop();
 
             // Returns the source to the manager, undoing PlayOnObject before the layer is reused.
-            source.transform.parent = Singleton.transform;
+            if (mySource == null)
+                source.transform.parent = Singleton.transform;
         }
     }
 
