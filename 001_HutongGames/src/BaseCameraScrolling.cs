@@ -199,7 +199,7 @@ public class BaseCameraScrolling
 	
 	public virtual void ResetExtraOffsetYAxis(float speed)
 	{
-		CameraController.GetInstance().StartCustomCoroutine( ExtraOffsetModify, new Vector3(0, offset.x - currentOffset.y, speed) );		
+		CameraController.GetInstance().StartCustomCoroutine( ExtraOffsetModify, new Vector3(currentOffset.x - offset.x, 0, speed) );		
 	}
 	
 	/// <summary>
