@@ -214,6 +214,9 @@ public class CameraController : MonoBehaviour
 		// The new strategy is built from the active one (camera, offset, velocity), not from the
 		// one it replaces in its slot.
 		BaseCameraScrolling newCameraScrolling = CreateCameraScrolling(type, target);
+		// Types with no strategy (PixelFlight, SwitchCameraType) leave every mode as it was.
+		if (newCameraScrolling == null)
+			return;
 		
 		currentTargetMode                      = targetMode;
 		
