@@ -475,6 +475,7 @@ public class CameraScrolling : MonoBehaviour {
     //Reset the position of the extra offset to make it follow the character again. Just in the Y axis. JUST TO BE USED IN VERTICAL PLATFORMS
     public void ResetExtraOffsetYAxis(float speed)
     {
+        StopCoroutine("ExtraOffsetModifyYAxis");
         if (coroutineStarted)
         {
             StopCoroutine("ExtraOffsetModify");
