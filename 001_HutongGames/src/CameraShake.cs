@@ -64,6 +64,7 @@ public class CameraShake : MonoBehaviour
 		currentWidth = shakeWidth = configuration.x;
 		shakeFreq = configuration.y;
 		shakeDecay = configuration.z;
+		StopCoroutine("ShakeCoroutine");
 		StartCoroutine("ShakeCoroutine");
 	}
 
@@ -71,14 +72,14 @@ public class CameraShake : MonoBehaviour
     {
         IsShaking = true;
         Transform thisTransform = transform;
-        // Steps run only once lastUpdate reaches 0.015 s, and each step adds just that frame's
-        // delta. At 100 fps a 0.9 s shake lasts about 1.8 s.
+        // Steps run only once lastUpdate reaches 0.015 s, and each step adds all the time
+        // accumulated since the previous step.
         while (elapsedTime <= shakeTime)
         {
             lastUpdate += Time.deltaTime;
             if (lastUpdate >= secondsPerUpdate)
             {
-                elapsedTime += Time.deltaTime;
+                elapsedTime += lastUpdate;
                 lastUpdate = 0.0f;
                 thisTransform.position = Vector3.Lerp(thisTransform.position, thisTransform.position + UnityEngine.Random.onUnitSphere * currentWidth, Time.deltaTime * shakeFreq);
                 if (shakeDecay > 0)
