@@ -157,7 +157,7 @@ public class CeilingClimgGestureManager : GestureManager
 		{		
 			axis.x = Mathf.Sign(j.Value.x);
 		}
-		else
+		else if(!UniversalInput.key.down.Action)
 		{
 			axis.x = 0;
 		}
