@@ -120,11 +120,19 @@ using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
         public override void OnEnter()
         {
             character               =   PlatformerController.GetController(Target);
+            if (RunAction == Action.Stop)
+            {
+                character.SetControllable(true);
+                character.isFollowing   =   false;
+                InputManager.GetInstance().SetStatus(true);
+                Finish();
+                return;
+            }
             character.SetControllable(false);
             character.isFollowing   =   true;
             character.followSkill.SetTarget(TargetPosition);
 
-            // Input stays disabled for AutoRun and Stop until stopRunning turns it back on.
+            // Input stays disabled for AutoRun until stopRunning turns it back on.
             InputManager.GetInstance().SetStatus(RunAction == Action.AutoRunWithInput);
         }
 
@@ -423,8 +431,10 @@ using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 
         public override void OnEnter ()
         {
-            // Control is toggled between the characters whatever Target holds.
-            PlatformerController.SwitchCharactersControl();
+            // Control is toggled between the characters unless Target is already controlled.
+            if (!((Target == CharacterType.Son && PlatformerController.GetSon().IsControlled()) ||
+                  (Target == CharacterType.Father && PlatformerController.GetFather().IsControlled())))
+                PlatformerController.SwitchCharactersControl();
             
             Fsm.Event(successEvent);
 		}
