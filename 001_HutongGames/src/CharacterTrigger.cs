@@ -69,8 +69,8 @@ public abstract class CharacterTrigger : MonoBehaviour
         }
         else if (Character == CharacterType.Controlled)
         {
-            // Controlled accepts every character, as does any type not listed here.
-            return true;
+            // Controlled accepts only the controlled character; any type not listed here accepts every character.
+            return pc.IsControlled();
         }
         else if (Character == CharacterType.FatherControlled)
         {
