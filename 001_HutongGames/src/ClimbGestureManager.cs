@@ -27,7 +27,7 @@ public class ClimbGestureManager : GestureManager
 		// Seeds previousTap from the last end tap, so the first drag difference is measured from
 		// there.
 		previousTap = endTap[0].tapPosition;
-		UpdateTargetPosition(Vector3.zero);
+		UpdateTargetPosition(startTarget);
 	}
 	
 	/// <summary>
@@ -54,7 +54,10 @@ public class ClimbGestureManager : GestureManager
 		
 		PlatformerController pc = PlatformerController.GetControlled();
 		// Any slide is stopped every frame while this mode is active.
-		pc.moveSkill.StopSlidingImmediately();
+		if(pc != null)
+		{
+			pc.moveSkill.StopSlidingImmediately();
+		}
 		
 		if(UniversalInputManager.CurrentInputType == UniversalInputManager.InputType.Keyboard)
 		{
@@ -98,7 +101,7 @@ public class ClimbGestureManager : GestureManager
 			_tapDown = true;
 		}
 		
-		if(UniversalInput.key.down.Action)
+		if(UniversalInput.key.down.Action && controlled != null)
 		{
 			buttons.jumpButtonDown = true;
 			axis.x = -controlled.GetLookingDirection();
