@@ -35,7 +35,7 @@ public class CollisionDestroyObject : Entity
 
     private void OnCollisionEnter(Collision hit)
     {
-        if (!isDestroyed)
+        if (!isDestroyed && !coroutineStarted)
         {
             // Zero lets any collision count. Otherwise the squared relative speed must exceed the
             // value, so a value of 9 needs more than 3 units per second.
