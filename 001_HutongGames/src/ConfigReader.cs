@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Random = System.Random;
@@ -86,7 +86,7 @@ public class ConfigReader
         float result = 0.0f;
         try
         {
-            result = float.Parse(value);
+            result = float.Parse(value, CultureInfo.InvariantCulture);
         }
         catch(Exception e)
         {
@@ -113,8 +113,8 @@ public class ConfigReader
             try
             {
                 // If y fails to parse, x keeps its parsed value.
-                result.x = float.Parse(tokens[0]);
-                result.y = float.Parse(tokens[1]);
+                result.x = float.Parse(tokens[0], CultureInfo.InvariantCulture);
+                result.y = float.Parse(tokens[1], CultureInfo.InvariantCulture);
             }
             catch (Exception e)
             {
@@ -138,9 +138,9 @@ public class ConfigReader
         {
             try
             {
-                result.x = float.Parse(tokens[0]);
-                result.y = float.Parse(tokens[1]);
-                result.z = float.Parse(tokens[2]);
+                result.x = float.Parse(tokens[0], CultureInfo.InvariantCulture);
+                result.y = float.Parse(tokens[1], CultureInfo.InvariantCulture);
+                result.z = float.Parse(tokens[2], CultureInfo.InvariantCulture);
             }
             catch (Exception e)
             {
