@@ -161,7 +161,7 @@ public class DeformMesh : MonoBehaviour
 
             if (particles)
             {
-                particles.position = new Vector3(transformedVertices[deformationVertexBack].x,
+                particles.position = new Vector3(transformedVertices[deformationVertexBack != -1 ? deformationVertexBack : deformationVertexFront].x,
                                                  particles.position.y,
                                                  particles.position.z);
                 StartCoroutine("TimedParticles");
@@ -186,13 +186,15 @@ public class DeformMesh : MonoBehaviour
                 // Only vertices on the same face (within 0.1 in z) and within influenceDistance in
                 // x of a hit vertex are lowered. A vertex close to both hit vertices is lowered
                 // twice.
-                if (Mathf.Abs(transformedVertices[i].x - transformedVertices[deformationVertexFront].x) < influenceDistance &&
+                if (deformationVertexFront != -1 &&
+                    Mathf.Abs(transformedVertices[i].x - transformedVertices[deformationVertexFront].x) < influenceDistance &&
                     Mathf.Abs(transformedVertices[i].z - transformedVertices[deformationVertexFront].z) < 0.1f)
                 {
                     DeformVertex(i, deformationVertexFront);
                 }
 
-                if (Mathf.Abs(transformedVertices[i].x - transformedVertices[deformationVertexBack].x) < influenceDistance &&
+                if (deformationVertexBack != -1 &&
+                    Mathf.Abs(transformedVertices[i].x - transformedVertices[deformationVertexBack].x) < influenceDistance &&
                     Mathf.Abs(transformedVertices[i].z - transformedVertices[deformationVertexBack].z) < 0.1f)
                     
                 {
