@@ -125,6 +125,8 @@ public class Destroyable : Entity
      */
     public void ApplyDamage(PunchSkill.PunchData punchData)
     {
+        currentHit++;
+
         // Damage is truncated to an int, so 2.9 removes 2 life.
         life -= (int)punchData.damage;
 
