@@ -63,9 +63,7 @@ public class DestroyableJoints : Entity {
 		joints = GetComponents<FixedJoint>();
 
 		currentJointInserted = 0;
-		if(joints.Length > 0) {
-			children = new DestroyableJoints[joints.Length];
-		}
+		children = new DestroyableJoints[joints.Length];
 		
 		int cont = 0;
 		foreach(FixedJoint joint in joints) {
@@ -320,10 +318,11 @@ public class DestroyableJoints : Entity {
 		}
 		life = previousLife;
 		tag = objectTag;
+		bool wasExecuted = executed;
 		executed = previousExecuted;
 		
-		// A piece that was intact at the checkpoint asks the root for a new joint.
-		if(father != null && !executed) {
+		// A piece that was intact at the checkpoint and broken since asks the root for a new joint.
+		if(father != null && !executed && wasExecuted) {
 			father.AddChildJoint(rigidbody);	
 		}
 		
