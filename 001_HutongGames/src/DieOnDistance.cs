@@ -240,6 +240,8 @@ public class DieOnDistance : MonoBehaviour
                 if (otherCharacter.IsDead())
                 {
                     this.Reset(false);
+                    InputManager.GetInstance().SetStatus(true);
+                    PlatformerController.SetSwitchingBlock(false);
                     yield break;
                 }
 
