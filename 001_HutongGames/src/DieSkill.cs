@@ -453,9 +453,12 @@ public class DieSkill : MonoBehaviour
         if (!this.pController.isDead)
             return;
 
-        this.cController.height = this.m_CharacterControllerConfig.m_Height;
-        this.cController.radius = this.m_CharacterControllerConfig.m_Radius;
-        this.cController.center = this.m_CharacterControllerConfig.m_Center;
+        if (this.m_CharacterControllerConfig != null)
+        {
+            this.cController.height = this.m_CharacterControllerConfig.m_Height;
+            this.cController.radius = this.m_CharacterControllerConfig.m_Radius;
+            this.cController.center = this.m_CharacterControllerConfig.m_Center;
+        }
 
         this.StartCoroutine(this.AliveProcess());
     }
@@ -466,9 +469,12 @@ public class DieSkill : MonoBehaviour
     /// </summary>
     public void FastGetAlive()
     {
-        this.cController.height = this.m_CharacterControllerConfig.m_Height;
-        this.cController.radius = this.m_CharacterControllerConfig.m_Radius;
-        this.cController.center = this.m_CharacterControllerConfig.m_Center;
+        if (this.m_CharacterControllerConfig != null)
+        {
+            this.cController.height = this.m_CharacterControllerConfig.m_Height;
+            this.cController.radius = this.m_CharacterControllerConfig.m_Radius;
+            this.cController.center = this.m_CharacterControllerConfig.m_Center;
+        }
         
         this.transform.position -= new Vector3(1.6423f, 0.0151959f, 0.0f);
 
@@ -501,13 +507,14 @@ public class DieSkill : MonoBehaviour
         
         yield return new WaitForSeconds(this.animation["standup"].length);
         
-        // Listeners are never removed from the list, so one added twice is notified twice.
+        // Listeners are cleared after each revival; one added twice before it is notified twice.
         if(this.m_ReviveListener.Count > 0)
         {
             for (int i = 0; i < m_ReviveListener.Count; ++i)
             {
                 ((Transform)m_ReviveListener[i]).SendMessage("CharacterRevived");
             }
+            this.m_ReviveListener.Clear();
         }
         
         this.animation.CrossFade("idle", 0.4f);
