@@ -17,8 +17,8 @@ public abstract class FailSafeTrigger : MonoBehaviour
 
     public List<Transform> ActiveObjects { get; private set; }
     /// <summary>
-    /// Static and shared by all instances. Every Awake starts a new list, so registrations made
-    /// earlier are lost.
+    /// Static and shared by all instances. The list is created once and kept, so registrations made
+    /// earlier remain.
     /// </summary>
     protected static List<Transform> ObservedObjects { get; private set; }
 
@@ -33,7 +33,9 @@ public abstract class FailSafeTrigger : MonoBehaviour
     protected virtual void Awake()
     {
         ActiveObjects = new List<Transform>();
-        ObservedObjects = new List<Transform>();
+        ObservedObjects = ObservedObjects ?? new List<Transform>();
+        // Objects of a scene that was unloaded are gone; the others stay registered.
+        ObservedObjects.RemoveAll(t => t == null);
         if (TargetObject != null && Target == eTarget.Objects)
         {
             RegisterForTriggers(TargetObject);
