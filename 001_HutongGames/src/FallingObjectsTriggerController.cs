@@ -141,7 +141,7 @@ public class FallingObjectsTriggerController : Trigger_OLD
 			StartCoroutine(StopFalling(fallingObject));
 		}
 		
-		if(fallingObject.fallingSteps < 1) {
+		else if(fallingObject.fallingSteps < 1) {
 			addFallingParticles(fallingObject);
 			StartCoroutine(WaitBeforeDestroy(fallingObject));
 		}
