@@ -14,11 +14,14 @@ public class FlightTakeOffState : BaseState
     public FlightTakeOffState(CharacterAnimationManager cam) : base(cam)
     {
         // Real playing time is length divided by speed. A 0.9 s clip at speed 3 lasts 0.3 s. Only
-        // the right-facing clip is configured here.
+        // the right- and left-facing clips are configured here.
         animationLength = cam.GetCharacterAnimation()[ANIMATION_STRING].length / jumpLandAnimationSpeedModifier;
         cam.GetCharacterAnimation()[ANIMATION_STRING].speed = jumpLandAnimationSpeedModifier;
         cam.GetCharacterAnimation()[ANIMATION_STRING].layer = 10;
         cam.GetCharacterAnimation()[ANIMATION_STRING].wrapMode = WrapMode.Once;
+        cam.GetCharacterAnimation()[ANIMATION_STRING_LEFT].speed = jumpLandAnimationSpeedModifier;
+        cam.GetCharacterAnimation()[ANIMATION_STRING_LEFT].layer = 10;
+        cam.GetCharacterAnimation()[ANIMATION_STRING_LEFT].wrapMode = WrapMode.Once;
     }
 
     public override BaseState Update()
@@ -66,6 +69,7 @@ public class FlightTakeOffState : BaseState
         // Sets a fixed 90° Y rotation before choosing the clip. The left-facing look comes from
         // the clip, not the rotation.
         cam.GetPlayer().transform.rotation = Quaternion.AngleAxis(90, new Vector3(0, 1, 0));
+        animationLength = cam.GetCharacterAnimation()[cam.GetPlayer().flightSkill.flightDirection == Vector3.left ? ANIMATION_STRING_LEFT : ANIMATION_STRING].length / jumpLandAnimationSpeedModifier;
         if (cam.GetPlayer().flightSkill.flightDirection == Vector3.left)
             PlayAnimation(ANIMATION_STRING_LEFT);
         else
