@@ -150,7 +150,7 @@ public class GestureManager {
 			return;
 		
 		// The touch index doubles as the slot index into the tap arrays.
-		for(int i = Input.touchCount - 1; i >= 0; i--) {
+		for(int i = Mathf.Min(Input.touchCount, startTap.Length) - 1; i >= 0; i--) {
 			Touch touchToCheck = Input.GetTouch(i);
 			
 			if(touchToCheck.phase == TouchPhase.Began) {
