@@ -83,7 +83,14 @@ public class Ghost : DistanceEnemy {
         moveAway();
 
         if (startFadeOut)
+        {
+            if (startHitting && createdBySpawner)
+            {
+                startHitting = false;
+                getCharacterTarget().SetControllable(true, true);
+            }
             return;
+        }
 
         checkInput();
         gotHit();
