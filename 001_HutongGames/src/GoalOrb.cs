@@ -43,13 +43,13 @@ public class GoalOrb : MainOrb {
         iTween.AudioTo(ambientSound.gameObject, iTween.Hash("audiosource", ambientSound, "time", ambientSoundfadeOut, "volume", 0));
 
         // Checked before CollectGoal, so 1 means this orb is the last goal.
-        if (GoalManager.sharedManager().remainingGoals == 1)
+        if (collectedSound != null && GoalManager.sharedManager().remainingGoals == 1)
         {
             // The final goal fades its collect sound; other goals fade only when
             // collectSoundfadeOut is positive.
             iTween.AudioTo(collectedSound.gameObject, iTween.Hash("audiosource", collectedSound, "time", finalCollectSoundfadeOut, "volume", 0));
         }
-        else if( collectSoundfadeOut > 0)
+        else if( collectedSound != null && collectSoundfadeOut > 0)
         {
             iTween.AudioTo(collectedSound.gameObject, iTween.Hash("audiosource", collectedSound, "time", collectSoundfadeOut, "volume", 0));
         }
