@@ -285,6 +285,7 @@ public class HUDManager : UIWindowManager
     {
         PlayerPrefs.SetInt(KEY_HAS_SHOWN_ACTION_HELP, 0);
         PlayerPrefs.SetInt(KEY_HAS_SHOWN_SWITCH_HELP, 0);
+        Singleton = this;
         // handlersSetUp is static, so the Everyplay events are subscribed once for the whole app.
         // On later scene loads the handlers already exist, so the new HUD is brought in line with
         // the recording and face-cam state they recorded.
@@ -575,6 +576,7 @@ public class HUDManager : UIWindowManager
             Destroy(newLabel.gameObject);
 
         newLabel = Instantiate(Singleton.ThoughText) as UILabel;
+        UILabel ownLabel = newLabel;
         // Font always comes from FontConfig, and size is multiplied by its scale.
         newLabel.font = FontConfig.GetCurrentUIFont();
         size *= FontConfig.GetUIFontScale();
@@ -592,11 +594,14 @@ public class HUDManager : UIWindowManager
 
         yield return new WaitForSeconds(displayTime);
 
-        // The label may have been destroyed by a newer thought during the display time.
-        if (newLabel == null)
+        // The label may have been destroyed or replaced by a newer thought during the display time.
+        if (newLabel != ownLabel)
             yield break;
 
         yield return FadeTo(newLabel, 0, fadeOutTime);
+
+        if (newLabel != ownLabel)
+            yield break;
 
         if (newLabel)
             Destroy(newLabel.gameObject);
@@ -1028,6 +1033,7 @@ public class HUDManager : UIWindowManager
         if (sprite.gameObject.activeInHierarchy)
         {
             sprite.StopCoroutine("_FadeTo");
+            fadeIds[sprite] = FadeId(sprite) + 1;
             return sprite.StartCoroutine(_FadeTo(sprite, endValue, time));
         }
         else
@@ -1053,6 +1059,14 @@ public class HUDManager : UIWindowManager
         
     }
 	
+	private static Dictionary<UIWidget, int> fadeIds = new Dictionary<UIWidget, int>();
+	private static int FadeId(UIWidget sprite)
+	{
+		int id;
+		fadeIds.TryGetValue(sprite, out id);
+		return id;
+	}
+
 	private static float lastTime;
 	private static float deltaT;
 	private static int lastFrame;
@@ -1087,6 +1101,7 @@ public class HUDManager : UIWindowManager
         float startValue = sprite.alpha;
         float t = 0;
         float opacity = startValue;
+        int fadeId = FadeId(sprite);
 
         TextMesh textMesh = sprite.GetComponentInChildren<TextMesh>();
 
@@ -1094,6 +1109,8 @@ public class HUDManager : UIWindowManager
         // loop.
         while (Mathf.Abs(opacity - endValue) > 0.01f)
         {
+            if (FadeId(sprite) != fadeId)
+                yield break;
             // Progress is elapsed real time divided by duration. For example, with time 0.5 at 60
             // fps, t grows by about 0.033 per frame and reaches the end in about 30 frames. Lerp
             // clamps t, so overshoot lands exactly on endValue.
