@@ -219,12 +219,16 @@ public class HoistSkill : MonoBehaviour
 		
         if (other.tag != "Hoistable" && other.tag != "Climbable" && other.tag != "Pushable")
         {
+            UnfreezeCharacter();
             return;
         }
         
 		if (other.tag == "Pushable") {
             if (!other.GetComponent<Pushable>().mCanBeHoisted)
+            {
+                UnfreezeCharacter();
                 return;
+            }
 		}
 
         // Only solid colliders of exactly BoxCollider type qualify; triggers are skipped.
@@ -241,6 +245,7 @@ public class HoistSkill : MonoBehaviour
                 // rather than beside it, so there is no grab.
                 if (m_Transform.position.x < other.bounds.max.x
                     && m_Transform.position.x > other.bounds.min.x) {
+                    UnfreezeCharacter();
                     return; 
                 }
 
@@ -484,6 +489,7 @@ public class HoistSkill : MonoBehaviour
 			}
 			else if(InputManager.GetInstance().GetButtonDown(InputManager.Button.JUMP))
 			{
+				UnfreezeObject();
 				Unsnap();
 			}
 		}
@@ -539,8 +545,10 @@ public class HoistSkill : MonoBehaviour
 		m_PlatformerController.ResetHangTime();
 
 		//It's important that this comes after setting the position ... cause if not, 
-		//we may sink a hoistable box to the ground on low hoist!
-		UnfreezeObject();
+		//we may sink a hoistable box to the ground! Only a high hoist froze the box.
+		if (!isLowHoist) {
+			UnfreezeObject();
+		}
 	
 		// A high hoist ends through Unsnap, which clears m_LastObject and waits for landing; a low
 		// hoist just clears its own flag.
@@ -593,8 +601,13 @@ public class HoistSkill : MonoBehaviour
     }
     
     public void Reset() {
-		// Leaves m_InLowHoist, m_WaitForGround and any frozen constraints as they are.
+		// Leaves m_WaitForGround and any frozen constraints as they are.
 		StopAllCoroutines();
+		// The stopped coroutines no longer set the state back to Basic.
+		if (m_InLowHoist || m_IsSnapped) {
+			m_PlatformerController.SetState(PlatformerController.State.Basic);
+		}
+		m_InLowHoist = false;
 		m_IsSnapped = false;
 		m_LastObject = null;
 		m_IsMoving = false;
