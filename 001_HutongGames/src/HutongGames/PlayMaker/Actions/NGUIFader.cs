@@ -31,6 +31,7 @@ namespace HutongGames.PlayMaker.Actions {
         public override void OnEnter() {
             // Each state entry restarts the fade from alphaFrom.
             currentAlpha = alphaFrom.Value;
+            widgetList.Clear();
             if (!recursive.Value) {
                 uiWidget = NGUIGameobject.Value.GetComponent<UIWidget>();
                 if (uiWidget) {
