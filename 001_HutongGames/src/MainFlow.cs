@@ -483,24 +483,24 @@ public class MainFlow : MonoBehaviour
         Debug.Log(variants[0] + " " + GameProgression.BearReached.Get());
 
         // Before Narwal, the first two notifications fire 3 and 10 days from now, and the loop
-        // uses 17 days.
+        // adds one each week starting at 17 days.
         if (!GameProgression.NarwalReached)
         {
             RenronexExtentions.ScheduleLocalNotification(ToUnixTime(timeStampPlus3UTC), GetRandom(variants), 1);
             RenronexExtentions.ScheduleLocalNotification(ToUnixTime(timeStampPlus3UTC.AddDays(7)), GetRandom(variants), 1);
             for (int i = 0; i < 10; i++)
             {
-                RenronexExtentions.ScheduleLocalNotification(ToUnixTime(timeStampPlus3UTC.AddDays(7 * 2)), GetRandom(variants), 1);
+                RenronexExtentions.ScheduleLocalNotification(ToUnixTime(timeStampPlus3UTC.AddDays(7 * (i + 2))), GetRandom(variants), 1);
             }
         }
         else
         {
-			// 7 * 3 + 4 = 25 days after the base time, which is 28 days from now. The loop uses 3
-			// + 56 = 59 days.
+			// 7 * 3 + 4 = 25 days after the base time, which is 28 days from now. The loop adds one
+			// each week starting at 3 + 56 = 59 days.
 			RenronexExtentions.ScheduleLocalNotification(ToUnixTime(timeStampPlus3UTC.AddDays(7 * 3 + 4)), GetRandom(variants), 1);
             for (int i = 0; i < 10; i++)
             {
-                RenronexExtentions.ScheduleLocalNotification(ToUnixTime(timeStampPlus3UTC.AddDays(7 * 8)), GetRandom(variants), 1);
+                RenronexExtentions.ScheduleLocalNotification(ToUnixTime(timeStampPlus3UTC.AddDays(7 * (i + 8))), GetRandom(variants), 1);
             }
         }
     }
