@@ -613,7 +613,7 @@ public class MoveSkill : BaseSkill {
             // so the controller registers contact. With ground 0.3 below, the move is −0.35.
             Vector3 start = new Vector3(transform.position.x, transform.position.y + 0.1f, transform.position.z);
 
-            if ((collisionFlags & CollisionFlags.Below) == 0 && Physics.Raycast(start, -Vector3.up, out rayHit, mPlatformsLayerMask)) {
+            if ((collisionFlags & CollisionFlags.Below) == 0 && Physics.Raycast(start, -Vector3.up, out rayHit, Mathf.Infinity, mPlatformsLayerMask)) {
                 float diff = rayHit.point.y - transform.position.y;
 
                 if (diff > -slope.slopeHeightCorrection && diff < .0f) {
