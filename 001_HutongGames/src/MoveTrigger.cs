@@ -66,7 +66,7 @@ public class MoveTrigger : AdvancedTrigger
         if (currentDistance > minDistanceToTarget2)
         {
             // An unchanged distance between steps means the body did not move, so its sound stops.
-            if (currentDistance == lastDistance)
+            if (currentDistance == lastDistance && soundToPlay != null)
             {
                 audio.Stop();
             }
@@ -162,17 +162,18 @@ public class MoveTrigger : AdvancedTrigger
         transform.position = lastPosition;
         currentTarget = lastTarget;
         nextTarget = lastNextTarget;
-        // Rebuilt as origin to target times speed, discarding any reversal made while looping.
-        direction = target.transform.position - origin.transform.position;
+        // Rebuilt from the restored ends times speed, so it points toward the restored target.
+        direction = currentTarget - nextTarget;
         var scale = new Vector3(speed, speed, speed);
         direction.Scale(scale);
         enabled = wasEnabled;
         rigidbody.velocity = Vector3.zero;
         // Holding the body kinematic for one frame keeps physics from acting on it right after the
-        // teleport. It becomes dynamic again afterwards.
+        // teleport. It returns to its prior setting afterwards.
+        bool wasKinematic = rigidbody.isKinematic;
         rigidbody.isKinematic = true;
         yield return null;
-        rigidbody.isKinematic = false;
+        rigidbody.isKinematic = wasKinematic;
         if (connectedParticlesObject != null)
         {
             connectedParticlesObject.particleEmitter.emit = initialState;
