@@ -214,7 +214,7 @@ public class NormalCameraScrolling : BaseCameraScrolling {
 		maxLookAhead = ctaMaxLookAhead;
 		
 
-		CalculateCenterOffset(pController.GetDirection().x);
+		if(pController != null) CalculateCenterOffset(pController.GetDirection().x);
 		
 		Vector3 targetPosition = target.position;
 		targetPosition.z = 0;
