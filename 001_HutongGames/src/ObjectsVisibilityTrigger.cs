@@ -16,6 +16,7 @@ public class ObjectsVisibilityTrigger : PlayerTrigger {
 	/// </summary>
 	private static bool isCommited;
 	private static ObjectsVisibilityTrigger firstExecuted = null;
+	private static bool committedVisibility;
 	
 	private void OnTriggerEnter(Collider c)
 	{
@@ -86,6 +87,7 @@ public class ObjectsVisibilityTrigger : PlayerTrigger {
 	{
 		base.CPCommit();
 		lastVisbilityState = visibilityState;
+		committedVisibility = VisibilityManager.GetInstance().TemporaryVisibility;
 		isCommited = true;
 		// After a commit, MustRollback stays false until some trigger switches again.
 		ObjectsVisibilityTrigger.firstExecuted = null;
@@ -96,9 +98,9 @@ public class ObjectsVisibilityTrigger : PlayerTrigger {
 		base.CPRollBack();
 		// Only the recorded trigger restores the shared visibility, so it is set once and not by
 		// every instance.
-		if(this == firstExecuted && visibilityState != lastVisbilityState)
+		if(this == firstExecuted && VisibilityManager.GetInstance().TemporaryVisibility != committedVisibility)
 		{
-			SwitchVisibility(lastVisbilityState);
+			SwitchVisibility(committedVisibility);
 		}
 		visibilityState = lastVisbilityState;
 	}
