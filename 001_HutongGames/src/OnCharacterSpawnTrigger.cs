@@ -18,6 +18,11 @@ public class OnCharacterSpawnTrigger : BaseTrigger
         SpawnPoint.OnCharacterSpawned += SpawnPoint_OnCharacterSpawned;
     }
 
+    private void OnDestroy()
+    {
+        SpawnPoint.OnCharacterSpawned -= SpawnPoint_OnCharacterSpawned;
+    }
+
     void SpawnPoint_OnCharacterSpawned(PlatformerController obj)
     {
         if ((Character == OnCharacterSpawnTrigger.CharacterType.Father && obj.IsFather()) || 
