@@ -137,7 +137,7 @@ public class OnScreenButton : MonoBehaviour
 				 	 		return;
 			    	    }
 			    	}
-				    if(fingerID == touch.fingerId && touch.phase == TouchPhase.Ended)
+				    if(fingerID == touch.fingerId && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
 				    {
 		            	foreach(Transform t in scaleTransforms) t.localScale /= ScaleByOnTap;
 	                    fingerID = -1;
