@@ -33,6 +33,7 @@ public class PhysicsTrigger : AdvancedTrigger
     private bool[] previousKinematic;
     private RigidbodyConstraints[] previousConstraints;
     private string lastTag = string.Empty;
+    private string[] previousTags;
 
     private void OnTriggerEnter(Collider c)
     {
@@ -103,7 +104,7 @@ public class PhysicsTrigger : AdvancedTrigger
                 rigidBodies[i] = objectsToChange[i].rigidbody;
                 if (canChangTag)
                 {
-                    lastTag = rigidBodies[i].gameObject.tag;
+                    previousTags[i] = rigidBodies[i].gameObject.tag;
                 }
                 previousGravity[i] = rigidBodies[i].useGravity;
                 previousKinematic[i] = rigidBodies[i].isKinematic;
@@ -127,7 +128,7 @@ public class PhysicsTrigger : AdvancedTrigger
                 rigidBodies[i].constraints = previousConstraints[i];
                 if (canChangTag)
                 {
-                    rigidBodies[i].gameObject.tag = lastTag;
+                    rigidBodies[i].gameObject.tag = previousTags[i];
                 }
                 if (PushSkillOff)
                 {
@@ -188,6 +189,7 @@ public class PhysicsTrigger : AdvancedTrigger
         previousKinematic = new bool[numberOfObjects];
         previousConstraints = new RigidbodyConstraints[numberOfObjects];
         rigidBodies = new Rigidbody[numberOfObjects];
+        previousTags = new string[numberOfObjects];
         DecodeConstraints();
         base.Startup();
     }
@@ -204,6 +206,7 @@ public class PhysicsTrigger : AdvancedTrigger
     public override void CPRollBack()
     {
         base.CPRollBack();
+        StopCoroutine("TimedExecution");
         executed = wasExecuted;
         RestoreSettings();
     }
