@@ -45,6 +45,7 @@ public class PixelRevealMovable : PixelRevealable
             else if (Input.GetMouseButtonUp(0) && isDragging)
             {
                 isDragging = false;
+                InputManager.GetInstance().SetStatus(true);
             }
         }
     }
