@@ -232,7 +232,10 @@ public class PixelRevealOrb : MonoBehaviour
         {
             isActive = true;
         }
-        ActiveOrbs++;
+        if (!PixelRevealGlow.activeSelf)
+        {
+            ActiveOrbs++;
+        }
         GlowEffect.Instance.enabled = true;
         particleSystem.Play(false);
         InactiveParticleEmitter.SetActive(false);
