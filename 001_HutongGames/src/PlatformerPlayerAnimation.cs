@@ -569,7 +569,7 @@ public class PlatformerPlayerAnimation : MonoBehaviour {
 	}
 	
 	public void StopPush(){
-		if (audio.clip == pushSound && !stopSoundStarted){
+		if (pController.SfxSources.SkillSource.clip == pushSound && !stopSoundStarted){
 			StartCoroutine("StopSound", 0.05f);
 		}
 	}
