@@ -26,11 +26,16 @@ public class PlayerPrefAdv<T>
         var res = string.IsNullOrEmpty(data) ? null : MiniJSON.Json.Deserialize(data);
 
         // MiniJSON returns Dictionary<string, object> or List<object>, so T must be exactly that
-        // type to read back. Otherwise a new T is returned, which needs a parameterless
+        // type to read back; numbers come back as long or double and are converted to a primitive
+        // T. Otherwise a new T is returned, which needs a parameterless
         // constructor.
         if (res != null && res.GetType() == typeof(T))
         {
             return (T)res;
+        }
+        else if (res is IConvertible && typeof(T).IsPrimitive)
+        {
+            return (T)Convert.ChangeType(res, typeof(T));
         }
 
         return (T)Activator.CreateInstance(typeof(T));
