@@ -230,7 +230,11 @@ public class PunchSkill : MonoBehaviour
 		yield return new WaitForSeconds(mPropelForwardWaitTime);
 
 		if (!propeledObject)
+		{
+			PlatformerController.SetSwitchingBlock(false, false);
+			mvPowerPunchCoroutineOn = false;
 			yield break;
+		}
 
 		AudioManager.PlaySoundAt(PowerPunchSound.GetNext(), 1, audio, "PowerPunch", transform);
 
@@ -243,7 +247,11 @@ public class PunchSkill : MonoBehaviour
 			yield return new WaitForSeconds(0.5f);
 
 		if (!propeledObject)
-            yield break;
+		{
+			PlatformerController.SetSwitchingBlock(false, false);
+			mvPowerPunchCoroutineOn = false;
+			yield break;
+		}
 		Destroyable d = propeledObject.GetComponent<Destroyable> ();
 
 		StartCoroutine("StopEmit", 2f);
