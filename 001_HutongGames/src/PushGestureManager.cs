@@ -52,8 +52,11 @@ public class PushGestureManager : GestureManager {
 		}
 
 		// Leaves push mode when the state changes or the pushable is gone.
-		if(pc.GetState() != PlatformerController.State.Push || pc.pushSkill.GetPushable() == null)
+		if(pc.GetState() != PlatformerController.State.Push || pc.pushSkill.GetPushable() == null) {
+			if(!FollowObject.following)
+				PlatformerController.SetSwitchingBlock(false, false);
 			return new BaseGestureManager();
+		}
 		
 		buttons.actionButton = true;
 		
