@@ -87,7 +87,7 @@ public class SlideSkill : MonoBehaviour {
 			float	angle = rightDirection ? 0 : 180;
 			particlesInstance = Instantiate (particles, transform.position, Quaternion.AngleAxis (angle, new Vector3 (0, 1, 0))) as Transform;
 			particlesInstance.parent = transform;
-			particles.particleEmitter.emit = false;
+			particlesInstance.particleEmitter.emit = false;
 		}
 	}
 	////////////////////
