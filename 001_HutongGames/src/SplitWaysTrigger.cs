@@ -35,8 +35,7 @@ public class SplitWaysTrigger : PlayerTrigger
 	}
 	
 	/// <summary>
-	/// Crossing left to right applies leftTriggers. After entering from the right, any exit applies
-	/// the opposite, whichever side the player leaves by.
+	/// Crossing left to right applies leftTriggers. Crossing right to left applies the opposite.
 	/// </summary>
 	public override void ExitExecute(Collider c)
 	{
@@ -44,7 +43,7 @@ public class SplitWaysTrigger : PlayerTrigger
 		{
 			SwitchPosition(c.GetComponent<PlatformerController>(), leftTriggers);
 		}
-		else if(!enteredLeft)
+		else if(c.transform.position.x <= transform.position.x && !enteredLeft)
 		{
 			SwitchPosition(c.GetComponent<PlatformerController>(), !leftTriggers);
 		}
