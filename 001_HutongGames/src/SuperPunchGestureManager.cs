@@ -101,6 +101,7 @@ public class SuperPunchGestureManager : GestureManager {
 			// centred stick does neither, so charging continues.
 			if (moveJoystick.Value.x != 0 && (aimingDirection > 0) == (moveJoystick.Value.x > 0)) {
 				buttons.powerPunchButtonUp = true;
+				mvDelayedSwitch = true;
 			} else if (moveJoystick.Value.x != 0) {
 				pc.punchSkill.Reset();
 				pc.animationManager.PushEvent(CharacterAnimationManager.AnimEvent.PowerPunchCancel);
