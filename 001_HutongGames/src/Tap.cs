@@ -151,6 +151,7 @@ public class Press {
 					touchDown = false;
 					Position = touch.position;
 					touchIndex = -1;
+					break;
 				}
 				if(touch.fingerId == touchIndex && touchDown)  
 				{
@@ -166,7 +167,7 @@ public class Press {
 				}
 				if(touch.fingerId == touchIndex) tapActionEnded = true;
 			}
-			// The tracked finger left the touch list without reporting Ended, so it is treated as
+			// The tracked finger reported Ended or left the touch list, so it is treated as
 			// released.
 			if(!tapActionEnded) {
 				if(Phase != null) {
