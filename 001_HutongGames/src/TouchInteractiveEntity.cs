@@ -23,7 +23,7 @@ public class TouchInteractiveEntity : MonoBehaviour {
 	{	
 		// Guarantees an emitter, since particleEmitter is used without checks below.
 		if(!particleEmitter)
-			gameObject.AddComponent<ParticleEmitter>();
+			gameObject.AddComponent<EllipsoidParticleEmitter>();
 			
 		// If several children have emitters, the last one found is used.
 		foreach(Transform child in transform)

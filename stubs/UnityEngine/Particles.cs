@@ -214,6 +214,11 @@ namespace UnityEngine
         public Vector3 localVelocity;
     }
 
+    /// <summary>The emitter that a script adds: the engine can't add the base emitter itself.</summary>
+    public class EllipsoidParticleEmitter : ParticleEmitter
+    {
+    }
+
     /// <summary>The legacy particle animator: the forces on its emitter's particles.</summary>
     public class ParticleAnimator : Component
     {
