@@ -96,8 +96,9 @@ public class WindTrigger : MonoBehaviour
 		}
 
 		// LastActiveGameObject must already hold the character. The same WindSpeed goes to its
-		// flight skill.
-		LastActiveGameObject.GetComponent<PlatformerController>().flightSkill.windSpeed = this.WindSpeed;
+		// flight skill, when it has a PlatformerController.
+		PlatformerController pc = LastActiveGameObject.GetComponent<PlatformerController>();
+		if (pc != null) pc.flightSkill.windSpeed = this.WindSpeed;
 	}
 
 	void Deactivate()
@@ -113,7 +114,8 @@ public class WindTrigger : MonoBehaviour
 			StartCoroutine("DrecreaseWindIntensity");
 		}
 
-		LastActiveGameObject.GetComponent<PlatformerController>().flightSkill.windSpeed = Vector3.zero;
+		PlatformerController pc = LastActiveGameObject.GetComponent<PlatformerController>();
+		if (pc != null) pc.flightSkill.windSpeed = Vector3.zero;
 	}
 
 	IEnumerator IncreaseWindIntensity()
