@@ -71,7 +71,7 @@ public class Wolf : Zombie {
 		// Only one fade loop runs; later calls just change its target.
 		if(fadingTrails) yield break;
 		
-		fadingTrails = true;
+		fadingTrails = EyeTrails.Length > 0;
 		
 		// The yield sits inside the inner loop, so trails update one per frame. The loop ends once
 		// any trail is within 0.05 of the target.
