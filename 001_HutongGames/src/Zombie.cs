@@ -161,6 +161,10 @@ public class Zombie : Enemy {
 		return handsTrigger;
 	}
 
+	void OnDestroy() {
+		warnSubscriptions.Remove(this);
+	}
+
 	/// <summary>
 	/// One pass of the loop can run several state blocks, because each block may change state
 	/// before the next check. StartCoroutine runs ChasePlayer up to its first yield at once, so
@@ -655,7 +659,7 @@ public class Zombie : Enemy {
 					foundCollider = true;
 					minDistance = hit.distance;
 				} else {
-					foundCollider = false;
+					continue;
 				}
 			}
 		}
