@@ -43,6 +43,8 @@ public class WorldMovableObject : MonoBehaviour {
 		if(Input.GetMouseButtonDown(0) && isMouseWithinObject(worldMousePosition)){
 			IsDragging = true;
 		}else if(!Input.GetMouseButton(0)){
+			if(IsDragging)
+				InputManager.GetInstance().SetStatus(true);
 			IsDragging = false;
 		}
 		// A block only drags after its partner has been activated too.
@@ -75,6 +77,7 @@ public class WorldMovableObject : MonoBehaviour {
 			OtherObject.transform.position += -delta;
 			// Within 0.1 of the end, both blocks receive Activate and stop updating.
 			if(Vector3.Distance(transform.position, EndPosition) < 0.1f){
+				InputManager.GetInstance().SetStatus(true);
 				SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
 				this.enabled = false;
 				OtherObject.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
