@@ -146,6 +146,11 @@ public class PixelRevealOrb : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        SwitchSensitiveManager.OnCharacterSwitch -= OnControlSwitch;
+    }
+
     private void OnControlSwitch(bool father)
     {
         if (father)
