@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -28,5 +29,26 @@ public class ConfigReaderTests : GameTest
     public void AMissingFileLeavesEverythingAbsent()
     {
         Assert.False(new ConfigReader("NoSuchConfig").IsPresent("walkspeed"));
+    }
+
+    [Fact]
+    public void ReadsDottedDecimalsWhereTheMachineWritesDecimalCommas()
+    {
+        string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "ConfigReaderCommaTest.txt"), "WalkSpeed 2.5\nOffset 1.5 2\nStart 0.5 1 1.5\n");
+        CultureInfo previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            ConfigReader reader = new ConfigReader("ConfigReaderCommaTest");
+            Assert.Equal(2.5f, reader.GetFloatValue("walkspeed"));
+            Assert.Equal(new Vector2(1.5f, 2f), reader.GetVector2Value("offset"));
+            Assert.Equal(new Vector3(0.5f, 1f, 1.5f), reader.GetVector3Value("start"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
     }
 }

@@ -163,4 +163,27 @@ public class DeathTests : GameTest
         Host.SetKey(key, false);
         Host.Step(60);
     }
+
+    [Fact]
+    public void AFatherKilledWhileClimbingOntoACrateWalksAgainOnceBack()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        PlatformerController.GetSon().mvDieOnDistance.SetStatus(false);
+        DemoLevel.Solid("Crate", new Vector3(3f, 0.5f, 0f), new Vector3(1f, 1f, 10f)).tag = "Hoistable";
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => father.hoistSkill.IsLowHoistActive(), 300);
+        Host.SetKey(KeyCode.D, false);
+        father.OnDeath(DeathReason.Enemy);
+        StepUntil(() => father.IsDead(), 60);
+        StepUntil(() => !father.IsDead(), 1200);
+        Host.Step(30);
+
+        Assert.False(father.hoistSkill.IsActive());
+        float x = father.transform.position.x;
+        Host.SetKey(KeyCode.A, true);
+        Host.Step(60);
+        Host.SetKey(KeyCode.A, false);
+        Assert.True(father.transform.position.x < x - 1f, "from " + x + " to " + father.transform.position.x);
+    }
 }

@@ -205,4 +205,50 @@ public class EngineMessageTests : GameTest
             Assert.Equal(d == 0f ? 0.5f : d == 1f ? 0.25f : 0f, snow[i].y - dented[i].y, 4);
         }
     }
+
+    [Fact]
+    public void TouchInputComesBackWhenTheSonLetsGoOfAMovableHeRevealed()
+    {
+        SpawnPoint[] points = DemoLevel.Flat(-40f, 40f, 0f, -3f);
+        Camera.main.gameObject.AddComponent<GlowEffect>();
+        GameObject mainOrb = new GameObject("MainOrb");
+        mainOrb.SetActive(false);
+        mainOrb.AddComponent<MainOrb>();
+        points[1].character.gameObject.AddComponent<PixelRevealSkill>().MainOrb = mainOrb;
+        PixelRevealOrb orb = Orb(new Vector3(-3f, 3.5f, 0f));
+        PixelRevealMovable movable = Revealable<PixelRevealMovable>(-2f);
+        // The plane the movable's drag casts the pointer onto.
+        GameObject screen = DemoLevel.Solid("ScreenToWorld", new Vector3(0f, 0f, 5f), new Vector3(200f, 200f, 0.1f));
+        screen.layer = LayerMask.NameToLayer("ScreenToWorld");
+        StepUntil(() => MainFlow.Initialized, 60);
+        Host.Step(30);
+        Host.SetKey(KeyCode.Tab, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Tab, false);
+        Host.Step(2);
+        MainFlow.GetInstance().SwitchInput(UniversalInputManager.InputType.Touch);
+        Host.Step(2);
+
+        Host.SetMouse(Camera.main.WorldToScreenPoint(orb.transform.position));
+        Host.SetMouseButton(0, true);
+        Host.Step(12);
+        Assert.True(movable.renderer.enabled);
+        Host.SetMouseButton(0, false);
+        Host.Step(2);
+
+        // The son drags the revealed movable and lets go.
+        Host.SetMouse(Camera.main.WorldToScreenPoint(movable.transform.position));
+        Host.SetMouseButton(0, true);
+        Host.Step(5);
+        Host.SetMouseButton(0, false);
+        Host.Step(2);
+
+        // A drag to the right on the joystick walks right again.
+        Host.SetMouse(new Vector3(100f, 100f, 0f));
+        Host.SetMouseButton(0, true);
+        Host.Step(1);
+        Host.SetMouse(new Vector3(160f, 100f, 0f));
+        Host.Step(2);
+        Assert.True(InputManager.GetInstance().GetAxis("Horizontal") > 0.5f, "axis " + InputManager.GetInstance().GetAxis("Horizontal"));
+    }
 }

@@ -132,4 +132,20 @@ public class FlightTests : GameTest
         prefab.SetActive(false);
         return prefab;
     }
+
+    [Fact]
+    public void TheLastGoalWithoutACollectSoundStillCompletesTheLevel()
+    {
+        GoalManager goals = StartFlightLevel(9f, new Vector3(0f, 6f, -0.5f));
+        foreach (GoalOrb orb in Object.FindObjectsOfType(typeof(GoalOrb)))
+            orb.collectedSound = null;
+        int completions = 0;
+        goals.OnLevelCompleted += () => completions++;
+        PlatformerController son = PlatformerController.GetSon();
+        StepUntil(() => son.flightSkill.isFlying, 300);
+        StepUntil(() => completions > 0, 300);
+
+        Assert.Equal(1, completions);
+        Assert.True(goals.isCompleted);
+    }
 }

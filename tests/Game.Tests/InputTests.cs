@@ -128,4 +128,28 @@ public class InputTests : GameTest
         flick.Update();
         Assert.False(flick.Right);
     }
+
+    [Fact]
+    public void AFingerCancelledOnTheSwitchButtonLeavesItFreeForTheNextTap()
+    {
+        Host.SetDeviceType(DeviceType.Handheld);
+        StartLevel();
+        Vector2 onSwitch = new Vector2(717f, 96f);
+        Host.Step(60);
+        Touch touch = new Touch();
+        touch.position = onSwitch;
+        touch.phase = TouchPhase.Began;
+        Host.SetTouches(touch);
+        Host.Step(1);
+        touch.phase = TouchPhase.Canceled;
+        Host.SetTouches(touch);
+        Host.Step(1);
+        Host.SetTouches();
+        Host.Step(120);
+        Assert.True(PlatformerController.GetSon().IsControlled());
+
+        Tap(onSwitch);
+        Host.Step(120);
+        Assert.True(PlatformerController.GetFather().IsControlled());
+    }
 }

@@ -222,4 +222,32 @@ public class LevelFlowTests : GameTest
         Host.SetKey(key, false);
         Host.Step(60);
     }
+
+    [Fact]
+    public void AJointedWallRolledBackIntactKeepsOneJointPerPiece()
+    {
+        StartLevel();
+        DestroyableJoints piece = Piece("Piece", 6f);
+        piece.gameObject.SetActive(true);
+        DestroyableJoints root = Piece("Root", 5f);
+        root.gameObject.AddComponent<FixedJoint>().connectedBody = piece.rigidbody;
+        root.gameObject.SetActive(true);
+        Host.Step(2);
+
+        LevelManager.GetInstance().RollBack();
+        Host.Step(1);
+
+        Assert.Single(root.GetComponents<FixedJoint>());
+    }
+
+    static DestroyableJoints Piece(string name, float x)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.position = new Vector3(x, 1f, 0f);
+        go.AddComponent<MeshRenderer>();
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<Rigidbody>();
+        return go.AddComponent<DestroyableJoints>();
+    }
 }

@@ -161,4 +161,31 @@ public class PluginActionTests : GameTest
         sound.PlayForever = true;
         sound.AudioLayer = layer;
     }
+
+    [Fact]
+    public void AStopTriggerEndsAnAutoRunAndGivesTheFatherBackHisControls()
+    {
+        StartLevel();
+        PlatformerController father = PlatformerController.GetFather();
+        Transform far = new GameObject("Far").transform;
+        far.position = new Vector3(40f, 0f, 0f);
+        PlayMakerFSM run = DemoLevel.FatherTrigger("Run", 2f, "Run");
+        CharacterRun autoRun = run.AddState("Run").AddAction(new CharacterRun());
+        autoRun.RunAction = CharacterRun.Action.AutoRun;
+        autoRun.TargetPosition = far;
+        run.gameObject.SetActive(true);
+        PlayMakerFSM stop = DemoLevel.FatherTrigger("Stop", 8f, "Stop");
+        stop.AddState("Stop").AddAction(new CharacterRun()).RunAction = CharacterRun.Action.Stop;
+        stop.gameObject.SetActive(true);
+
+        Host.SetKey(KeyCode.D, true);
+        StepUntil(() => !father.IsControlled(), 300);
+        Host.SetKey(KeyCode.D, false);
+        StepUntil(() => stop.ActiveStateName == "Stop", 600);
+        Host.Step(120);
+
+        Assert.True(father.IsControlled());
+        Assert.False(father.isFollowing);
+        Assert.True(father.transform.position.x > 7f && father.transform.position.x < 12f, "at " + father.transform.position.x);
+    }
 }
