@@ -1,4 +1,0 @@
-using UnityEngine;
-
-public partial class PlatformerController : MonoBehaviour {
-}
