@@ -16,10 +16,10 @@ public class CameraFade : MonoBehaviour
 	private static float endAlpha          = 0;
 	private static float grayscale         = 0;
 	/// <summary>
-	/// Fade time from the last StartFade call. A zero time makes deltaTime / f infinite, which Lerp
+	/// Fade time from the last StartFade call. A zero time makes deltaTime / fadeTime infinite, which Lerp
 	/// clamps to an immediate jump.
 	/// </summary>
-	private static float f                 = 0;
+	private static float fadeTime          = 0;
 	private static bool fullScreenFade     = true;
 	private static Rect gameWindowRect     = new Rect ();
 		
@@ -76,9 +76,9 @@ public class CameraFade : MonoBehaviour
 			bool emptyFrame = Mathf.Abs(alpha - endAlpha) <= 0.05f;			
 			if (!emptyFrame) 
 			{
-				// Each frame closes deltaTime / f of the remaining gap, e.g. 0.016 / 0.5 ≈ 3% per
+				// Each frame closes deltaTime / fadeTime of the remaining gap, e.g. 0.016 / 0.5 ≈ 3% per
 				// frame. Time sets the rate, not an exact duration.
-				alpha = Mathf.Lerp (alpha, endAlpha, Time.deltaTime / f);
+				alpha = Mathf.Lerp (alpha, endAlpha, Time.deltaTime / fadeTime);
 			} 
 			else 
 			{
@@ -181,7 +181,7 @@ public class CameraFade : MonoBehaviour
 	{
 		grayscale      = rgb;
 		endAlpha       = _endAlpha;
-		f              = time;
+		fadeTime       = time;
 		fading         = true;
 		while (endAlpha == 1f && rgb == 0f && fading) yield return null;		
 	}
@@ -190,7 +190,7 @@ public class CameraFade : MonoBehaviour
 	{
 		grayscale      = rgb;
 		endAlpha       = _endAlpha;
-		f              = time;
+		fadeTime       = time;
 		fading         = true;
 		while (endAlpha == 1f && rgb == 1f && fading) yield return null;		
 	}

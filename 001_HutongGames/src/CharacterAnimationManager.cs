@@ -155,10 +155,10 @@ public class CharacterAnimationManager {
 	public Animation GetCharacterAnimation(){
 		return player.animation;
 	}
-	public float getTime(string _naam){
+	public float getTime(string clipName){
 		// Wraps the running time into a single loop. For example, time 3.5 with a clip of length
 		// 1.5 gives 0.5.
-		return (player.animation [_naam].time) % (player.animation [_naam].clip.length);
+		return (player.animation [clipName].time) % (player.animation [clipName].clip.length);
 	}
 	public void PushEvent(AnimEvent eventType){
 		lastEvent = eventType;

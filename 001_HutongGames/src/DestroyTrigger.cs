@@ -32,7 +32,7 @@ public class DestroyTrigger : AdvancedTrigger
 	Vector4 cameraShakeOptions;
 	
 	Collider[] colliders;
-	bool[] triggerColliders;
+	bool[] colliderWasTrigger;
 	
 	void Start()
 	{
@@ -43,7 +43,7 @@ public class DestroyTrigger : AdvancedTrigger
 		colliders = this.GetComponents<Collider>();
 		// This holds each collider's own isTrigger value while all of them are forced to triggers
 		// during removal.
-		triggerColliders = new bool[colliders.Length];
+		colliderWasTrigger = new bool[colliders.Length];
 	}
 	
 	
@@ -104,7 +104,7 @@ public class DestroyTrigger : AdvancedTrigger
 		{
 			for(int collIndex = 0; collIndex < colliders.Length; collIndex++)
 			{
-				triggerColliders[collIndex] = colliders[collIndex].isTrigger;
+				colliderWasTrigger[collIndex] = colliders[collIndex].isTrigger;
 				colliders[collIndex].isTrigger = true;
 			}
 		}
@@ -128,7 +128,7 @@ public class DestroyTrigger : AdvancedTrigger
 		{
 			for(int collIndex = 0; collIndex < colliders.Length; collIndex++)
 			{
-				colliders[collIndex].isTrigger = triggerColliders[collIndex];
+				colliders[collIndex].isTrigger = colliderWasTrigger[collIndex];
 			}
 		}
 		
@@ -194,7 +194,7 @@ public class DestroyTrigger : AdvancedTrigger
 		{
 			for(int collIndex = 0; collIndex < colliders.Length; collIndex++)
 			{
-				triggerColliders[collIndex] = colliders[collIndex].isTrigger;
+				colliderWasTrigger[collIndex] = colliders[collIndex].isTrigger;
 				colliders[collIndex].isTrigger = true;
 			}
 		}
@@ -213,7 +213,7 @@ public class DestroyTrigger : AdvancedTrigger
 		{
 			for(int collIndex = 0; collIndex < colliders.Length; collIndex++)
 			{
-				colliders[collIndex].isTrigger = triggerColliders[collIndex];
+				colliders[collIndex].isTrigger = colliderWasTrigger[collIndex];
 			}
 		}
 		

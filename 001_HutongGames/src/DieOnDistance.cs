@@ -68,12 +68,12 @@ public class DieOnDistance : MonoBehaviour
         this.mvGhostHitDamage = (float)cm.GetAttribute(cn, "Distance death", "Ghost hit damage");
         this.mvGhostsOffsets = new Vector3[3];
 
-        object tmpObject = cm.GetAttribute(cn, "Distance death", "Ghost 1 offset");
+        object ghost1Offset = cm.GetAttribute(cn, "Distance death", "Ghost 1 offset");
         // The other two offsets are read only when the first exists. Otherwise all three fall back
         // to Vector3.one.
-        if (tmpObject != null)
+        if (ghost1Offset != null)
         {
-            this.mvGhostsOffsets[0] = (Vector3)(tmpObject);
+            this.mvGhostsOffsets[0] = (Vector3)(ghost1Offset);
             this.mvGhostsOffsets[1] = (Vector3)cm.GetAttribute(cn, "Distance death", "Ghost 2 offset");
             this.mvGhostsOffsets[2] = (Vector3)cm.GetAttribute(cn, "Distance death", "Ghost 3 offset");
         }
@@ -430,36 +430,36 @@ public class DieOnDistance : MonoBehaviour
     /// </summary>
     private Vector3[] GetScreenBasedPositions()
     {
-        Vector3[] furstiPositions = new Vector3[3];
-        furstiPositions[0] = furstiPositions[1] = furstiPositions[2] = CameraScrolling.GetCamera().WorldToViewportPoint(this.mvTransform.position);
+        Vector3[] ghostPositions = new Vector3[3];
+        ghostPositions[0] = ghostPositions[1] = ghostPositions[2] = CameraScrolling.GetCamera().WorldToViewportPoint(this.mvTransform.position);
 
         // Zeroes the depth value left by WorldToViewportPoint before converting back through
         // screen space.
-        furstiPositions[0].z = furstiPositions[1].z = furstiPositions[2].z = 0;
-        furstiPositions[0].y = Mathf.Min(0.95f, furstiPositions[0].y + 0.49f);
-        furstiPositions[1].y = Mathf.Min(0.95f, furstiPositions[1].y + 0.50f);
-        furstiPositions[2].y = Mathf.Min(0.95f, furstiPositions[2].y + 0.54f);
+        ghostPositions[0].z = ghostPositions[1].z = ghostPositions[2].z = 0;
+        ghostPositions[0].y = Mathf.Min(0.95f, ghostPositions[0].y + 0.49f);
+        ghostPositions[1].y = Mathf.Min(0.95f, ghostPositions[1].y + 0.50f);
+        ghostPositions[2].y = Mathf.Min(0.95f, ghostPositions[2].y + 0.54f);
 
-        if(furstiPositions[0].x > 0.55f) // Les furies es posen per l'esquerra
+        if(ghostPositions[0].x > 0.55f) // Les furies es posen per l'esquerra
         {
-            furstiPositions[0].x = Mathf.Max(0.05f, furstiPositions[0].x - 0.45f);
-            furstiPositions[1].x = Mathf.Max(0.15f, furstiPositions[1].x - 0.20f);
-            furstiPositions[2].x = Mathf.Min(0.95f, furstiPositions[2].x + 0.25f);
+            ghostPositions[0].x = Mathf.Max(0.05f, ghostPositions[0].x - 0.45f);
+            ghostPositions[1].x = Mathf.Max(0.15f, ghostPositions[1].x - 0.20f);
+            ghostPositions[2].x = Mathf.Min(0.95f, ghostPositions[2].x + 0.25f);
         }
         else // Les furies es posen per la dreta
         {
-            furstiPositions[0].x = Mathf.Max(0.05f, furstiPositions[0].x - 0.25f);
-            furstiPositions[1].x = Mathf.Max(0.55f, furstiPositions[1].x + 0.15f);
-            furstiPositions[2].x = Mathf.Min(0.95f, furstiPositions[2].x + 0.6f);
+            ghostPositions[0].x = Mathf.Max(0.05f, ghostPositions[0].x - 0.25f);
+            ghostPositions[1].x = Mathf.Max(0.55f, ghostPositions[1].x + 0.15f);
+            ghostPositions[2].x = Mathf.Min(0.95f, ghostPositions[2].x + 0.6f);
         }
 
-        for (int i = 0; i < furstiPositions.Length; i++)
+        for (int i = 0; i < ghostPositions.Length; i++)
         {
-            furstiPositions[i] = CameraScrolling.GetCamera().ViewportToScreenPoint(furstiPositions[i]);
-            furstiPositions[i] = GestureManager.GetCurrent().GetScreenToWorld(furstiPositions[i]);
+            ghostPositions[i] = CameraScrolling.GetCamera().ViewportToScreenPoint(ghostPositions[i]);
+            ghostPositions[i] = GestureManager.GetCurrent().GetScreenToWorld(ghostPositions[i]);
         }
 
-        return furstiPositions;
+        return ghostPositions;
     }
 
     /// <summary>

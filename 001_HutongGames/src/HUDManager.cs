@@ -767,11 +767,11 @@ public class HUDManager : UIWindowManager
     public static void OnCharacterSwitch()
     {
         if (!PlatformerController.GetControlled() || !Singleton) return;
-        bool teneByFenlerix = PlatformerController.GetControlled().IsSon();
+        bool fenlerixControlled = PlatformerController.GetControlled().IsSon();
         // The head of the character being controlled is shown on the switch button. IsSon selects
         // Fenlerix's head.
-        Singleton.Switch_Head_Fenlerix.SetActive(teneByFenlerix);
-        Singleton.Switch_Head_Ataa.SetActive(!teneByFenlerix);
+        Singleton.Switch_Head_Fenlerix.SetActive(fenlerixControlled);
+        Singleton.Switch_Head_Ataa.SetActive(!fenlerixControlled);
 
         // Alphas are reset only when switching is allowed and the character can be controlled.
         if (!PlatformerController.GetSwitchingBlock() && PlatformerController.GetControlled().canControl) {
@@ -965,12 +965,12 @@ public class HUDManager : UIWindowManager
         Color color = Sprites.Compass.color;
         if (color.a > 0)
         {
-            Vector3 szamlalo = Vector3.zero;
+            Vector3 clampedViewportPos = Vector3.zero;
             // Clamping to 0..1 pins the compass to the screen edge nearest the partner.
-            szamlalo.x = Mathf.Clamp01(characterPos.x);
-            szamlalo.y = Mathf.Clamp01(characterPos.y);
+            clampedViewportPos.x = Mathf.Clamp01(characterPos.x);
+            clampedViewportPos.y = Mathf.Clamp01(characterPos.y);
 
-            Vector3 compassWorldPos = Singleton.HUDCamera.ViewportToWorldPoint(szamlalo);
+            Vector3 compassWorldPos = Singleton.HUDCamera.ViewportToWorldPoint(clampedViewportPos);
 
             compassTransform.position = compassWorldPos;
             // Grows with distance between the characters. For example, with CompassGrowthPerMeter

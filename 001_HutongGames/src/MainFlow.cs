@@ -30,7 +30,7 @@ public class MainFlow : MonoBehaviour
     /// Seconds played since the last whole minute was added to TotalPlayTime. Because it is static,
     /// it carries over between scene loads.
     /// </summary>
-    private static float _playeTime;
+    private static float _playTime;
     
     [NonSerialized]
     public bool pixelFlightCamOn = false; 
@@ -255,14 +255,14 @@ public class MainFlow : MonoBehaviour
         
         // Time.deltaTime is 0 while timeScale is 0, so a paused game adds no play time even though
         // this runs before the paused check.
-        _playeTime += Time.deltaTime;
+        _playTime += Time.deltaTime;
         // The counter resets to 0 rather than subtracting 60. For example, 60.02 s counts as one
         // minute and the 0.02 s is dropped.
-        if (_playeTime > 60)
+        if (_playTime > 60)
         {
             
             TotalPlayTime++;
-            _playeTime = 0;
+            _playTime = 0;
         }
         
         if (paused) return;

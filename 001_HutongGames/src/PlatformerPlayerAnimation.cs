@@ -220,13 +220,13 @@ public class PlatformerPlayerAnimation : MonoBehaviour {
 		if (climbLookLeftState) {
 			climbLookLeftState.wrapMode = WrapMode.ClampForever;
 		}
-		AnimationState slideLeftState = animation["slide"];
-		if (slideLeftState) {
-			slideLeftState.wrapMode = WrapMode.Loop;
-		}
-		AnimationState slideState = animation["slideLeft"];
+		AnimationState slideState = animation["slide"];
 		if (slideState) {
 			slideState.wrapMode = WrapMode.Loop;
+		}
+		AnimationState slideLeftState = animation["slideLeft"];
+		if (slideLeftState) {
+			slideLeftState.wrapMode = WrapMode.Loop;
 		}
 		pController = GetComponent<PlatformerController>();		
 		followSkill = GetComponent<FollowSkill>();

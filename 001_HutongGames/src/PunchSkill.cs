@@ -50,7 +50,7 @@ public class PunchSkill : MonoBehaviour
 	/// Half the character height, set by ReadConfig; it lifts the overlap sphere to mid-body. A
 	/// height of 1.88 gives 0.94.
 	/// </summary>
-	private float			height_2 = 0.5f;
+	private float			halfHeight = 0.5f;
 	public float			PowerPunchWaitTime = 1f;
 
 	/// <summary>
@@ -113,8 +113,8 @@ public class PunchSkill : MonoBehaviour
 		bool	rightDirection = transform.rotation.eulerAngles.y > 80 && transform.rotation.eulerAngles.y <100;
 		// Facing right means a yaw strictly between 80 and 100 degrees. A box behind the player is
 		// rejected, and one at exactly the same x passes.
-		float dot = transform.position.x - c.transform.position.x;
-		if (dot > 0 && rightDirection || dot < 0 && !rightDirection)
+		float deltaX = transform.position.x - c.transform.position.x;
+		if (deltaX > 0 && rightDirection || deltaX < 0 && !rightDirection)
 			return false;
 
 		// Possibility for punch to take box height on account
@@ -357,7 +357,7 @@ public class PunchSkill : MonoBehaviour
 		// the first collider found wins. Pushable-tagged colliders count only with the power-up.
 		// Returns null when nothing qualifies.
 		Vector3 center = transform.position;
-		center.y += height_2;
+		center.y += halfHeight;
 
         Collider[] cols = Physics.OverlapSphere(center, punchSphereRadius);
         float closerDist = 100;
@@ -521,18 +521,18 @@ public class PunchSkill : MonoBehaviour
 		if (cr.IsPresent("height"))
 			height = cr.GetFloatValue("height");
 
-		ConfigurationManager firstLevelConfigRegister = ConfigurationManager.GetInstance();
-		ConfigurationManager.ConfigurationName indexGameConfigName = ConfigurationManager.ConfigurationName.FatherElement;
+		ConfigurationManager configManager = ConfigurationManager.GetInstance();
+		ConfigurationManager.ConfigurationName configName = ConfigurationManager.ConfigurationName.FatherElement;
 		// These ConfigurationManager values replace the ones read from cr. Only startDamage is set
 		// here; damage takes it on Reset.
-		startDamage = (float)firstLevelConfigRegister.GetAttribute(indexGameConfigName, "Punch skill", "Damage");
-		timeBetweenPunch = (float)firstLevelConfigRegister.GetAttribute(indexGameConfigName, "Punch skill", "Time between punch");
-		punchMinHeight = (float)firstLevelConfigRegister.GetAttribute(indexGameConfigName, "Punch skill", "Punch min height");
-		punchMaxHeight = (float)firstLevelConfigRegister.GetAttribute(indexGameConfigName, "Punch skill", "Punch max height");
-		propelForwardTime = (float)firstLevelConfigRegister.GetAttribute(indexGameConfigName, "Punch skill", "Propel forward time");
+		startDamage = (float)configManager.GetAttribute(configName, "Punch skill", "Damage");
+		timeBetweenPunch = (float)configManager.GetAttribute(configName, "Punch skill", "Time between punch");
+		punchMinHeight = (float)configManager.GetAttribute(configName, "Punch skill", "Punch min height");
+		punchMaxHeight = (float)configManager.GetAttribute(configName, "Punch skill", "Punch max height");
+		propelForwardTime = (float)configManager.GetAttribute(configName, "Punch skill", "Propel forward time");
 
 
-		height_2 = height * 0.5f;
+		halfHeight = height * 0.5f;
 
 		// The heights become factors of the character height: 0.6 and 0.8 with height 1.88 give a
 		// band from 1.128 to 1.504.

@@ -133,7 +133,7 @@ public class Press {
 		{
 			hold = false;
 			
-			bool tapActionEnded = false;
+			bool trackedTouchActive = false;
 			for(int i = 0; i < Input.touchCount; ++i)
 			{
 				Touch touch = Input.GetTouch(i);
@@ -165,11 +165,11 @@ public class Press {
 				{
 					Phase = touch.phase;
 				}
-				if(touch.fingerId == touchIndex) tapActionEnded = true;
+				if(touch.fingerId == touchIndex) trackedTouchActive = true;
 			}
 			// The tracked finger reported Ended or left the touch list, so it is treated as
 			// released.
-			if(!tapActionEnded) {
+			if(!trackedTouchActive) {
 				if(Phase != null) {
 					touchDown = false;
 					Phase = TouchPhase.Ended;

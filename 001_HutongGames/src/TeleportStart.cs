@@ -188,8 +188,8 @@ public class TeleportStart : MonoBehaviour
 		var startPos = pc.myTransform.position;
 		var endPos = loc.transform.position;
 
-        var starTime = Time.time;
-        var endTime = starTime + FlyTime;
+        var startTime = Time.time;
+        var endTime = startTime + FlyTime;
         // Forces the first two keys to 0 and 1 so the curve maps start to end. The curve needs at
         // least two keys.
         Keyframe kf = TeleportSpeedCurve[0];
@@ -214,7 +214,7 @@ public class TeleportStart : MonoBehaviour
 		}
         while (Time.time < endTime)
         {
-            float time = Mathf.Clamp01((Time.time - starTime) / FlyTime);
+            float time = Mathf.Clamp01((Time.time - startTime) / FlyTime);
 			var newPos = Vector3.Lerp(startPos, endPos, TeleportSpeedCurve.Evaluate(time));
 			pc.myTransform.position = newPos;
             pc.moveSkill.IsFloating = true;

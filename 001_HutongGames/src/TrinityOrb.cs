@@ -117,13 +117,13 @@ public class TrinityOrb : MonoBehaviour
         var normalizedDbValue = Mathf.InverseLerp(MinDBLevel, MaxDBLevel, dbValue);
         if (State == States.Idle) {
             myTransform.position = Vector3.Lerp(myTransform.position, TrinityMiddlePoint, Time.deltaTime * IdleMovementSpeed);
-            var newRadius = Random.onUnitSphere;
-            newRadius.z = 0;
-            newRadius.Normalize();
+            var randomDirection = Random.onUnitSphere;
+            randomDirection.z = 0;
+            randomDirection.Normalize();
 
             // Random walk kept within 0..1; it scales the wander radius.
             currentRadius = Mathf.Clamp01(currentRadius + Random.Range(-IdleRadiusChange, IdleRadiusChange));
-            idleMovement += (newRadius * IdleMovementRandomness);
+            idleMovement += (randomDirection * IdleMovementRandomness);
             idleMovement = idleMovement.normalized * IdleMovementRadius * currentRadius;
             var target = myTransform.position + (idleMovement) * Time.deltaTime;
             // lastOffset is used for the clamp, then replaced by a random XY direction. The
@@ -137,12 +137,12 @@ public class TrinityOrb : MonoBehaviour
         } else {
             // Target lies on the ellipse with radii H and V; its z is 0.
             myTransform.position = Vector3.Lerp(myTransform.position, (Vector3)TrinityMiddlePoint + mul(lastOffset.normalized, edgeRadius), Time.deltaTime * MovementSpeed);
-            var newRadius = Random.onUnitSphere;
-            newRadius.z = 0;
-            newRadius.Normalize();
+            var randomDirection = Random.onUnitSphere;
+            randomDirection.z = 0;
+            randomDirection.Normalize();
 
             currentRadius = Mathf.Clamp01(currentRadius + Random.Range(-IdleRadiusChange, IdleRadiusChange));
-            idleMovement += (newRadius * IdleMovementRandomness);
+            idleMovement += (randomDirection * IdleMovementRandomness);
             idleMovement = idleMovement.normalized * TalkMovementRadius * currentRadius;
             myTransform.position += (idleMovement) * Time.deltaTime;
 

@@ -873,13 +873,13 @@ public class Zombie : Enemy {
 	/// 100 = 100. EnemyDefeat is reported on every death.
 	/// </summary>
 	public override void Die () {
-		List<object> al = EnemiesKilled;
-		if (!al.Contains(ID)) {
-			al.Add(ID);
+		List<object> killedIds = EnemiesKilled;
+		if (!killedIds.Contains(ID)) {
+			killedIds.Add(ID);
 		}
-		EnemiesKilled = al;
-		if (al.Count == 7) {
-			Achievements.Report(Achievements.Achievement.EnemySpree, Mathf.Clamp(al.Count / 7f * 100, 0, 100));
+		EnemiesKilled = killedIds;
+		if (killedIds.Count == 7) {
+			Achievements.Report(Achievements.Achievement.EnemySpree, Mathf.Clamp(killedIds.Count / 7f * 100, 0, 100));
 		}
 		base.Die ();
 		Achievements.Report(Achievements.Achievement.EnemyDefeat, 100);
