@@ -158,7 +158,7 @@ public class CharacterPushSkill : MonoBehaviour
 		}
 		else if (_pController.IsControlled() && !_pController.IsRolling())
 		{
-			((Component)_pController).animation.CrossFade("pushIdle", 0.2f);
+			_pController.animation.CrossFade("pushIdle", 0.2f);
 			_target.Unblock();
 			float pushX = getPushDirection().x;
 			Joystick movementJoystick = TouchscreenInput.GetMovementJoystick();
@@ -213,7 +213,7 @@ public class CharacterPushSkill : MonoBehaviour
 		else
 		{
 			_pController.platformerPlayerAnimation.StartPush();
-			((Component)_pController).animation.CrossFade("pushWalk", 0.4f);
+			_pController.animation.CrossFade("pushWalk", 0.4f);
 			// The character and the block move by the same step, pushSpeed units per second.
 			_characterController.Move(getPushDirection() * Time.deltaTime * pushSpeed);
 			_target.push(getPushDirection() * Time.deltaTime * pushSpeed);
@@ -274,7 +274,7 @@ public class CharacterPushSkill : MonoBehaviour
 		{
 			_pController.SetState(PlatformerController.State.Basic);
 		}
-		if (((Component)_pController).animation.IsPlaying("pushWalk") || ((Component)_pController).animation.IsPlaying("pushIdle"))
+		if (_pController.animation.IsPlaying("pushWalk") || _pController.animation.IsPlaying("pushIdle"))
 		{
 			playIdle();
 		}
@@ -293,11 +293,11 @@ public class CharacterPushSkill : MonoBehaviour
 		float pushX = getPushDirection().x;
 		if (pushX > 0f)
 		{
-			((Component)_pController).animation.CrossFade("idle", 0.3f);
+			_pController.animation.CrossFade("idle", 0.3f);
 		}
 		else
 		{
-			((Component)_pController).animation.CrossFade("idleLeft", 0.3f);
+			_pController.animation.CrossFade("idleLeft", 0.3f);
 		}
 	}
 }

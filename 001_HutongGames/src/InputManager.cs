@@ -114,7 +114,7 @@ public class InputManager
     /// </summary>
     protected string GetString(Button button )
     {
-        switch ( (Button)button )
+        switch ( button )
         {
             case Button.ACTION:
                 return STR_ACTION;

@@ -12,16 +12,16 @@ public class MediumHoistState : BaseState
     /// </summary>
     public MediumHoistState(CharacterAnimationManager cam) : base(cam)
     {
-        if(((Animation)cam.GetCharacterAnimation())[ANIMATION_STRING] != null)
+        if(cam.GetCharacterAnimation()[ANIMATION_STRING] != null)
         {
-            AnimationState anim =  ((Animation)cam.GetCharacterAnimation())[ANIMATION_STRING];
+            AnimationState anim =  cam.GetCharacterAnimation()[ANIMATION_STRING];
             anim.speed = 1.1f;
             anim.wrapMode = WrapMode.ClampForever;
         }
 
-        if(((Animation)cam.GetCharacterAnimation())[ANIMATION_STRING_LEFT] != null)
+        if(cam.GetCharacterAnimation()[ANIMATION_STRING_LEFT] != null)
         {
-            AnimationState anim =  ((Animation)cam.GetCharacterAnimation())[ANIMATION_STRING_LEFT];
+            AnimationState anim =  cam.GetCharacterAnimation()[ANIMATION_STRING_LEFT];
             anim.speed = 1.1f;
             anim.wrapMode = WrapMode.ClampForever;
         }

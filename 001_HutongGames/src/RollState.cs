@@ -33,7 +33,7 @@ public class RollState : BaseState
 
 		// Events take priority over condition checks. A non-null state from HandleEvent ends this
 		// frame's update.
-		if( lastEvent != (int)CharacterAnimationManager.AnimEvent.None  )
+		if( lastEvent != CharacterAnimationManager.AnimEvent.None  )
 		{
 			BaseState newState	= HandleEvent( lastEvent );
 			if( newState != null )

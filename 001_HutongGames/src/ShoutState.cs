@@ -43,7 +43,7 @@ public class ShoutState : BaseState
 		// Propagate play animation events --------
 		CharacterAnimationManager.AnimEvent lastEvent	= cam.GetLastEvent();
 
-		if( lastEvent != (int)CharacterAnimationManager.AnimEvent.None  )
+		if( lastEvent != CharacterAnimationManager.AnimEvent.None  )
 		{
 			BaseState newState	= HandleEvent( lastEvent );
 			if( newState != null )

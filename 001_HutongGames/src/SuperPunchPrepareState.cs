@@ -40,7 +40,7 @@ public class SuperPunchPrepareState : BaseState
 		
 		// Only these two events leave this state. There are no condition checks, and other events
 		// are ignored.
-		if( lastEvent != (int)CharacterAnimationManager.AnimEvent.None  )
+		if( lastEvent != CharacterAnimationManager.AnimEvent.None  )
 		{
 			switch( lastEvent )
 			{

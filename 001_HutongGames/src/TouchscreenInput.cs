@@ -95,7 +95,7 @@ public class TouchscreenInput : InputManager
 
 	public override bool GetButton(Button button)
 	{
-		switch ((Button)button)
+		switch (button)
 		{
 		case Button.ACTION:
 			return buttons.actionButton;
@@ -121,7 +121,7 @@ public class TouchscreenInput : InputManager
 
 	public override bool GetButtonDown(Button button)
     {
-		switch ((Button)button)
+		switch (button)
 		{
 		case Button.ACTION:
 			return buttons.actionButtonDown;
@@ -149,7 +149,7 @@ public class TouchscreenInput : InputManager
 	
 	public override bool GetButtonUp(Button button)
 	{
-		switch ((Button)button)
+		switch (button)
 		{
 		case Button.ACTION:
 			return buttons.actionButtonUp;
