@@ -97,8 +97,7 @@ public class AssetConfig
         AssetConfig Config = new AssetConfig();
         Config.Elements = new Dictionary<string, ConfigElement>();
         FieldInfo[] Fileds = typeof(AssetConfig).GetFields(BindingFlags.Instance | BindingFlags.Public);
-        PrefabReferences References = null;
-        References = Resources.Load("Config_"+target.ToString(), typeof(PrefabReferences)) as PrefabReferences;
+        PrefabReferences References = Resources.Load("Config_"+target.ToString(), typeof(PrefabReferences)) as PrefabReferences;
         foreach (FieldInfo Info in Fileds)
         {
             // Every public instance field must be a ConfigElement type with a parameterless

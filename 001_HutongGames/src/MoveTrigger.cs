@@ -32,9 +32,9 @@ public class MoveTrigger : AdvancedTrigger
     {
         // The chained assignments snap the object to origin and seed the checkpoint copies, so a
         // rollback before any commit returns it to the start.
-        Vector3 vector3 = transform.position = lastPosition = origin.transform.position;
-        Vector3 vector2 = currentTarget = lastTarget = target.transform.position;
-        Vector3 vector1 = nextTarget = lastNextTarget = origin.transform.position;
+        transform.position = lastPosition = origin.transform.position;
+        currentTarget = lastTarget = target.transform.position;
+        nextTarget = lastNextTarget = origin.transform.position;
         // Velocity is the whole origin-to-target vector times speed, so travel takes about 1/speed
         // seconds at any distance. For example, points 4 units apart with speed 2 give 8 units/s
         // and half a second.

@@ -18,8 +18,8 @@ public class OneGamePrefab
     private static void Initialize()
     {
         // When a key is missing, the default list holds one entry.
-        AllPrefabs = ((List<object>)MiniJSON.Json.Deserialize(PlayerPrefs.GetString(PREF_NAME, "[\"asd\"]"))).OfType<string>().ToList().ToList();
-        AllPrefabsTypes = ((List<object>)MiniJSON.Json.Deserialize(PlayerPrefs.GetString(PREF_NAME + "_Types", "[\"asd\"]"))).OfType<string>().ToList().ToList();
+        AllPrefabs = ((List<object>)MiniJSON.Json.Deserialize(PlayerPrefs.GetString(PREF_NAME, "[\"asd\"]"))).OfType<string>().ToList();
+        AllPrefabsTypes = ((List<object>)MiniJSON.Json.Deserialize(PlayerPrefs.GetString(PREF_NAME + "_Types", "[\"asd\"]"))).OfType<string>().ToList();
         if (AllPrefabsTypes.Count <= AllPrefabs.Count)
         {
             // Missing type tags are padded with "string" so that both lists have the same length.

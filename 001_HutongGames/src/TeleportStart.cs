@@ -215,8 +215,7 @@ public class TeleportStart : MonoBehaviour
         while (Time.time < endTime)
         {
             float time = Mathf.Clamp01((Time.time - startTime) / FlyTime);
-			var newPos = Vector3.Lerp(startPos, endPos, TeleportSpeedCurve.Evaluate(time));
-			pc.myTransform.position = newPos;
+			pc.myTransform.position = Vector3.Lerp(startPos, endPos, TeleportSpeedCurve.Evaluate(time));
             pc.moveSkill.IsFloating = true;
 			yield return new WaitForEndOfFrame();
 		}
