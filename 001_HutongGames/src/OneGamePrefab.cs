@@ -90,7 +90,7 @@ public class OneGamePrefab
         // themselves are kept.
         foreach (string value in AllPrefabs)
         {
-            if (("UnlockedLevelNames" != value))
+            if ((LevelManager.UNLOCKED_LEVELS_KEY != value))
             {
                 PlayerPrefs.DeleteKey(value);
             }

@@ -161,9 +161,9 @@ public class PlatformerPlayerAnimation : MonoBehaviour {
 		if (rightPunchAnimationState) {
 			// The mixing transforms limit punches to these bones, so the rest of the body keeps
 			// its current clip. Null entries are skipped.
-			foreach (Transform transform in punchTransforms) {
-				if (transform) {
-					rightPunchAnimationState.AddMixingTransform(transform);
+			foreach (Transform punchTransform in punchTransforms) {
+				if (punchTransform) {
+					rightPunchAnimationState.AddMixingTransform(punchTransform);
 				}
 			}
 			rightPunchAnimationState.layer = upperBodyLayer;
@@ -172,9 +172,9 @@ public class PlatformerPlayerAnimation : MonoBehaviour {
 		}
 		AnimationState leftPunchAnimationState = animation["leftPunch"];
 		if (leftPunchAnimationState) {
-			foreach (Transform transform2 in punchTransforms) {
-				if (transform2) {
-					leftPunchAnimationState.AddMixingTransform(transform2);
+			foreach (Transform punchTransform in punchTransforms) {
+				if (punchTransform) {
+					leftPunchAnimationState.AddMixingTransform(punchTransform);
 				}
 			}
 			leftPunchAnimationState.layer = upperBodyLayer;
@@ -183,19 +183,19 @@ public class PlatformerPlayerAnimation : MonoBehaviour {
 		}
 		AnimationState powerPunchHitAnimationState = animation["powerPunchHit"];
 		if (powerPunchHitAnimationState) {
-			powerPunchHitAnimationState.layer = 10;
+			powerPunchHitAnimationState.layer = upperBodyLayer;
 			powerPunchHitAnimationState.speed = 1.8f;
 			powerPunchHitAnimationState.wrapMode = WrapMode.Once;
 		}
 		AnimationState powerPunchIdleAnimationState = animation["powerPunchIdle"];
 		if (powerPunchIdleAnimationState) {
-			powerPunchIdleAnimationState.layer = 10;
+			powerPunchIdleAnimationState.layer = upperBodyLayer;
 			powerPunchIdleAnimationState.speed = 1.8f;
 			powerPunchIdleAnimationState.wrapMode = WrapMode.Loop;
 		}
 		AnimationState powerPunchPrepareAnimationState = animation["powerPunchPrepare"];
 		if (powerPunchPrepareAnimationState) {
-			powerPunchPrepareAnimationState.layer = 10;
+			powerPunchPrepareAnimationState.layer = upperBodyLayer;
 			powerPunchPrepareAnimationState.speed = 1.8f;
 			powerPunchPrepareAnimationState.wrapMode = WrapMode.Once;
 		}

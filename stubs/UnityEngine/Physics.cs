@@ -561,7 +561,7 @@ namespace UnityEngine
                     float toMax = Axis(o.max, a) - Axis(box.min, a);
                     float toMin = Axis(box.max, a) - Axis(o.min, a);
                     inside = toMax > Eps && toMin > Eps;
-                    bool free = ((int)frozen & (2 << a)) == 0;
+                    bool free = ((int)frozen & ((int)RigidbodyConstraints.FreezePositionX << a)) == 0;
                     if (inside && free && Math.Min(toMax, toMin) < Math.Abs(push))
                     {
                         axis = a;
