@@ -39,10 +39,10 @@ public static class Program
         Application.LoadLevel(DemoLevel.FirstLevel);
 
         string line;
-        int number = 0;
+        int lineNumber = 0;
         while ((line = Console.In.ReadLine()) != null)
         {
-            number++;
+            lineNumber++;
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#"))
             {
@@ -51,7 +51,7 @@ public static class Program
             string error = Run(line);
             if (error != null)
             {
-                Console.Error.WriteLine("line " + number + ": " + error);
+                Console.Error.WriteLine("line " + lineNumber + ": " + error);
                 continue;
             }
             output.WriteLine(Describe());
@@ -75,24 +75,24 @@ public static class Program
         if (words[0] == "touch" || words[0] == "drag")
         {
             bool drag = words[0] == "drag";
-            float[] v = new float[words.Length - 1];
-            for (int i = 0; i < v.Length; i++)
+            float[] numbers = new float[words.Length - 1];
+            for (int i = 0; i < numbers.Length; i++)
             {
-                if (!float.TryParse(words[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]))
+                if (!float.TryParse(words[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i]))
                 {
-                    v = null;
+                    numbers = null;
                     break;
                 }
             }
             // The frames come last: five numbers for a drag, two or three for a touch.
-            bool ok = v != null && (drag ? v.Length == 5 : v.Length == 2 || v.Length == 3);
-            int steps = ok && v.Length % 2 == 1 ? (int)v[v.Length - 1] : 1;
-            if (!ok || steps < 1 || (v.Length % 2 == 1 && steps != v[v.Length - 1]))
+            bool ok = numbers != null && (drag ? numbers.Length == 5 : numbers.Length == 2 || numbers.Length == 3);
+            int steps = ok && numbers.Length % 2 == 1 ? (int)numbers[numbers.Length - 1] : 1;
+            if (!ok || steps < 1 || (numbers.Length % 2 == 1 && steps != numbers[numbers.Length - 1]))
             {
                 return drag ? "expected: drag <x1> <y1> <x2> <y2> <frames>" : "expected: touch <x> <y> [frames]";
             }
-            Vector2 from = new Vector2(v[0], v[1]);
-            Vector2 to = drag ? new Vector2(v[2], v[3]) : from;
+            Vector2 from = new Vector2(numbers[0], numbers[1]);
+            Vector2 to = drag ? new Vector2(numbers[2], numbers[3]) : from;
             // The finger goes down at the first point; a drag then moves it to the second over the
             // frames, a touch holds it still; it lifts the frame after.
             Host.ReleaseAll();

@@ -59,12 +59,12 @@ public class ConfigurationTests : GameTest
         List<ConfigAttribute> health = father.scripts.Find(s => s.name == "Health skill").attributes;
         health.Find(a => a.name == "Harmful height").attrValue = 12f;
         health.RemoveAll(a => a.name == "Killer height");
-        XmlWriter w = XmlWriter.Create(path);
-        w.WriteStartDocument();
-        w.WriteStartElement("configurations");
-        father.WriteXml(w);
-        w.WriteEndElement();
-        w.Close();
+        XmlWriter writer = XmlWriter.Create(path);
+        writer.WriteStartDocument();
+        writer.WriteStartElement("configurations");
+        father.WriteXml(writer);
+        writer.WriteEndElement();
+        writer.Close();
         try
         {
             ConfigurationManager cm = new ConfigurationManager();
@@ -89,16 +89,16 @@ public class ConfigurationTests : GameTest
     {
         ConfigElement[] elements = { new FatherElement(), new SonElement(), new InputElement(), new DeathElement(), new CaltaLorElement() };
         StringWriter text = new StringWriter();
-        XmlWriter w = XmlWriter.Create(text);
-        w.WriteStartDocument();
-        w.WriteStartElement("configurations");
+        XmlWriter writer = XmlWriter.Create(text);
+        writer.WriteStartDocument();
+        writer.WriteStartElement("configurations");
         foreach (ConfigElement element in elements)
         {
             element.InitConfiguration();
-            element.WriteXml(w);
+            element.WriteXml(writer);
         }
-        w.WriteEndElement();
-        w.Close();
+        writer.WriteEndElement();
+        writer.Close();
         XmlDocument document = new XmlDocument();
         document.LoadXml(text.ToString());
 
