@@ -12,20 +12,9 @@ public class EngineMessageTests : GameTest
     [Fact]
     public void APixelRevealOrbsEffectRevealsTheRevealablesUnderItWhileTheSonDragsIt()
     {
-        SpawnPoint[] points = DemoLevel.Flat(-40f, 40f, 0f, -3f);
-        Camera.main.gameObject.AddComponent<GlowEffect>();
-        GameObject mainOrb = new GameObject("MainOrb");
-        mainOrb.SetActive(false);
-        mainOrb.AddComponent<MainOrb>();
-        points[1].character.gameObject.AddComponent<PixelRevealSkill>().MainOrb = mainOrb;
-        PixelRevealOrb orb = Orb(new Vector3(-3f, 3.5f, 0f));
+        PixelRevealOrb orb = RevealLevel();
         PixelRevealable[] hidden = { Revealable<PixelRevealable>(-4f), Revealable<PixelRevealMovable>(-2f) };
-        StepUntil(() => MainFlow.Initialized, 60);
-        Host.Step(30);
-        Host.SetKey(KeyCode.Tab, true);
-        Host.Step(1);
-        Host.SetKey(KeyCode.Tab, false);
-        Host.Step(2);
+        StartAsTheSon();
 
         Host.SetMouse(Camera.main.WorldToScreenPoint(orb.transform.position));
         Host.SetMouseButton(0, true);
@@ -129,6 +118,30 @@ public class EngineMessageTests : GameTest
     }
 
     /// <summary>
+    /// A flat level whose son has the pixel reveal skill, with one reveal orb near his start.
+    /// </summary>
+    static PixelRevealOrb RevealLevel()
+    {
+        SpawnPoint[] points = DemoLevel.Flat(-40f, 40f, 0f, -3f);
+        Camera.main.gameObject.AddComponent<GlowEffect>();
+        GameObject mainOrb = new GameObject("MainOrb");
+        mainOrb.SetActive(false);
+        mainOrb.AddComponent<MainOrb>();
+        points[1].character.gameObject.AddComponent<PixelRevealSkill>().MainOrb = mainOrb;
+        return Orb(new Vector3(-3f, 3.5f, 0f));
+    }
+
+    static void StartAsTheSon()
+    {
+        StepUntil(() => MainFlow.Initialized, 60);
+        Host.Step(30);
+        Host.SetKey(KeyCode.Tab, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Tab, false);
+        Host.Step(2);
+    }
+
+    /// <summary>
     /// A reveal orb as the level holds it, with its particles, glow and idle emitter, and the
     /// prefab of its reveal effect: a spray with collision on, stopped until a drag plays it.
     /// </summary>
@@ -209,23 +222,12 @@ public class EngineMessageTests : GameTest
     [Fact]
     public void TouchInputComesBackWhenTheSonLetsGoOfAMovableHeRevealed()
     {
-        SpawnPoint[] points = DemoLevel.Flat(-40f, 40f, 0f, -3f);
-        Camera.main.gameObject.AddComponent<GlowEffect>();
-        GameObject mainOrb = new GameObject("MainOrb");
-        mainOrb.SetActive(false);
-        mainOrb.AddComponent<MainOrb>();
-        points[1].character.gameObject.AddComponent<PixelRevealSkill>().MainOrb = mainOrb;
-        PixelRevealOrb orb = Orb(new Vector3(-3f, 3.5f, 0f));
+        PixelRevealOrb orb = RevealLevel();
         PixelRevealMovable movable = Revealable<PixelRevealMovable>(-2f);
         // The plane the movable's drag casts the pointer onto.
         GameObject screen = DemoLevel.Solid("ScreenToWorld", new Vector3(0f, 0f, 5f), new Vector3(200f, 200f, 0.1f));
         screen.layer = LayerMask.NameToLayer("ScreenToWorld");
-        StepUntil(() => MainFlow.Initialized, 60);
-        Host.Step(30);
-        Host.SetKey(KeyCode.Tab, true);
-        Host.Step(1);
-        Host.SetKey(KeyCode.Tab, false);
-        Host.Step(2);
+        StartAsTheSon();
         MainFlow.GetInstance().SwitchInput(UniversalInputManager.InputType.Touch);
         Host.Step(2);
 
