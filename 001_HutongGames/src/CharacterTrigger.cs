@@ -69,7 +69,8 @@ public abstract class CharacterTrigger : MonoBehaviour
         }
         else if (Character == CharacterType.Controlled)
         {
-            // Controlled accepts only the controlled character; any type not listed here accepts every character.
+            // Controlled accepts only the controlled character; any type not listed here accepts
+            // every character.
             return pc.IsControlled();
         }
         else if (Character == CharacterType.FatherControlled)

@@ -507,7 +507,7 @@ public class DieSkill : MonoBehaviour
         
         yield return new WaitForSeconds(this.animation["standup"].length);
         
-        // Listeners are cleared after each revival; one added twice before it is notified twice.
+        // Listeners are cleared after each revival; one added twice before it is notified twice then.
         if(this.m_ReviveListener.Count > 0)
         {
             for (int i = 0; i < m_ReviveListener.Count; ++i)

@@ -13,7 +13,7 @@ public class FlightTakeOffState : BaseState
 
     public FlightTakeOffState(CharacterAnimationManager cam) : base(cam)
     {
-        // Real playing time is length divided by speed. A 0.9 s clip at speed 3 lasts 0.3 s. Only
+        // Real playing time is length divided by speed. A 0.9 s clip at speed 3 lasts 0.3 s. Both
         // the right- and left-facing clips are configured here.
         animationLength = cam.GetCharacterAnimation()[ANIMATION_STRING].length / jumpLandAnimationSpeedModifier;
         cam.GetCharacterAnimation()[ANIMATION_STRING].speed = jumpLandAnimationSpeedModifier;
