@@ -210,9 +210,9 @@ public class JumpSkill : MonoBehaviour
 				} else {
 					doNotWalkAfterJumpDesktopOnly = true;
 					addHorizontalSpeed = true;
+					moveSkill.movementSpeed = 8.0f;
 				}
 				moveSkill.movementDirection = moveSkill.movementDirection.normalized * 1.7f;
-				moveSkill.movementSpeed = 8.0f;
 				lastJumpTime = Time.time;
 			}
 		}

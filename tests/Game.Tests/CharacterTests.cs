@@ -62,6 +62,25 @@ public class CharacterTests : GameTest
     }
 
     [Fact]
+    public void AJumpTakesItsHorizontalSpeedFromTheSpeedIncreaseTimesItsIntensity()
+    {
+        StartLevel(canJump: true);
+        PlatformerController father = PlatformerController.GetFather();
+        // With no speed increase a standing jump goes straight up.
+        father.moveSkill.jump.maximumSpeedIncrease = 0f;
+        Host.Step(300);
+        float start = father.transform.position.x;
+
+        Host.SetKey(KeyCode.Space, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Space, false);
+        Host.Step(20);
+
+        Assert.False(father.IsGrounded());
+        Assert.Equal(start, father.transform.position.x, 2);
+    }
+
+    [Fact]
     public void ARunOntoABoostSurfaceGoesFasterThanOnTheFloorBesideIt()
     {
         StartLevel();
