@@ -308,9 +308,9 @@ public class CeilingClimbSkill : MonoBehaviour
 
 	public void HandsTriggerExit(Collider otherCollider)
 	{
-		// Exits within 2.5 s of the last contact or the climb start are ignored, so trigger
-		// flicker during the snap does not drop the character.
-		if (Time.time - climbStarted > 2.5f)
+		// While climbing, exits within 2.5 s of the last contact or the climb start are ignored,
+		// so trigger flicker during the snap does not drop the character.
+		if (Time.time - climbStarted > 2.5f || !mvIsClimbing)
 		{
 			if (mvIsClimbing)
 			{

@@ -116,6 +116,32 @@ public class SkillTests : GameTest
     }
 
     [Fact]
+    public void AFatherWhoWalkedFromUnderACeilingDoesNotHangFromItOnHisNextJump()
+    {
+        StartLevel(canJump: true);
+        PlatformerController father = PlatformerController.GetFather();
+        father.climbSkill.GivePicks();
+        // His hands touch a ceiling 0.9 above his head, too close to hang from, and leave it
+        // within 2.5 s as he walks on. From 1.5 on the ground is 0.2 lower: a jump there starts
+        // 1.1 below that ceiling's height.
+        Object.Destroy(GameObject.Find("Ground"));
+        DemoLevel.Solid("Ground", new Vector3(-99.25f, -0.5f, 0f), new Vector3(201.5f, 1f, 10f));
+        DemoLevel.Solid("Ground", new Vector3(100.75f, -0.7f, 0f), new Vector3(198.5f, 1f, 10f));
+        GameObject ceiling = DemoLevel.Solid("Ceiling", new Vector3(0f, 3.4f, 0f), new Vector3(2f, 1f, 10f));
+        ceiling.AddComponent<Ceiling>();
+        Host.SetKey(KeyCode.D, true);
+        Host.Step(200);
+        Host.SetKey(KeyCode.D, false);
+        Host.Step(300);
+
+        Host.SetKey(KeyCode.Space, true);
+        Host.Step(1);
+        Host.SetKey(KeyCode.Space, false);
+        Host.Step(30);
+        Assert.False(father.mCeilingClimbSkill.IsActive());
+    }
+
+    [Fact]
     public void EachCharacterWalkingIntoACrateAtShoulderHeightHoistsHimselfOntoIt()
     {
         StartLevel();
