@@ -205,7 +205,7 @@ public class Flick {
 					}
 					touchDown = false;
 					elapsedTime = 0f;
-				} else if (touch.phase.Equals(TouchPhase.Moved)){
+				} else if (touch.phase.Equals(TouchPhase.Canceled)){
 					touchDown = false;
 					elapsedTime = 0f;
 				}

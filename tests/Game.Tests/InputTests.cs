@@ -130,6 +130,31 @@ public class InputTests : GameTest
     }
 
     [Fact]
+    public void AFingerSwipedAcrossThePhonesScreenIsAFlickInItsDirection()
+    {
+        Host.SetDeviceType(DeviceType.Handheld);
+        StartLevel();
+        Flick flick = UniversalInputManager.GetFlick(0);
+        Touch touch = new Touch();
+        touch.position = new Vector2(600f, 500f);
+        touch.phase = TouchPhase.Began;
+        Host.SetTouches(touch);
+        Host.Step(1);
+        touch.phase = TouchPhase.Moved;
+        for (int i = 0; i < 4; i++)
+        {
+            touch.position += new Vector2(50f, 0f);
+            Host.SetTouches(touch);
+            Host.Step(1);
+        }
+        touch.phase = TouchPhase.Ended;
+        Host.SetTouches(touch);
+        Host.Step(1);
+
+        Assert.True(flick.Right);
+    }
+
+    [Fact]
     public void AFingerCancelledOnTheSwitchButtonLeavesItFreeForTheNextTap()
     {
         Host.SetDeviceType(DeviceType.Handheld);
