@@ -151,6 +151,7 @@ public class FallingObjectsTriggerController : Trigger_OLD
 		yield return new WaitForSeconds(fallingObject.timeToDestroy);
 		
 		if(fallingObject.fallingObject) {
+			addDestroyParticles(fallingObject);
 			fallingObject.hide();
 			Transform[] allChildren = fallingObject.fallingObject.transform.GetComponentsInChildren<Transform>();
 		    foreach (Transform child in allChildren) {
@@ -165,7 +166,6 @@ public class FallingObjectsTriggerController : Trigger_OLD
 					}
 				}
 		    }
-			addDestroyParticles(fallingObject);
 		}
 	}
 	

@@ -208,4 +208,34 @@ public class TriggerTests : GameTest
         Walk(father, 0.05f, 40);
         Assert.True(block.useGravity);
     }
+
+    [Fact]
+    public void AFallenObjectLeavesItsDestroyParticlesWhereItFell()
+    {
+        DemoLevel.Solid("Ground", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 10));
+        Rigidbody rock = MakeBlock(new Vector3(0, 5, 0));
+        rock.useGravity = true;
+        GameObject dust = new GameObject("Dust");
+        MakeTrigger<FallingObjectsTriggerController>(Vector3.zero, f =>
+        {
+            f.TriggerObjectNames.Add("father");
+            FallingObject falling = new FallingObject();
+            falling.fallingObject = rock.gameObject;
+            falling.timeToDestroy = 3f;
+            falling.impactParticle = new Particles();
+            falling.destructionSound = new Sound();
+            falling.destructionSound.audioClips = new AudioClip[0];
+            falling.destroyParticle = new Particles();
+            falling.destroyParticle.transform = dust.transform;
+            f.fallingObjects.Add(falling);
+        });
+        CharacterController father = MakeFather(new Vector3(-2, 0, 0));
+
+        Walk(father, 0.05f, 30);
+        Host.Step(240);
+
+        // The rock is hidden far above the level; its dust is left below where it hung.
+        Assert.True(rock.transform.position.y > 1000f);
+        Assert.InRange(GameObject.Find("Dust(Clone)").transform.position.y, 0f, 5f);
+    }
 }
