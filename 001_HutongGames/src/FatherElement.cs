@@ -332,13 +332,12 @@ public class FatherElement : ConfigElement
             attrs.Add(new ConfigAttribute(hs.MoveInterpolationDurationLow, typeof(float), "Move interpolation duration low", "Move interpolation duration low", true));
             attrs.Add(new ConfigAttribute(hs.ShoulderHeight, typeof(float), "Shoulder height", "Shoulder height", true));
 
-            attrs.Add(new ConfigAttribute(hs.ShoulderSpan, typeof(float), "Automatic hoist time", "Automatic hoist time", true));
+            attrs.Add(new ConfigAttribute(hs.automaticHoistTime, typeof(float), "Automatic hoist time", "Automatic hoist time", true));
             attrs.Add(new ConfigAttribute(hs.mediumHoistMax, typeof(float), "Medium hoist max", "Medium hoist max", true));
             attrs.Add(new ConfigAttribute(hs.hoistTargetPosition, typeof(Vector3), "Hoist target position", "Hoist target position", true));
             attrs.Add(new ConfigAttribute(hs.hoistTime, typeof(float), "Hoist time", "Hoist time", true));
 
-            // Constant 0.1, not read from hs, so this entry has the same value in both branches.
-            attrs.Add(new ConfigAttribute(0.1f, typeof(float), "Shoulder span", "Shoulder span", true));
+            attrs.Add(new ConfigAttribute(hs.ShoulderSpan, typeof(float), "Shoulder span", "Shoulder span", true));
         }
         else
         {

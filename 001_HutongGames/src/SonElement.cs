@@ -282,12 +282,11 @@ public class SonElement : ConfigElement
 			hoistSkill_atts.Add(new ConfigAttribute(hs.MoveInterpolationDurationHigh, typeof(float), "Move interpolation duration high", "Move interpolation duration high", true));
 			hoistSkill_atts.Add(new ConfigAttribute(hs.MoveInterpolationDurationLow, typeof(float), "Move interpolation duration low", "Move interpolation duration low", true));
 			hoistSkill_atts.Add(new ConfigAttribute(hs.ShoulderHeight, typeof(float), "Shoulder height", "Shoulder height", true));
-			hoistSkill_atts.Add(new ConfigAttribute(hs.ShoulderSpan, typeof(float), "Automatic hoist time", "Automatic hoist time", true));
+			hoistSkill_atts.Add(new ConfigAttribute(hs.automaticHoistTime, typeof(float), "Automatic hoist time", "Automatic hoist time", true));
 			hoistSkill_atts.Add(new ConfigAttribute(hs.mediumHoistMax, typeof(float), "Medium hoist max", "Medium hoist max", true));
 			hoistSkill_atts.Add(new ConfigAttribute(hs.hoistTargetPosition, typeof(Vector3), "Hoist target position", "Hoist target position", true));
 			hoistSkill_atts.Add(new ConfigAttribute(hs.hoistTime, typeof(float), "Hoist time", "Hoist time", true));
-			// This entry is fixed at .3 in both branches, whatever the live skill holds.
-			hoistSkill_atts.Add(new ConfigAttribute(.3f, typeof(float), "Shoulder span", "Shoulder span", true));
+			hoistSkill_atts.Add(new ConfigAttribute(hs.ShoulderSpan, typeof(float), "Shoulder span", "Shoulder span", true));
 		}
 		else
 		{
