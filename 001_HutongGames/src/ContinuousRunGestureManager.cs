@@ -59,12 +59,12 @@ public class ContinuousRunGestureManager : GestureManager
 		UpdateGUIFade();
 
 		PlatformerController pc = PlatformerController.GetControlled();
-		axis.x = pc.GetLookingDirection();
 		
 		if(pc == null)
 		{
 			return this;
 		}
+		axis.x = pc.GetLookingDirection();
 		
 		// While balancing, holding the tap stops horizontal motion. Any other input returns to
 		// base mode.
